@@ -72,6 +72,8 @@ namespace Ralnotec.Profiler
             }
         }
 
+        public void FinaliseRecording() { }
+
         public BarDetectorGapBased(IErrorLogger iErrorLogger)
         {
             _iErrorLogger = iErrorLogger;
@@ -227,11 +229,11 @@ namespace Ralnotec.Profiler
                             // added to the new bar, and every sample above position 0 moves over.
                             var lowestDisplacementSample = new Sample { Displacement = double.MaxValue, Position = 0 };
 
-                            foreach (var sample in searchSamples)
+                            foreach (var searchSample in searchSamples)
                             {
-                                if (sample.Displacement < lowestDisplacementSample.Displacement)
+                                if (searchSample.Displacement < lowestDisplacementSample.Displacement)
                                 {
-                                    lowestDisplacementSample = sample;
+                                    lowestDisplacementSample = searchSample;
                                 }
                             }
 
