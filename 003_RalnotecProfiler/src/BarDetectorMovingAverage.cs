@@ -100,6 +100,17 @@ namespace Ralnotec.Profiler
             }
         }
 
+        /// <summary>
+        /// The bars of BarList less the leading partial bar, as many as CompleteBarCount gives.
+        /// </summary>
+        public override List<Bar> BarListCompletedOnly
+        {
+            get
+            {
+                return BarList.Skip(1).Take(CompleteBarCount).ToList();
+            }
+        }
+
         public void FinaliseRecording() { }
 
         public BarDetectorMovingAverage(IErrorLogger iErrorLogger)

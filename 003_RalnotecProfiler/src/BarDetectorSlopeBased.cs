@@ -28,12 +28,10 @@ namespace Ralnotec.Profiler
         {
             try
             {
-                // Last() throws on an empty list, so this relies on Reset seeding the list in the
-                // base class.
-                BarDetectorSampleState lastSample = _sampleStateList.Last();
+                // The first sample is compared with itself, giving no change and no slope.
+                BarDetectorSampleState lastSample = _sampleStateList.LastOrDefault() ?? new BarDetectorSampleState(newSample);
                 BarDetectorSampleState thisSample = new BarDetectorSampleState(newSample);
                 thisSample.DisplacementChange = newSample.Displacement - lastSample.Sample.Displacement;
-                _sampleStateList.Add(thisSample);
 
                 // calcualte slope (M)
                 double Slope = 0.0f;
@@ -96,8 +94,6 @@ namespace Ralnotec.Profiler
                 {
                     throw new ApplicationException("Unknown Bar Detection State: " + CurrentBarState.ToString());
                 }
-                // The sample was already added above, so this second add puts the same object in
-                // the list twice.
                 _sampleStateList.Add(thisSample);
 
                 return thisSample;

@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ralnotec.Profiler;
+using Ralnotec.Profiler.BarDetector;
+using Ralnotec.Profiler.DAL;
+using Ralnotec.Profiler.ErrorLogger;
+using Xunit;
+
+namespace Ralnotec.Desktop.Tests
+{
+    public class BarDetectionTests
+    {
+        /// <summary>
+        /// A profile of 8 bars: 20 mm wide bar faces at displacement 1.0 (bar i is raised by i * 0.01),
+        /// separated by 4 mm gaps falling to 0.2, sampled every 0.5 mm from position 0.
+        /// The profile starts and ends inside a gap.
+        /// </summary>
+        internal static List<Sample> MakeProfile(int bars = 8)
+        {
+            var samples = new List<Sample>();
+            const double step = 0.5, face = 20, gap = 4;
+            double pos = 0;
+            for (int b = 0; b <= bars; b++)
+            {
+                for (double g = 0; g < gap; g += step, pos += step)
+                {
+                    // V-shaped gap, lowest in its middle
+                    samples.Add(new Sample(pos, 0.2 + 0.8 * Math.Abs(g - gap / 2) / (gap / 2)));
+                }
+                if (b == bars) break;
+                for (double f = 0; f < face; f += step, pos += step)
+                {
+                    samples.Add(new Sample(pos, 1.0 + b * 0.01));
+                }
+            }
+            return samples;
+        }
+
+        private static IBarDetector Feed(IBarDetector detector)
+        {
+            foreach (var s in MakeProfile()) detector.AddSample(s);
+            return detector;
+        }
+
+        [Fact]
+        public void FactoryDetectorFindsEachBarWithItsWidthAndHeight()
+        {
+            var detector = Feed(BarDetectorFactory.CreateBarDetector(ErrorLogger.Instance));
+            detector.FinaliseRecording();
+
+            var bars = detector.BarListCompletedOnly;
+            Assert.Equal(8, bars.Count);
+            Assert.Equal(8, detector.CompleteBarCount);
+            for (int i = 0; i < bars.Count; i++)
+            {
+                Assert.Equal(24, bars[i].Width, 6);
+                Assert.Equal(1.0 + i * 0.01, bars[i].Displacement, 6);
+            }
+            Assert.Equal(24, detector.CompleteBarWidthMean, 6);
+            Assert.Equal(1.07, detector.GetMaximumBarHeight(), 6);
+        }
+
+        [Fact]
+        public void MovingAverageDetectorListsItsCompletedBars()
+        {
+            var detector = Feed(new BarDetectorMovingAverage(ErrorLogger.Instance));
+
+            var bars = detector.BarListCompletedOnly;
+            Assert.Equal(detector.CompleteBarCount, bars.Count);
+            Assert.NotEmpty(bars);
+            Assert.All(bars, b => Assert.Equal(24, b.Width, 6));
+            Assert.Equal(1.0, bars[0].Displacement, 6);
+        }
+
+        [Fact]
+        public void GapBasedDetectorSplitsBarsAtTheGapBottoms()
+        {
+            var detector = new BarDetectorGapBased(ErrorLogger.Instance);
+            Feed(detector);
+            detector.FinaliseRecording();
+
+            Assert.Equal(8, detector.CompleteBarCount);
+            Assert.Equal(24, detector.AllBarWidthAverage, 6);
+            Assert.Equal(new[] { 2.0, 26.0 }, detector.BarList.Skip(1).Take(2).Select(b => b.StartPosition));
+        }
+
+        [Fact]
+        public void SlopeBasedDetectorTakesTheFirstSampleAndKeepsOneStatePerSample()
+        {
+            var detector = new BarDetectorSlopeBased(ErrorLogger.Instance);
+            var profile = MakeProfile();
+            foreach (var s in profile) detector.AddSample(s);
+
+            Assert.Equal(profile.Count, detector.SampleStateList.Count);
+            Assert.Equal(0, detector.SampleStateList[0].Slope);
+            Assert.NotEmpty(detector.BarListCompletedOnly);
+            Assert.Throws<NotSupportedException>(() => detector.FinaliseRecording());
+        }
+
+        [Fact]
+        public void StatisticsHelpersComputeMeanMedianDeviationAndRange()
+        {
+            var values = new List<double> { 4, 1, 3, 2 };
+            Assert.Equal(2.5, StatisticsHelpers.Mean(values));
+            Assert.Equal(2.5, StatisticsHelpers.Median(values));
+            Assert.Equal(3, StatisticsHelpers.Median(new List<double> { 5, 3, 1 }));
+            Assert.Equal(Math.Sqrt(5.0 / 3.0), StatisticsHelpers.StandardDeviation(values), 9);
+            Assert.Equal(3, StatisticsHelpers.Range(values));
+        }
+
+        [Fact]
+        public void StatisticsHelpersOnAnEmptyListGiveNaNExceptRangeWhichThrows()
+        {
+            var empty = new List<double>();
+            Assert.True(double.IsNaN(StatisticsHelpers.Mean(empty)));
+            Assert.True(double.IsNaN(StatisticsHelpers.Median(empty)));
+            Assert.True(double.IsNaN(StatisticsHelpers.StandardDeviation(empty)));
+            Assert.Throws<InvalidOperationException>(() => StatisticsHelpers.Range(empty));
+        }
+    }
+}
