@@ -14,19 +14,6 @@ using DeviceInfo = Ralnotec.Profiler.DAL.DeviceInfo;
 
 namespace Ralnotec.Desktop
 {
-    public interface IDeviceHandler
-    {
-        // events for alerting the subscriber that a Profiler has been connected/disconnected
-        event EventHandler<EventArgs> MMS7000DeviceConnected;
-        event EventHandler<EventArgs> MMS7000DeviceDisconnected;
-        // reference to the LINQ context
-        RalnotecCompact LINQContext { get; set; }
-        // use this to check the connection status of the Device
-        bool DeviceIsConnected { get; }
-        // The device's unique ID
-        string DeviceID { get; }
-    }
-
     public class ProfilerDeviceHandlerRAPI : IDeviceHandler
     {
         private readonly RAPI _rapi;
