@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Ralnotec.Desktop.DAL.Compact;
 
 using Xceed.Words.NET;
+using Orientation = Xceed.Words.NET.Orientation;
 
 
 namespace Ralnotec.Desktop
