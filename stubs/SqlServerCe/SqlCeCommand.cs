@@ -8,16 +8,13 @@ namespace System.Data.SqlServerCe
     public sealed class SqlCeCommand : DbCommand
     {
         private string _commandText = "";
+        private SqlCeConnection _connection;
+        private SqlCeTransaction _transaction;
         private readonly SqlCeParameterCollection _parameters = new SqlCeParameterCollection();
 
-        public SqlCeCommand() { }
-
-        public SqlCeCommand(string commandText) : this(commandText, null) { }
-
-        public SqlCeCommand(string commandText, SqlCeConnection connection)
+        internal SqlCeCommand(SqlCeConnection connection)
         {
-            CommandText = commandText;
-            Connection = connection;
+            _connection = connection;
         }
 
         public override string CommandText { get { return _commandText; } set { _commandText = value ?? ""; } }
@@ -26,27 +23,21 @@ namespace System.Data.SqlServerCe
         public override bool DesignTimeVisible { get; set; }
         public override UpdateRowSource UpdatedRowSource { get; set; }
 
-        public new SqlCeConnection Connection { get; set; }
-        public new SqlCeParameterCollection Parameters { get { return _parameters; } }
-        public new SqlCeTransaction Transaction { get; set; }
-
         protected override DbConnection DbConnection
         {
-            get { return Connection; }
-            set { Connection = (SqlCeConnection)value; }
+            get { return _connection; }
+            set { _connection = (SqlCeConnection)value; }
         }
 
         protected override DbParameterCollection DbParameterCollection { get { return _parameters; } }
 
         protected override DbTransaction DbTransaction
         {
-            get { return Transaction; }
-            set { Transaction = (SqlCeTransaction)value; }
+            get { return _transaction; }
+            set { _transaction = (SqlCeTransaction)value; }
         }
 
-        public new SqlCeParameter CreateParameter() { return new SqlCeParameter(); }
-
-        protected override DbParameter CreateDbParameter() { return CreateParameter(); }
+        protected override DbParameter CreateDbParameter() { return new SqlCeParameter(); }
 
         public override void Cancel() { }
 
@@ -67,12 +58,7 @@ namespace System.Data.SqlServerCe
                 return reader.Read() ? reader.GetValue(0) : null;
         }
 
-        public new SqlCeDataReader ExecuteReader()
-        {
-            return ExecuteReader(CommandBehavior.Default);
-        }
-
-        public new SqlCeDataReader ExecuteReader(CommandBehavior behavior)
+        protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
             var command = CreateInner();
             try
@@ -86,20 +72,15 @@ namespace System.Data.SqlServerCe
             }
         }
 
-        protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
-        {
-            return ExecuteReader(behavior);
-        }
-
         private SqliteCommand CreateInner()
         {
-            if (Connection == null || Connection.State != ConnectionState.Open)
+            if (_connection == null || _connection.State != ConnectionState.Open)
                 throw new InvalidOperationException("The command needs an open connection.");
             if (CommandType != CommandType.Text)
                 throw new NotSupportedException("Only text commands are supported.");
-            var command = new SqliteCommand(SqlCeDialect.Rewrite(CommandText), Connection.Inner);
-            if (Transaction != null)
-                command.Transaction = Transaction.Inner;
+            var command = new SqliteCommand(SqlCeDialect.Rewrite(CommandText), _connection.Inner);
+            if (_transaction != null)
+                command.Transaction = _transaction.Inner;
             foreach (SqlCeParameter parameter in _parameters.Items)
             {
                 string name = parameter.ParameterName.StartsWith("@") ? parameter.ParameterName : "@" + parameter.ParameterName;

@@ -12,8 +12,6 @@ namespace System.Data.SqlServerCe
         private string _dataSource = "";
         private SqliteConnection _inner;
 
-        public SqlCeConnection() { }
-
         public SqlCeConnection(string connectionString)
         {
             ConnectionString = connectionString;
@@ -92,25 +90,15 @@ namespace System.Data.SqlServerCe
             throw new NotSupportedException();
         }
 
-        public new SqlCeTransaction BeginTransaction()
-        {
-            return (SqlCeTransaction)BeginDbTransaction(IsolationLevel.Unspecified);
-        }
-
         protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
         {
             // SQLite transactions are serializable whatever level is asked for.
             return new SqlCeTransaction(this, Inner.BeginTransaction());
         }
 
-        public new SqlCeCommand CreateCommand()
-        {
-            return new SqlCeCommand(null, this);
-        }
-
         protected override DbCommand CreateDbCommand()
         {
-            return CreateCommand();
+            return new SqlCeCommand(this);
         }
 
         protected override void Dispose(bool disposing)

@@ -45,7 +45,9 @@ namespace System.Data.SqlServerCe
 
         public override Type GetFieldType(int ordinal)
         {
-            return SqlCeDialect.FieldType(_inner.GetDataTypeName(ordinal)) ?? _inner.GetFieldType(ordinal);
+            // A computed column has no declared type; SQL CE gives COUNT(*) and integer literals as int.
+            Type type = SqlCeDialect.FieldType(_inner.GetDataTypeName(ordinal)) ?? _inner.GetFieldType(ordinal);
+            return type == typeof(long) && _inner.GetDataTypeName(ordinal) == "" ? typeof(int) : type;
         }
 
         public override object GetValue(int ordinal)

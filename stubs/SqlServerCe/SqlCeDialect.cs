@@ -3,6 +3,7 @@
 // Storage: DateTime as text "yyyy-MM-dd HH:mm:ss.fffffff" (full precision, so an equality test
 // matches after a round trip, and text order is time order), Guid as lower-case text "D",
 // bool as 0/1.
+using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.Globalization;
 using System.Text;
@@ -23,7 +24,54 @@ namespace System.Data.SqlServerCe
             text = Regex.Replace(text, @"CONVERT\s*\(\s*Int\s*,\s*@@IDENTITY\s*\)|@@IDENTITY", "last_insert_rowid()", Options);
             text = RewriteConvert(text);
             text = RewriteTop(text);
+            return RewriteDdl(text);
+        }
+
+        // CREATE TABLE and ALTER TABLE ... ADD: an IDENTITY column becomes SQLite's
+        // INTEGER PRIMARY KEY AUTOINCREMENT, text columns compare case-insensitively as in SQL CE,
+        // and ALTER TABLE ... ADD a, b becomes one ALTER per column.
+        private static string RewriteDdl(string text)
+        {
+            Match create = Regex.Match(text, @"^(CREATE\s+TABLE\s+\S+?)\s*\((.*)\)$", Options | RegexOptions.Singleline);
+            if (create.Success)
+            {
+                var items = Split(create.Groups[2].Value);
+                string identity = null;
+                for (int i = 0; i < items.Count; i++)
+                {
+                    Match column = Regex.Match(items[i], @"^(\S+)\s+\w+(\s*\([^)]*\))?\s+IDENTITY\s*(\(\s*\d+\s*,\s*\d+\s*\))?(.*)$", Options | RegexOptions.Singleline);
+                    if (!column.Success)
+                        continue;
+                    identity = column.Groups[1].Value.Trim('[', ']');
+                    string rest = Regex.Replace(column.Groups[4].Value, @"\bPRIMARY\s+KEY\b|\b(NON)?CLUSTERED\b", "", Options);
+                    items[i] = column.Groups[1].Value + " INTEGER PRIMARY KEY AUTOINCREMENT" + rest;
+                }
+                items.RemoveAll(item => identity != null && Regex.IsMatch(item, @"^(CONSTRAINT\s+\S+\s+)?PRIMARY\s+KEY(\s+(NON)?CLUSTERED)?\s*\(\s*\[?" + Regex.Escape(identity) + @"\]?\s*\)$", Options));
+                return create.Groups[1].Value + " (" + string.Join(", ", items.ConvertAll(Collate)) + ")";
+            }
+            Match alter = Regex.Match(text, @"^(ALTER\s+TABLE\s+\S+\s+ADD)\s+(?!CONSTRAINT\b)(.*)$", Options | RegexOptions.Singleline);
+            if (alter.Success)
+                return string.Join("; ", Split(alter.Groups[2].Value).ConvertAll(item => alter.Groups[1].Value + " " + Collate(item)));
             return text;
+        }
+
+        private static string Collate(string column)
+        {
+            return Regex.Replace(column, @"^(\S+\s+(nvarchar|nchar|ntext|varchar|char|text|national\s+character\s+varying)\b(\s*\([^)]*\))?)", "$1 COLLATE NOCASE", Options);
+        }
+
+        // The comma-separated items of a list, split at its top level.
+        private static List<string> Split(string list)
+        {
+            var items = new List<string>();
+            int start = 0, comma;
+            while ((comma = IndexOutside(list, ',', start)) >= 0)
+            {
+                items.Add(list.Substring(start, comma - start).Trim());
+                start = comma + 1;
+            }
+            items.Add(list.Substring(start).Trim());
+            return items;
         }
 
         // SELECT [DISTINCT] TOP (n) ... becomes SELECT [DISTINCT] ... LIMIT n, at the end of that SELECT's scope.
@@ -31,8 +79,12 @@ namespace System.Data.SqlServerCe
         {
             var top = new Regex(@"\bSELECT(\s+DISTINCT)?\s+TOP\s*(\(\s*([^)]+?)\s*\)|(\d+))\s*", Options);
             Match match;
-            while ((match = top.Match(text)).Success && !InLiteral(text, match.Index))
+            int from = 0;
+            while ((match = top.Match(text, from)).Success)
             {
+                from = match.Index + 1;
+                if (InLiteral(text, match.Index))
+                    continue;
                 string count = match.Groups[3].Success ? match.Groups[3].Value : match.Groups[4].Value;
                 int end = ScopeEnd(text, match.Index + match.Length);
                 text = text.Substring(0, end).TrimEnd() + " LIMIT " + count + text.Substring(end);

@@ -7,18 +7,16 @@ namespace System.Data.SqlServerCe
 {
     public sealed class SqlCeEngine : IDisposable
     {
-        public SqlCeEngine() { }
+        private readonly string _connectionString;
 
         public SqlCeEngine(string connectionString)
         {
-            LocalConnectionString = connectionString;
+            _connectionString = connectionString;
         }
-
-        public string LocalConnectionString { get; set; }
 
         public void CreateDatabase()
         {
-            string path = new SqlCeConnection(LocalConnectionString).DataSource;
+            string path = new SqlCeConnection(_connectionString).DataSource;
             if (path == "")
                 throw new SqlCeException("The data source is missing from the connection string.");
             if (File.Exists(path))
