@@ -1,0 +1,4 @@
+// RecordingTreeviewHelper (004) imports this namespace; nothing in it is used.
+namespace Profiler.Desktop.ErrorLogger
+{
+}

@@ -1,0 +1,4 @@
+// Namespaces that the Desktop forms import and use nothing from.
+namespace Ralnotec.Desktop.Common
+{
+}
