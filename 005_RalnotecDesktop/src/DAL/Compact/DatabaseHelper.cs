@@ -1436,7 +1436,7 @@ namespace Ralnotec.Desktop.DAL.Compact
                 newRecording.RecordingType = (int)eRecordingType.ShapeOnly;
 
                 // Drop the Bar Data of the copy
-                copiedRecording.BarData.Clear();
+                _LINQRalnotecCompactDataContext.BarData.DeleteAllOnSubmit(_LINQRalnotecCompactDataContext.BarData.Where(b => b.FKRecordingID == newRecording.RecordingID));
                 _LINQRalnotecCompactDataContext.SubmitChanges();
                 
                 return newRecording;
@@ -1724,6 +1724,11 @@ namespace Ralnotec.Desktop.DAL.Compact
 
                 dRecording.RecordingSamples.Add(sample);
 
+            }
+
+            foreach (BarData barData in _LINQRalnotecCompactDataContext.BarData.Where(b => b.FKRecordingID == recording.RecordingID).OrderBy(b => b.Sequence))
+            {
+                dRecording.Bars.Add(new Ralnotec.Profiler.DAL.Bar { Sequence = barData.Sequence, MinDispl = barData.MinDisplacement, MaxDispl = barData.MaxDisplacement });
             }
 
             return dRecording;
