@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Ralnotec.Desktop.DatabaseHelpers;
+using Ralnotec.Desktop.Tests.Support;
+using Xunit;
+
+namespace Ralnotec.Desktop.Tests
+{
+    /// <summary>
+    /// The program's start: frmMain as Program.Main creates it, behind the refusing licence.
+    /// </summary>
+    public class MainWindowTests : IDisposable
+    {
+        private readonly string _folder = TestData.NewFolder();
+        private readonly frmMain _main = new frmMain();
+
+        public void Dispose()
+        {
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != _main).ToList())
+            {
+                form.Close();
+            }
+            _main.Close();
+            _main.Dispose();
+            Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public void StartsLockedShowingTheLicenceRefusalAndActivationFails()
+        {
+            _main.Show();
+            FormDriver.Pump();
+
+            Assert.False(FormDriver.MenuItem(_main, "mniOpenDatabase").Enabled);
+            Assert.False(FormDriver.MenuItem(_main, "mnuChart").Enabled);
+            Assert.True(FormDriver.MenuItem(_main, "mniLicence").Enabled);
+            var licence = Application.OpenForms.OfType<frmLicenceControl>().Single();
+            Assert.StartsWith("No valid license found.", FormDriver.Find<Label>(licence, "txtStatus").Text);
+
+            string shown = null;
+            FormDriver.CloseMessageBox(text => shown = text);
+            FormDriver.Find<TextBox>(licence, "txtSerial").Text = "ANY-SERIAL-NUMBER";
+            FormDriver.Find<Button>(licence, "btnActivate").PerformClick();
+
+            Assert.StartsWith("Licence Activation failed", shown);
+            Assert.False(FormDriver.MenuItem(_main, "mniOpenDatabase").Enabled);
+        }
+
+        [Fact]
+        public void OpenDatabaseShowsItsFoldersMachinesAndRecordingsInTheTree()
+        {
+            var path = TestData.DatabaseWithTwoRecordings(_folder);
+            _main.Show();
+            _main.EnableApp();
+
+            FormDriver.WhenShown<frmOpenDatabase>(open =>
+            {
+                FormDriver.Find<RadioButton>(open, "rdoExisting").Checked = true;
+                FormDriver.Find<TextBox>(open, "txtOpenDatabaseName").Text = path;
+                FormDriver.Find<Button>(open, "btnOpen").PerformClick();
+            });
+            FormDriver.MenuItem(_main, "mniOpenDatabase").PerformClick();
+
+            Assert.Equal(path, _main.LINQContext.Connection.Database);
+            var tree = FormDriver.Find<TreeView>(_main, "tvRecordings");
+            var folderNode = tree.Nodes.Cast<TreeNode>().Single();
+            Assert.Equal("Site A", folderNode.Text);
+            var machineNode = folderNode.Nodes.Cast<TreeNode>().Single();
+            Assert.Equal("Motor 1", machineNode.Text);
+            Assert.Equal(new[] { "(Bars)", "(Continuous)" }, machineNode.Nodes.Cast<TreeNode>().Select(n => n.Text.Substring(n.Text.IndexOf('('))));
+            Assert.StartsWith("OK - Database connected", FormDriver.Find<StatusStrip>(_main, "statusStrip").Items["lblStatus"].Text);
+        }
+
+        [Fact]
+        public void CancellingTheOpenDialogLeavesNoDatabaseOpen()
+        {
+            _main.Show();
+            _main.EnableApp();
+
+            FormDriver.WhenShown<frmOpenDatabase>(open => FormDriver.Find<Button>(open, "btnCancel").PerformClick());
+            FormDriver.MenuItem(_main, "mniOpenDatabase").PerformClick();
+
+            Assert.Null(_main.LINQContext);
+            Assert.Empty(FormDriver.Find<TreeView>(_main, "tvRecordings").Nodes);
+        }
+    }
+}

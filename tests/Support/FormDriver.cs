@@ -1,0 +1,91 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+// Windows Forms, the settings and the clipboard are shared by the whole process.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Ralnotec.Desktop.Tests.Support
+{
+    /// <summary>
+    /// Answers the modal dialogs a test opens: a Windows Forms timer, which keeps ticking inside a
+    /// dialog's message loop, waits for a matching form to show and hands it to the answer. When
+    /// no such form shows within the time limit, the answer is not run.
+    /// </summary>
+    internal static class FormDriver
+    {
+        public static void WhenShown<T>(Action<T> answer) where T : Form
+        {
+            WhenShown(f => f is T, f => answer((T)f));
+        }
+
+        /// <summary>
+        /// Closes the next message box (a Mono MessageBoxForm) and hands its text to seen.
+        /// </summary>
+        public static void CloseMessageBox(Action<string> seen = null)
+        {
+            WhenShown(f => f.GetType().Name == "MessageBoxForm", f =>
+            {
+                var field = f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                seen?.Invoke(field == null ? f.Text : (string)field.GetValue(f));
+                f.Close();
+            });
+        }
+
+        public static void WhenShown(Func<Form, bool> match, Action<Form> answer)
+        {
+            var timer = new Timer { Interval = 50 };
+            var giveUpAt = DateTime.Now.AddSeconds(30);
+            timer.Tick += (s, e) =>
+            {
+                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && match(f));
+                if (form == null && DateTime.Now < giveUpAt)
+                {
+                    return;
+                }
+                timer.Stop();
+                timer.Dispose();
+                if (form != null)
+                {
+                    answer(form);
+                }
+            };
+            timer.Start();
+        }
+
+        public static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
+        }
+
+        public static ToolStripMenuItem MenuItem(Form form, string name)
+        {
+            return MenuItems(form.MainMenuStrip.Items).Single(i => i.Name == name);
+        }
+
+        private static System.Collections.Generic.IEnumerable<ToolStripMenuItem> MenuItems(ToolStripItemCollection items)
+        {
+            foreach (var item in items.OfType<ToolStripMenuItem>())
+            {
+                yield return item;
+                foreach (var child in MenuItems(item.DropDownItems))
+                {
+                    yield return child;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Lets the forms process their pending messages.
+        /// </summary>
+        public static void Pump(int times = 5)
+        {
+            for (int i = 0; i < times; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+    }
+}
