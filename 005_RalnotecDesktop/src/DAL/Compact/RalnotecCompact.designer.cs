@@ -14,11 +14,6 @@ namespace Ralnotec.Desktop.DAL.Compact
 		
 		private static System.Data.Linq.Mapping.MappingSource mappingSource = new AttributeMappingSource();
 		
-		public RalnotecCompact(string connection) : 
-				base(connection, mappingSource)
-		{
-		}
-		
 		public RalnotecCompact(System.Data.IDbConnection connection) : 
 				base(connection, mappingSource)
 		{
