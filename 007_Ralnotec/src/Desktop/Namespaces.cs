@@ -2,3 +2,15 @@
 namespace Ralnotec.Desktop.Common
 {
 }
+
+namespace Ralnotec.Desktop.Orders
+{
+}
+
+namespace Ralnotec.Desktop.BarDetector
+{
+}
+
+namespace Ralnotec.Desktop.AppProperties
+{
+}
