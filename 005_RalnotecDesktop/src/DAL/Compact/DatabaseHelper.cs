@@ -1327,6 +1327,7 @@ namespace Ralnotec.Desktop.DAL.Compact
                 {
                     barDetector.AddSample(new Sample(recordingData.Position, recordingData.NominalDisplacement));
                 }
+                barDetector.FinaliseRecording();
 
                 // The check uses BarCount, which may include an unfinished bar, while only
                 // completed bars are stored below.
@@ -1777,6 +1778,7 @@ namespace Ralnotec.Desktop.DAL.Compact
             {
                 barDetector.AddSample(new Sample(recordingData.Position, recordingData.NominalDisplacement));
             }
+            barDetector.FinaliseRecording();
 
             // Unlike the bar conversion, this check counts completed bars only, matching what is
             // stored.
