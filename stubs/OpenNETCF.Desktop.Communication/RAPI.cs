@@ -65,7 +65,7 @@ namespace OpenNETCF.Desktop.Communication
             CreateTime = file.CreationTime;
         }
 
-        public string FileName { get; }
+        public string FileName { get; protected set; }
 
         public DateTime CreateTime { get; }
 

@@ -40,10 +40,12 @@ namespace Ralnotec.Desktop
         public DeviceFileInformation(FileInformation fileInformation) : base()
         {
             _fileInformation = fileInformation;
+            FileName = fileInformation.FileName;
         }
         public DeviceFileInformation(RemoteFileInfo remoteFileInfo)
         {
             _remoteFileInfo = remoteFileInfo;
+            FileName = remoteFileInfo.Name;
         }
 
         public override string ToString()
@@ -81,7 +83,7 @@ namespace Ralnotec.Desktop
                 if (rdev == null)
                     return DateTime.Now;
 
-                return RemoteFile.GetCreationTime(rdev, _remoteFileInfo.Name);
+                return RemoteFile.GetCreationTime(rdev, System.IO.Path.Combine(Properties.Resources.DeviceRecordingFoldername, _remoteFileInfo.Name));
             }
         }
 
