@@ -241,10 +241,10 @@ namespace com.ixnerel.chart2dnet
                 }
             Point2D old = symbol.at;
             symbol.at = best == null ? null : new Point2D(best.dataset.X(bestIndex), best.dataset.Y(0, bestIndex));
-            if (best == null) { tip.Hide(view); if (old != null) view.Invalidate(); return; }
+            if (best == null) { tip.SetToolTip(view, null); if (old != null) view.Invalidate(); return; }
             symbol.SetChartObjScale(best.chartObjScale);
             string g = "G" + digits;
-            tip.Show(symbol.at.x.ToString(g) + ", " + symbol.at.y.ToString(g), view, e.X + 12, e.Y + 12);
+            tip.SetToolTip(view, symbol.at.x.ToString(g) + ", " + symbol.at.y.ToString(g));
             view.Invalidate();
         }
 
