@@ -100,6 +100,8 @@ namespace com.ixnerel.chart2dnet
     /// <summary>A point in time, to the millisecond.</summary>
     public class ChartCalendar
     {
+        // Field ids: YEAR is 6 (EventAutoScale adds a year with 6) and SECOND 13 (EventCoordinates'
+        // time stamp resolution, and the second it adds to a zero-width time axis).
         public const int YEAR = 6, MONTH = 7, WEEK_OF_YEAR = 8, DAY_OF_YEAR = 9, HOUR = 10, HOUR_OF_DAY = 11,
             MINUTE = 12, SECOND = 13, MILLISECOND = 14;
         private static readonly DateTime epoch = new DateTime(1970, 1, 1);
