@@ -331,13 +331,13 @@ namespace Ralnotec.Desktop
 
                 rawShape = new SimpleDataset(plotRecording.ToString(), x1, y1);
 
-                List<Bar> barList = BarDetector.BarListCompletedOnly;
+                List<Profiler.Bar> barList = BarDetector.BarListCompletedOnly;
                 List<Sample> normalizedSampleList = new List<Sample>();
 
                 // Each bar becomes a step: raw level at its first sample, up to the bar level,
                 // across to its last sample, then back to the raw level there. Consecutive bars
                 // are joined by the straight line from one bar's end to the next bar's start.
-                foreach (Bar bar in barList)
+                foreach (Profiler.Bar bar in barList)
                 {
 
                     // Each bar is assumed to have at least one sample, since First and Last throw

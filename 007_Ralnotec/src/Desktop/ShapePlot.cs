@@ -286,7 +286,7 @@ namespace Ralnotec.Desktop
                     if (ShowChartLegend)
                     {
                         legend.AddLegendItem(
-                            plotRecording.ToString(false, false, true, true), 8,
+                            plotRecording.ToString(false, false, true, true, false), 8,
                             displacement_plot, this.LegendFont);
                     }
 
@@ -343,20 +343,21 @@ namespace Ralnotec.Desktop
             }
 
             List<SimpleDataset> simpleDatasetList = new List<SimpleDataset>();
+            List<PlotRecording> shownRecordings = new List<PlotRecording>();
 
             foreach (PlotRecording plotRecording in plotRecordingList)
             {
                 SimpleDataset displacementDataset = (SimpleDataset)GetShapeRecordingSTSDataset(plotRecording);
-                // A recording that gives no usable rate-of-change data is left out of the list.
-                // The drawing loop below still indexes by recording, so after an omission
-                // simpleDatasetArray[i] no longer lines up with plotRecordingList[i].
-                if (displacementDataset.XData.Length <= 1)
+                // A recording that gives no usable rate-of-change data, a bar recording among
+                // them, is left out of the list, and of the recordings the loop below draws.
+                if (displacementDataset == null || displacementDataset.XData.Length <= 1)
                 {
                     _statusMessageDisplayerDelegate("Recording " + plotRecording.Recording.RecordingID + " has no data.");
                 }
                 else
                 {
                     simpleDatasetList.Add(displacementDataset);
+                    shownRecordings.Add(plotRecording);
                 }
             }
 
@@ -452,9 +453,9 @@ namespace Ralnotec.Desktop
             _chartView.AddChartObject(grid);
 
             // Add Plot
-            for (int i = 0; i < plotRecordingList.Count; i++)
+            for (int i = 0; i < shownRecordings.Count; i++)
             {
-                PlotRecording plotRecording = plotRecordingList[i];
+                PlotRecording plotRecording = shownRecordings[i];
 
                 Color plotColor = plotRecording.PlotColor;
                 DashStyle dashStyle = plotRecording.DashStyle;
@@ -485,6 +486,7 @@ namespace Ralnotec.Desktop
             }
 
             List<GroupDataset> groupDatasetList = new List<GroupDataset>();
+            List<PlotRecording> shownRecordings = new List<PlotRecording>();
 
             // Add Posts
             foreach (PlotRecording plotRecording in plotRecordingList)
@@ -500,6 +502,7 @@ namespace Ralnotec.Desktop
                     else
                     {
                         groupDatasetList.Add(displacementDataset);
+                        shownRecordings.Add(plotRecording);
                     }
                 }
                 else
@@ -589,9 +592,9 @@ namespace Ralnotec.Desktop
                 (int)ChartConstants.Legend_Anchor.ANCHOR_NORTHEAST);
 
             // Add Plot
-            for (int i = 0; i < plotRecordingList.Count; i++)
+            for (int i = 0; i < shownRecordings.Count; i++)
             {
-                PlotRecording plotRecording = plotRecordingList[i];
+                PlotRecording plotRecording = shownRecordings[i];
 
                 Color plotColor = plotRecording.PlotColor;
                 DashStyle dashStyle = plotRecording.DashStyle;
@@ -603,8 +606,7 @@ namespace Ralnotec.Desktop
                 lineChart_attr1.SetFillFlag(false);
 
                 // FloatingBarPlot draws each bar between its two group values, row 0 being the top
-                // and row 1 the bottom. groupDatasetArray[i] assumes no recording was skipped
-                // above.
+                // and row 1 the bottom.
                 FloatingBarPlot displacement_plot = new FloatingBarPlot(cc, groupDatasetArray[i],
                                         kbarwidth,
                                         lineChart_attr1,
@@ -616,7 +618,7 @@ namespace Ralnotec.Desktop
                 if (ShowChartLegend)
                 {
                     legend.AddLegendItem(
-                        plotRecording.ToString(false, false, true, true), 8,
+                        plotRecording.ToString(false, false, true, true, false), 8,
                         displacement_plot, LegendFont);
                 }
 
@@ -691,6 +693,7 @@ namespace Ralnotec.Desktop
             }
 
             List<SimpleDataset> simpleDatasetList = new List<SimpleDataset>();
+            List<PlotRecording> shownRecordings = new List<PlotRecording>();
 
             // Add Posts
             foreach (PlotRecording plotRecording in plotRecordingList)
@@ -707,6 +710,7 @@ namespace Ralnotec.Desktop
                     else
                     {
                         simpleDatasetList.Add(displacementDataset);
+                        shownRecordings.Add(plotRecording);
                     }
                 }
                 else
@@ -782,9 +786,9 @@ namespace Ralnotec.Desktop
             _chartView.AddChartObject(grid);
 
             // Add Plot
-            for (int i = 0; i < plotRecordingList.Count; i++)
+            for (int i = 0; i < shownRecordings.Count; i++)
             {
-                PlotRecording plotRecording = plotRecordingList[i];
+                PlotRecording plotRecording = shownRecordings[i];
 
                 Color plotColor = plotRecording.PlotColor;
                 DashStyle dashStyle = plotRecording.DashStyle;
