@@ -138,7 +138,7 @@ namespace com.ixnerel.chart2dnet
 
         internal double MaxRadius { get { return chartObjScale.ScaleStopX; } }
         internal IEnumerable<double> Radii(bool majorOnly) { return Steps(chartObjScale.ScaleStartX, MaxRadius, radiusTick, majorOnly ? radiusTicksPerMajor : 1); }
-        internal IEnumerable<double> Angles(bool majorOnly) { return Steps(0, 360 - 1e-9, angleTick, majorOnly ? angleTicksPerMajor : 1); }
+        internal IEnumerable<double> Angles(bool majorOnly) { return Steps(0, 360 - 1e-6, angleTick, majorOnly ? angleTicksPerMajor : 1); }
 
         private static IEnumerable<double> Steps(double from, double to, double step, int nth)
         {

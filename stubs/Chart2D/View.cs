@@ -68,6 +68,8 @@ namespace com.ixnerel.chart2dnet
         public Image GetBufferedImage()
         {
             Bitmap bmp = new Bitmap(Math.Max(1, view.Width), Math.Max(1, view.Height));
+            // A screen image at 96 dpi, as on Windows (libgdiplus leaves a new bitmap at 0 dpi).
+            bmp.SetResolution(96, 96);
             using (Graphics g = Graphics.FromImage(bmp)) view.Render(g, new Rectangle(Point.Empty, bmp.Size));
             if (format == null || format.Guid == ImageFormat.Bmp.Guid || format.Guid == ImageFormat.MemoryBmp.Guid) return bmp;
             using (MemoryStream ms = new MemoryStream())

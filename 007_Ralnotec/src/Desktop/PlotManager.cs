@@ -50,6 +50,9 @@ namespace Ralnotec.Desktop
             }
             AddChartPage(view => new ShapePlot(_LINQContext, view, _statusMessageDisplayerDelegate));
             AddChartPage(view => new BarAnalysisPlotGapBased(_LINQContext, view, _statusMessageDisplayerDelegate, BarDetectorFactory.CreateBarDetector(ErrorLogger.Instance)));
+            AddChartPage(view => new BarHistogramPlot(_LINQContext, view, _statusMessageDisplayerDelegate));
+            AddChartPage(view => new RadialPlotMAS(_LINQContext, view, _statusMessageDisplayerDelegate));
+            AddChartPage(view => new BarGroupStatsPlot(_LINQContext, view, _statusMessageDisplayerDelegate));
             AddTablePage(grid => new ShapeDataTable(_LINQContext, grid, _statusMessageDisplayerDelegate));
             AddTablePage(grid => new BarDataTable(_LINQContext, grid, _statusMessageDisplayerDelegate));
             AddTablePage(grid => new BarAnalysisDataTable(_LINQContext, grid, _statusMessageDisplayerDelegate, BarDetectorFactory.CreateBarDetector(ErrorLogger.Instance)));
