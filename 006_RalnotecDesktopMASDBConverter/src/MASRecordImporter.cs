@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Ralnotec.Desktop.DAL.Compact;
 using System.Diagnostics;
 
@@ -59,10 +60,10 @@ namespace Ralnotec.Desktop.MASDBConverter
                 _LINQDataContext.SubmitChanges();
             }
             // populate recording-data table from waveform
-            if (_dbHelper.GetSampleCount(r) == 0)
+            if (_dbHelper.GetSampleCount(r) == 0 && _LINQDataContext.BarData.Count(b => b.FKRecordingID == r.RecordingID) == 0)
             {
-                // Samples are written only when the recording has none, so a second import of the
-                // same record adds no sample rows.
+                // Samples are written only when the recording has none (nor bars), so a second
+                // import of the same record adds no rows.
                 switch (MASrecord.MASRecordingType)
                 {
                     case eMASRecordingType.Commutator:
