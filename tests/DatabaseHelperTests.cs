@@ -59,8 +59,8 @@ namespace Ralnotec.Desktop.Tests
             }
             if (withBars)
             {
-                recording.Bars.Add(new Bar { Sequence = 0, MinDispl = 0.9, MaxDispl = 1.1 });
-                recording.Bars.Add(new Bar { Sequence = 1, MinDispl = 0.8, MaxDispl = 1.2 });
+                recording.Bars.Add(new Profiler.DAL.Bar { Sequence = 0, MinDispl = 0.9, MaxDispl = 1.1 });
+                recording.Bars.Add(new Profiler.DAL.Bar { Sequence = 1, MinDispl = 0.8, MaxDispl = 1.2 });
             }
             return recording;
         }

@@ -339,7 +339,7 @@ namespace com.ixnerel.chart2dnet
     /// <summary>
     /// A box of entries, each a short line in its plot's colour and the text. The box sits in the
     /// region (x, y, width, height) of the view, given as fractions, at its top-right corner for
-    /// anchor 1 and at its top-left corner otherwise.
+    /// anchor 1 and at its top-left corner otherwise; a box wider than the region starts at its left.
     /// </summary>
     public class StandardLegend : GraphObj
     {
@@ -365,6 +365,7 @@ namespace com.ixnerel.chart2dnet
             Rectangle v = chartObjScale.view;
             float w = items.Max(i => g2.MeasureString(i.Item1, i.Item3).Width) + 36, h = items.Sum(i => i.Item3.GetHeight(g2)) + 8;
             float left = (float)(v.Left + (anchor == 1 ? (x + width) * v.Width - w : x * v.Width)), top = (float)(v.Top + y * v.Height);
+            left = Math.Max(left, (float)(v.Left + x * v.Width));
             if (chartObjAttributes.fillFlag)
                 using (Brush b = new SolidBrush(chartObjAttributes.fillColor)) g2.FillRectangle(b, left, top, w, h);
             if (chartObjAttributes.lineFlag)

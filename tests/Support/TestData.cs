@@ -97,7 +97,7 @@ namespace Ralnotec.Desktop.Tests.Support
             for (int i = 1; i <= 12; i++)
             {
                 var height = 1.0 + 0.02 * Math.Sin(i * Math.PI / 6);
-                recording.Bars.Add(new Bar { Sequence = i, MinDispl = height - 0.01, MaxDispl = height });
+                recording.Bars.Add(new Profiler.DAL.Bar { Sequence = i, MinDispl = height - 0.01, MaxDispl = height });
             }
             return recording;
         }
@@ -118,7 +118,7 @@ namespace Ralnotec.Desktop.Tests.Support
                 RecordingType = type,
                 UserCreatedBy = "Tester",
                 RecordingSamples = new List<Sample>(),
-                Bars = new List<Bar>()
+                Bars = new List<Profiler.DAL.Bar>()
             };
         }
 

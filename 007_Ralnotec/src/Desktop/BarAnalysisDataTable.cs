@@ -77,6 +77,7 @@ namespace Ralnotec.Desktop
             {
                 BarDetector.AddSample(new Sample(rd.Position,rd.NominalDisplacement));
             }
+            BarDetector.FinaliseRecording();
             foreach(BarDetectorSampleState sampleState in BarDetector.SampleStateList)
             {
                 arrayEntry entry = new arrayEntry();

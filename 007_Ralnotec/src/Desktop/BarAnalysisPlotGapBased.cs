@@ -311,6 +311,7 @@ namespace Ralnotec.Desktop
                     Sample sample = new Sample(recordingData.Position, recordingData.NominalDisplacement);
                     BarDetector.AddSample(sample);
                 }
+                BarDetector.FinaliseRecording();
 
                 List<BarDetectorSampleState> sampleStates = BarDetector.SampleStateList;
 

@@ -87,6 +87,9 @@ namespace Ralnotec.Desktop
                 {
                     _xAxisOffset = 0;                    
                     LoadRecordingDataFromDB();
+                    // The context hands back the samples it already holds, still shifted, so their
+                    // stored values are read again.
+                    _LINQDataContext.Refresh(System.Data.Linq.RefreshMode.OverwriteCurrentValues, _recordingDataList);
                     return;
                 }
 

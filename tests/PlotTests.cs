@@ -1,0 +1,215 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Ralnotec.Desktop.DatabaseHelpers;
+using Ralnotec.Desktop.Tests.Support;
+using Xunit;
+
+namespace Ralnotec.Desktop.Tests
+{
+    /// <summary>
+    /// The plots of the checked recordings, and the Chart menu, through frmMain and its PlotManager.
+    /// </summary>
+    public class PlotTests : IDisposable
+    {
+        private readonly string _folder = TestData.NewFolder();
+        private readonly frmMain _main = new frmMain();
+
+        public void Dispose()
+        {
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != _main).ToList())
+            {
+                form.Close();
+            }
+            _main.Close();
+            _main.Dispose();
+            Directory.Delete(_folder, true);
+        }
+
+        /// <summary>
+        /// Opens the two-recording database in the unlocked main window and returns the machine
+        /// node, whose children are the bar recording and then the shape recording.
+        /// </summary>
+        internal static TreeNode OpenTwoRecordings(frmMain main, string folder)
+        {
+            var path = TestData.DatabaseWithTwoRecordings(folder);
+            main.Show();
+            main.EnableApp();
+            FormDriver.WhenShown<frmOpenDatabase>(open =>
+            {
+                FormDriver.Find<RadioButton>(open, "rdoExisting").Checked = true;
+                FormDriver.Find<TextBox>(open, "txtOpenDatabaseName").Text = path;
+                FormDriver.Find<Button>(open, "btnOpen").PerformClick();
+            });
+            FormDriver.MenuItem(main, "mniOpenDatabase").PerformClick();
+            return FormDriver.Find<TreeView>(main, "tvRecordings").Nodes[0].Nodes[0];
+        }
+
+        private Bitmap ChartOfPage(string pageName)
+        {
+            var tabs = FormDriver.Find<TabControl>(_main, "tabPlots");
+            tabs.SelectedTab = tabs.TabPages[pageName];
+            FormDriver.Pump();
+            return (Bitmap)_main.PlotManager.CurrentPlot.GetChartImage();
+        }
+
+        private DataGridView TableOfPage(string pageName)
+        {
+            var tabs = FormDriver.Find<TabControl>(_main, "tabPlots");
+            tabs.SelectedTab = tabs.TabPages[pageName];
+            FormDriver.Pump();
+            return tabs.SelectedTab.Controls.OfType<DataGridView>().Single();
+        }
+
+        private static int Pixels(Bitmap image, Color color)
+        {
+            int count = 0;
+            for (int x = 0; x < image.Width; x++)
+            {
+                for (int y = 0; y < image.Height; y++)
+                {
+                    if (image.GetPixel(x, y).ToArgb() == color.ToArgb())
+                    {
+                        count++;
+                    }
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// The height in pixels between the highest and the lowest pixel of the colour in the upper
+        /// chart of the shape page, right of the legend.
+        /// </summary>
+        private static int Height(Bitmap image, Color color)
+        {
+            int top = int.MaxValue, bottom = -1;
+            for (int x = image.Width * 6 / 10; x < image.Width * 95 / 100; x++)
+            {
+                for (int y = image.Height / 10; y < image.Height * 7 / 10; y++)
+                {
+                    if (image.GetPixel(x, y).ToArgb() == color.ToArgb())
+                    {
+                        top = Math.Min(top, y);
+                        bottom = Math.Max(bottom, y);
+                    }
+                }
+            }
+            return bottom - top;
+        }
+
+        [Fact]
+        public void CheckedRecordingsAreDrawnOnTheChartsAndListedInTheTables()
+        {
+            var machine = OpenTwoRecordings(_main, _folder);
+            TreeNode bars = machine.Nodes[0], shape = machine.Nodes[1];
+            shape.Checked = true;
+            bars.Checked = true;
+
+            // The shape recording is drawn in blue and sets the layout; the bar recording, which
+            // has no samples, shows its average line and legend entry in red.
+            var shapePlot = ChartOfPage("tabShapePlot");
+            Assert.True(Pixels(shapePlot, Color.Blue) > 1000);
+            Assert.True(Pixels(shapePlot, Color.Red) > 100);
+            Assert.True(Pixels(ChartOfPage("tabBarAnalysisPlot"), Color.Blue) > 1000);
+
+            var shapeData = TableOfPage("tabShapeDataTable");
+            Assert.Equal(3, shapeData.ColumnCount);
+            Assert.Equal(TestData.ShapeSamples().Count, shapeData.RowCount);
+            Assert.Equal(new object[] { "0.00", "1.000", "" }, shapeData.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
+            var barData = TableOfPage("tabBarDataTable");
+            Assert.Equal(12, barData.RowCount);
+            Assert.Equal("1.010", barData.Rows[0].Cells[2].Value);
+            Assert.Equal(TestData.ShapeSamples().Count, TableOfPage("tabBarAnalysisTable").RowCount);
+
+            // The bar recording first: the bar layout draws its bars, the shape recording is left out.
+            shape.Checked = false;
+            shape.Checked = true;
+            var barPlot = ChartOfPage("tabShapePlot");
+            Assert.True(Pixels(barPlot, Color.Red) > 1000);
+            Assert.Equal(0, Pixels(barPlot, Color.Blue));
+            Assert.Contains("is not a Bar recording", FormDriver.Find<StatusStrip>(_main, "statusStrip").Items["lblStatus"].Text);
+        }
+
+        [Fact]
+        public void ChartCommandsChangeWhatIsDrawn()
+        {
+            var machine = OpenTwoRecordings(_main, _folder);
+            var tree = FormDriver.Find<TreeView>(_main, "tvRecordings");
+            machine.Nodes[1].Checked = true;
+            tree.SelectedNode = machine.Nodes[1];
+            var recording = _main.PlotManager.RecordingList.Single();
+            var samples = recording.DisplacementArray;
+            var before = ChartOfPage("tabShapePlot");
+
+            FormDriver.MenuItem(_main, "mniOffsetRight").PerformClick();
+            Assert.Equal(samples.Skip(1).Concat(samples.Take(1)), recording.DisplacementArray);
+            Assert.NotEqual(Pixels(before, Color.Blue), Pixels(ChartOfPage("tabShapePlot"), Color.Blue));
+            FormDriver.MenuItem(_main, "mniOffsetLeft").PerformClick();
+            Assert.Equal(samples, recording.DisplacementArray);
+
+            FormDriver.MenuItem(_main, "mniFlipXAxis").PerformClick();
+            Assert.Equal(samples.Reverse(), recording.DisplacementArray);
+            Assert.NotEqual(Pixels(before, Color.Blue), Pixels(ChartOfPage("tabShapePlot"), Color.Blue));
+            FormDriver.MenuItem(_main, "mniFlipXAxis").PerformClick();
+
+            FormDriver.MenuItem(_main, "mniYScaleUp").PerformClick();
+            Assert.True(Height(ChartOfPage("tabShapePlot"), Color.Blue) < Height(before, Color.Blue));
+            FormDriver.MenuItem(_main, "mniResetChart").PerformClick();
+            Assert.Equal(Height(before, Color.Blue), Height(ChartOfPage("tabShapePlot"), Color.Blue));
+
+            Clipboard.Clear();
+            FormDriver.MenuItem(_main, "mniCopyChart").PerformClick();
+            Assert.True(Clipboard.ContainsImage());
+        }
+
+        [Fact]
+        public void TheAntennaChartOpensAndDraws()
+        {
+            _main.Show();
+            _main.EnableApp();
+            FormDriver.MenuItem(_main, "mniAntennaChart").PerformClick();
+            FormDriver.Pump();
+
+            var antenna = Application.OpenForms.OfType<AntennaChartForm>().Single();
+            var view = FormDriver.Find<com.ixnerel.chart2dnet.ChartView>(antenna, "chartViewPolar");
+            var image = (Bitmap)new com.ixnerel.chart2dnet.BufferedImage(view, System.Drawing.Imaging.ImageFormat.Bmp).GetBufferedImage();
+            Assert.True(Pixels(image, Color.Blue) > 100);
+        }
+
+        [Fact]
+        public void TheNotesEditorOpensAndImportsAnRtfFile()
+        {
+            var rtf = Path.Combine(_folder, "notes.rtf");
+            File.WriteAllText(rtf, @"{\rtf1\ansi Bearing checked, {\b no wear}.\par}");
+            _main.Show();
+            _main.EnableApp();
+            FormDriver.MenuItem(_main, "mniEditNotes").PerformClick();
+            var editor = Application.OpenForms.OfType<frmEditRecordingNotes>().Single();
+
+            FormDriver.WhenShown(f => f.GetType().Name == "DialogForm", dialog =>
+            {
+                var controls = All(dialog).ToList();
+                controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = rtf;
+                controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+            });
+            editor.Menu.MenuItems[0].MenuItems[0].PerformClick();
+
+            Assert.Equal("Bearing checked, no wear.", editor.Controls.OfType<RichTextBox>().Single().Text.Trim());
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (var grandChild in All(child))
+                {
+                    yield return grandChild;
+                }
+            }
+        }
+    }
+}
