@@ -109,6 +109,11 @@ namespace Ralnotec.Desktop.Tests
                 exported.RecordingSamples.Select(s => s.Position + ":" + s.Displacement));
             Assert.Equal(original.Bars.Select(b => b.Sequence + ":" + b.MinDispl + ":" + b.MaxDispl),
                 exported.Bars.Select(b => b.Sequence + ":" + b.MinDispl + ":" + b.MaxDispl));
+
+            // Importing the same file again reuses the recording and replaces its data.
+            Assert.Equal(id, _dbHelper.ImportRecordingFileToDatabase(new FileInfo(path)));
+            Assert.Equal(original.RecordingSamples.Count, _dbHelper.GetSampleCount(id));
+            Assert.Equal(original.Bars.Count, _db.BarData.Count(b => b.FKRecordingID == id));
         }
 
         [Fact]

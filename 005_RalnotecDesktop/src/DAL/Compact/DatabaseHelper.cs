@@ -1567,20 +1567,10 @@ namespace Ralnotec.Desktop.DAL.Compact
 
 
                 stage = 12;
-                // Double check to see if RecordingData for this Recording already exists
-                if (GetSampleCount((int)recordingID) == 0)
-                {
-
-                    // Recording didn't already exist, so add the data
-
-                    // It's easiest to delete any existing recording data and re-add the new data
-                    DeleteRecordingAndBarData(recording);
-
-                }
+                // It's easiest to delete any existing recording data and re-add the new data
+                DeleteRecordingAndBarData(GetRecording((int)recordingID));
 
                 stage = 13;
-                // Samples are added whether or not the recording already existed, so re-importing
-                // the same file adds the samples again.
                 foreach (Sample sample in dRecording.RecordingSamples)
                 {
                     stage=14;
