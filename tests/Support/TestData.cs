@@ -102,6 +102,17 @@ namespace Ralnotec.Desktop.Tests.Support
             return recording;
         }
 
+        /// <summary>
+        /// A bar recording of the 8-bar profile's samples (ShapeSamples) without bars; the
+        /// program detects its bars when it first loads them.
+        /// </summary>
+        public static DeviceRecording SampledBarRecording(string folderName, string machineName, DateTime created)
+        {
+            var recording = NewRecording(folderName, machineName, created, eRecordingType.Bar);
+            recording.RecordingSamples = ShapeSamples();
+            return recording;
+        }
+
         private static DeviceRecording NewRecording(string folderName, string machineName, DateTime created, eRecordingType type)
         {
             return new DeviceRecording
