@@ -199,8 +199,7 @@ namespace Ralnotec.Desktop
 
         public void ZoomOut()
         {
-            // The charts have no zoom stack until they have drawn a recording.
-            if (CurrentPlot != null && _recordingList.Count > 0)
+            if (CurrentPlot != null)
             {
                 CurrentPlot.ZoomOut();
             }
