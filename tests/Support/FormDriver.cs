@@ -15,6 +15,17 @@ namespace Ralnotec.Desktop.Tests.Support
     /// </summary>
     internal static class FormDriver
     {
+        static FormDriver()
+        {
+            // Mono's file dialogs open on the desktop folder and stop at a message box when it
+            // does not exist, as on a new machine.
+            var desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop, Environment.SpecialFolderOption.DoNotVerify);
+            if (desktop != "")
+            {
+                System.IO.Directory.CreateDirectory(desktop);
+            }
+        }
+
         public static void WhenShown<T>(Action<T> answer) where T : Form
         {
             WhenShown(f => f is T, f => answer((T)f));
