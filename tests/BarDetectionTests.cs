@@ -5,41 +5,16 @@ using Ralnotec.Profiler;
 using Ralnotec.Profiler.BarDetector;
 using Ralnotec.Profiler.DAL;
 using Ralnotec.Profiler.ErrorLogger;
+using Ralnotec.Desktop.Tests.Support;
 using Xunit;
 
 namespace Ralnotec.Desktop.Tests
 {
     public class BarDetectionTests
     {
-        /// <summary>
-        /// A profile of 8 bars: 20 mm wide bar faces at displacement 1.0 (bar i is raised by i * 0.01),
-        /// separated by 4 mm gaps falling to 0.2, sampled every 0.5 mm from position 0.
-        /// The profile starts and ends inside a gap.
-        /// </summary>
-        internal static List<Sample> MakeProfile(int bars = 8)
-        {
-            var samples = new List<Sample>();
-            const double step = 0.5, face = 20, gap = 4;
-            double pos = 0;
-            for (int b = 0; b <= bars; b++)
-            {
-                for (double g = 0; g < gap; g += step, pos += step)
-                {
-                    // V-shaped gap, lowest in its middle
-                    samples.Add(new Sample(pos, 0.2 + 0.8 * Math.Abs(g - gap / 2) / (gap / 2)));
-                }
-                if (b == bars) break;
-                for (double f = 0; f < face; f += step, pos += step)
-                {
-                    samples.Add(new Sample(pos, 1.0 + b * 0.01));
-                }
-            }
-            return samples;
-        }
-
         private static IBarDetector Feed(IBarDetector detector)
         {
-            foreach (var s in MakeProfile()) detector.AddSample(s);
+            foreach (var s in TestData.ShapeSamples()) detector.AddSample(s);
             return detector;
         }
 
@@ -89,7 +64,7 @@ namespace Ralnotec.Desktop.Tests
         public void SlopeBasedDetectorTakesTheFirstSampleAndKeepsOneStatePerSample()
         {
             var detector = new BarDetectorSlopeBased(ErrorLogger.Instance);
-            var profile = MakeProfile();
+            var profile = TestData.ShapeSamples();
             foreach (var s in profile) detector.AddSample(s);
 
             Assert.Equal(profile.Count, detector.SampleStateList.Count);
