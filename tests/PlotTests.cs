@@ -202,35 +202,13 @@ namespace Ralnotec.Desktop.Tests
             FormDriver.MenuItem(_main, "mniEditNotes").PerformClick();
             var editor = Application.OpenForms.OfType<frmEditRecordingNotes>().Single();
 
-            // Answers the file dialog with the file's folder, then with the file, again each second
-            // while it stays open, and cancels it after ten; a message box it shows (Mono's, for a
-            // missing start folder) is closed.
-            DateTime start = DateTime.Now, answered = DateTime.MinValue;
-            var guard = new Timer { Interval = 100 };
-            guard.Tick += (s, e) =>
+            FormDriver.WhenShown(f => f.GetType().Name == "DialogForm", dialog =>
             {
-                var forms = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList();
-                var messageBox = forms.FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
-                var dialog = forms.FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Enabled);
-                if (messageBox != null)
-                {
-                    messageBox.Close();
-                }
-                else if (dialog != null)
-                {
-                    if (DateTime.Now > answered.AddSeconds(1))
-                    {
-                        var controls = All(dialog).ToList();
-                        controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = answered == DateTime.MinValue ? _folder : rtf;
-                        var button = controls.OfType<Button>().First(b => b.Text == (DateTime.Now < start.AddSeconds(10) ? "Open" : "Cancel"));
-                        answered = DateTime.Now;
-                        dialog.BeginInvoke(new Action(button.PerformClick));
-                    }
-                }
-            };
-            guard.Start();
+                var controls = All(dialog).ToList();
+                controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = rtf;
+                controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+            });
             editor.Menu.MenuItems[0].MenuItems[0].PerformClick();
-            guard.Dispose();
 
             Assert.Equal("Bearing checked, no wear.", editor.Controls.OfType<RichTextBox>().Single().Text.Trim());
         }
