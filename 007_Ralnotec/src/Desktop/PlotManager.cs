@@ -74,7 +74,7 @@ namespace Ralnotec.Desktop
         /// </summary>
         public PlotBase AddTablePage(Func<DataGridView, PlotBase> createTable)
         {
-            DataGridView dataGridView = new DataGridView { ReadOnly = true, AllowUserToAddRows = false };
+            DataGridView dataGridView = new DataGridView { ReadOnly = true, AllowUserToAddRows = false, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.DisplayedCells };
             return AddPage(dataGridView, createTable(dataGridView));
         }
 
