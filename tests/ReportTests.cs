@@ -184,11 +184,13 @@ namespace Ralnotec.Desktop.Tests
             }
 
             // Open Report hands the file to WINWORD.EXE.
-            for (int i = 0; i < 100 && !File.Exists(_openLog); i++)
+            string opened = "";
+            for (int i = 0; i < 200 && !opened.Contains(docx); i++)
             {
                 System.Threading.Thread.Sleep(50);
+                opened = File.Exists(_openLog) ? File.ReadAllText(_openLog) : "";
             }
-            Assert.Contains(docx, File.ReadAllText(_openLog));
+            Assert.Contains("WINWORD.EXE " + docx, opened);
         }
 
         [Fact]
