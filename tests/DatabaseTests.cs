@@ -35,22 +35,6 @@ namespace Ralnotec.Desktop.Tests
         }
 
         [Fact]
-        public void NewDatabaseReopensAtVersion10WithAllTables()
-        {
-            string cs = CreateDatabase(_folder);
-
-            DatabaseConnectionHelpers.OpenDatabase(cs);
-            using (var db = DatabaseConnectionHelpers.GetLINQDataContext(cs))
-            {
-                Assert.Equal(10, new DatabaseHelper(db).ControlData.DatabaseVersion);
-                Assert.Equal(0, db.Folders.Count() + db.Machines.Count() + db.Recordings.Count() + db.RecordingData.Count()
-                    + db.BarData.Count() + db.Notes.Count() + db.DeviceUsers.Count() + db.RecordingGroups.Count()
-                    + db.RecordingGroupItems.Count());
-            }
-            Assert.Equal(Path.Combine(_folder, "test.sdf"), DatabaseConnectionHelpers.GetLINQDataContext(cs).Connection.Database);
-        }
-
-        [Fact]
         public void CreatingOverAnExistingFileReplacesIt()
         {
             string cs = CreateDatabase(_folder);

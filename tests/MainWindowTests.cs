@@ -74,6 +74,35 @@ namespace Ralnotec.Desktop.Tests
         }
 
         [Fact]
+        public void OpenDatabaseCreatesANewDatabaseAtTheCurrentVersionWithAllTables()
+        {
+            _main.Show();
+            _main.EnableApp();
+
+            string created = null;
+            FormDriver.WhenShown<frmOpenDatabase>(open =>
+            {
+                FormDriver.Find<RadioButton>(open, "rdoNew").Checked = true;
+                FormDriver.Find<TextBox>(open, "txtNewFolderName").Text = _folder;
+                FormDriver.Find<TextBox>(open, "txtNewFileName").Text = "created";
+                FormDriver.CloseMessageBox(text => created = text);
+                FormDriver.Find<Button>(open, "btnOpen").PerformClick();
+            });
+            FormDriver.MenuItem(_main, "mniOpenDatabase").PerformClick();
+
+            var path = Path.Combine(_folder, "created.sdf");
+            Assert.Equal("Database " + path + " created OK.", created);
+            using (var context = TestData.Open(path))
+            {
+                Assert.Equal(10, new DAL.Compact.DatabaseHelper(context).ControlData.DatabaseVersion);
+                Assert.Equal(0, context.Folders.Count() + context.Machines.Count() + context.Recordings.Count()
+                    + context.RecordingData.Count() + context.BarData.Count() + context.Notes.Count()
+                    + context.DeviceUsers.Count() + context.RecordingGroups.Count() + context.RecordingGroupItems.Count());
+            }
+            Assert.Equal(path, _main.LINQContext.Connection.Database);
+        }
+
+        [Fact]
         public void CancellingTheOpenDialogLeavesNoDatabaseOpen()
         {
             _main.Show();
