@@ -71,26 +71,8 @@ namespace Ralnotec.Desktop
                 return;
             }
 
-            double min = datasets.Min(d => d[2].GetDatasetMin(0));
-            double max = datasets.Max(d => d[0].GetDatasetMax(0));
-            double ring = RadialPlotMAS.RingStep(max - min);
-            AntennaCoordinates coordinates = new AntennaCoordinates(Math.Floor(min / ring) * ring - ring, Math.Ceiling(max / ring) * ring);
-            coordinates.SetGraphBorderDiagonal(0.1, 0.15, 0.9, 0.9);
-            _chartView.AddChartObject(new Background(coordinates, 0, SystemColors.Window));
-
-            AntennaAxes axes = new AntennaAxes(coordinates);
-            axes.LineColor = Color.Black;
-            axes.SetAntennaAxesTicks(ring / 5, 5, 10.0, 3, 5.0, 10.0, 1);
-            _chartView.AddChartObject(axes);
-            AntennaGrid grid = new AntennaGrid(axes, 2);
-            grid.ChartObjAttributes = new ChartAttribute(Color.LightBlue, 1.0, DashStyle.Solid);
-            _chartView.AddChartObject(grid);
-            _chartView.AddChartObject((AntennaAxesLabels)axes.GetCompatibleAxesLabels());
-
-            ChartAttribute legendAttr = new ChartAttribute(Color.Black, 1.0, DashStyle.Solid, SystemColors.Window);
-            legendAttr.SetLineFlag(true);
-            legendAttr.SetFillFlag(true);
-            StandardLegend legend = new StandardLegend(0.0, .01, .99, .3, legendAttr, (int)ChartConstants.Legend_Anchor.ANCHOR_NORTHEAST);
+            AntennaCoordinates coordinates = RadialPlotMAS.AddPolarAxes(_chartView, datasets.Min(d => d[2].GetDatasetMin(0)), datasets.Max(d => d[0].GetDatasetMax(0)));
+            StandardLegend legend = RadialPlotMAS.NewLegend();
 
             for (int i = 0; i < recordings.Count; i++)
             {
@@ -110,14 +92,7 @@ namespace Ralnotec.Desktop
 
             if (ShowChartTitle)
             {
-                // The title sits top left, clear of the 0 degree label and of the legend.
-                CartesianCoordinates titleArea = new CartesianCoordinates();
-                titleArea.SetGraphBorderDiagonal(0.0, 0.08, 0.4, 1.0);
-                ChartTitle title = new ChartTitle(titleArea, TitleFont, string.Format("Bar Group Statistics Over {0} Bars", groupSize));
-                title.SetTitleType((int)ChartConstants.Title_Type.TT_MAIN_TITLE);
-                title.SetTitlePosition((int)ChartConstants.Title_Position.TP_TOP);
-                title.SetColor(Color.Black);
-                _chartView.AddChartObject(title);
+                RadialPlotMAS.AddTopLeftTitle(_chartView, TitleFont, string.Format("Bar Group Statistics Over {0} Bars", groupSize));
             }
 
             _chartView.SetResizeMode((int)ChartConstants.Chart_Resize.RESIZE_NONE);

@@ -55,27 +55,8 @@ namespace Ralnotec.Desktop
                 return;
             }
 
-            double min = datasets.Min(d => d.GetDatasetMin(0));
-            double max = datasets.Max(d => d.GetDatasetMax(0));
-            double ring = RingStep(max - min);
-            AntennaCoordinates coordinates = new AntennaCoordinates(Math.Floor(min / ring) * ring - ring, Math.Ceiling(max / ring) * ring);
-            coordinates.SetGraphBorderDiagonal(0.1, 0.15, 0.9, 0.9);
-            _chartView.AddChartObject(new Background(coordinates, 0, SystemColors.Window));
-
-            AntennaAxes axes = new AntennaAxes(coordinates);
-            axes.LineColor = Color.Black;
-            axes.SetAntennaAxesTicks(ring / 5, 5, 10.0, 3, 5.0, 10.0, 1);
-            _chartView.AddChartObject(axes);
-            AntennaGrid grid = new AntennaGrid(axes, 2);
-            grid.ChartObjAttributes = new ChartAttribute(Color.LightBlue, 1.0, DashStyle.Solid);
-            _chartView.AddChartObject(grid);
-            AntennaAxesLabels labels = (AntennaAxesLabels)axes.GetCompatibleAxesLabels();
-            _chartView.AddChartObject(labels);
-
-            ChartAttribute legendAttr = new ChartAttribute(Color.Black, 1.0, DashStyle.Solid, SystemColors.Window);
-            legendAttr.SetLineFlag(true);
-            legendAttr.SetFillFlag(true);
-            StandardLegend legend = new StandardLegend(0.0, .01, .99, .3, legendAttr, (int)ChartConstants.Legend_Anchor.ANCHOR_NORTHEAST);
+            AntennaCoordinates coordinates = AddPolarAxes(_chartView, datasets.Min(d => d.GetDatasetMin(0)), datasets.Max(d => d.GetDatasetMax(0)));
+            StandardLegend legend = NewLegend();
 
             for (int i = 0; i < datasets.Count; i++)
             {
@@ -91,18 +72,58 @@ namespace Ralnotec.Desktop
 
             if (ShowChartTitle)
             {
-                // The title sits top left, clear of the 0 degree label and of the legend.
-                CartesianCoordinates titleArea = new CartesianCoordinates();
-                titleArea.SetGraphBorderDiagonal(0.0, 0.08, 0.4, 1.0);
-                ChartTitle title = new ChartTitle(titleArea, TitleFont, "Radial Plot");
-                title.SetTitleType((int)ChartConstants.Title_Type.TT_MAIN_TITLE);
-                title.SetTitlePosition((int)ChartConstants.Title_Position.TP_TOP);
-                title.SetColor(Color.Black);
-                _chartView.AddChartObject(title);
+                AddTopLeftTitle(_chartView, TitleFont, "Radial Plot");
             }
 
             _chartView.SetResizeMode((int)ChartConstants.Chart_Resize.RESIZE_NONE);
             _chartView.UpdateDraw();
+        }
+
+        /// <summary>
+        /// Adds the background, axes, rings and labels of a polar chart whose radius runs from one
+        /// ring below min to max, and returns its coordinates.
+        /// </summary>
+        internal static AntennaCoordinates AddPolarAxes(ChartView chartView, double min, double max)
+        {
+            double ring = RingStep(max - min);
+            AntennaCoordinates coordinates = new AntennaCoordinates(Math.Floor(min / ring) * ring - ring, Math.Ceiling(max / ring) * ring);
+            coordinates.SetGraphBorderDiagonal(0.1, 0.15, 0.9, 0.9);
+            chartView.AddChartObject(new Background(coordinates, 0, SystemColors.Window));
+
+            AntennaAxes axes = new AntennaAxes(coordinates);
+            axes.LineColor = Color.Black;
+            axes.SetAntennaAxesTicks(ring / 5, 5, 10.0, 3, 5.0, 10.0, 1);
+            chartView.AddChartObject(axes);
+            AntennaGrid grid = new AntennaGrid(axes, 2);
+            grid.ChartObjAttributes = new ChartAttribute(Color.LightBlue, 1.0, DashStyle.Solid);
+            chartView.AddChartObject(grid);
+            chartView.AddChartObject((AntennaAxesLabels)axes.GetCompatibleAxesLabels());
+            return coordinates;
+        }
+
+        /// <summary>
+        /// A legend at the top right of a polar chart.
+        /// </summary>
+        internal static StandardLegend NewLegend()
+        {
+            ChartAttribute legendAttr = new ChartAttribute(Color.Black, 1.0, DashStyle.Solid, SystemColors.Window);
+            legendAttr.SetLineFlag(true);
+            legendAttr.SetFillFlag(true);
+            return new StandardLegend(0.0, .01, .99, .3, legendAttr, (int)ChartConstants.Legend_Anchor.ANCHOR_NORTHEAST);
+        }
+
+        /// <summary>
+        /// The title sits top left, clear of the 0 degree label and of the legend.
+        /// </summary>
+        internal static void AddTopLeftTitle(ChartView chartView, Font titleFont, string text)
+        {
+            CartesianCoordinates titleArea = new CartesianCoordinates();
+            titleArea.SetGraphBorderDiagonal(0.0, 0.08, 0.4, 1.0);
+            ChartTitle title = new ChartTitle(titleArea, titleFont, text);
+            title.SetTitleType((int)ChartConstants.Title_Type.TT_MAIN_TITLE);
+            title.SetTitlePosition((int)ChartConstants.Title_Position.TP_TOP);
+            title.SetColor(Color.Black);
+            chartView.AddChartObject(title);
         }
 
         /// <summary>
