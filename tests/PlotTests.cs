@@ -63,22 +63,6 @@ namespace Ralnotec.Desktop.Tests
             return tabs.SelectedTab.Controls.OfType<DataGridView>().Single();
         }
 
-        private static int Pixels(Bitmap image, Color color)
-        {
-            int count = 0;
-            for (int x = 0; x < image.Width; x++)
-            {
-                for (int y = 0; y < image.Height; y++)
-                {
-                    if (image.GetPixel(x, y).ToArgb() == color.ToArgb())
-                    {
-                        count++;
-                    }
-                }
-            }
-            return count;
-        }
-
         /// <summary>
         /// The height in pixels between the highest and the lowest pixel of the colour in the upper
         /// chart of the shape page, right of the legend.
@@ -111,9 +95,9 @@ namespace Ralnotec.Desktop.Tests
             // The shape recording is drawn in blue and sets the layout; the bar recording, which
             // has no samples, shows its average line and legend entry in red.
             var shapePlot = ChartOfPage("tabShapePlot");
-            Assert.True(Pixels(shapePlot, Color.Blue) > 1000);
-            Assert.True(Pixels(shapePlot, Color.Red) > 100);
-            Assert.True(Pixels(ChartOfPage("tabBarAnalysisPlot"), Color.Blue) > 1000);
+            Assert.True(FormDriver.CountPixels(shapePlot, Color.Blue) > 1000);
+            Assert.True(FormDriver.CountPixels(shapePlot, Color.Red) > 100);
+            Assert.True(FormDriver.CountPixels(ChartOfPage("tabBarAnalysisPlot"), Color.Blue) > 1000);
 
             var shapeData = TableOfPage("tabShapeDataTable");
             Assert.Equal(3, shapeData.ColumnCount);
@@ -128,8 +112,8 @@ namespace Ralnotec.Desktop.Tests
             shape.Checked = false;
             shape.Checked = true;
             var barPlot = ChartOfPage("tabShapePlot");
-            Assert.True(Pixels(barPlot, Color.Red) > 1000);
-            Assert.Equal(0, Pixels(barPlot, Color.Blue));
+            Assert.True(FormDriver.CountPixels(barPlot, Color.Red) > 1000);
+            Assert.Equal(0, FormDriver.CountPixels(barPlot, Color.Blue));
             Assert.Contains("is not a Bar recording", FormDriver.Find<StatusStrip>(_main, "statusStrip").Items["lblStatus"].Text);
         }
 
@@ -146,13 +130,13 @@ namespace Ralnotec.Desktop.Tests
 
             FormDriver.MenuItem(_main, "mniOffsetRight").PerformClick();
             Assert.Equal(samples.Skip(1).Concat(samples.Take(1)), recording.DisplacementArray);
-            Assert.NotEqual(Pixels(before, Color.Blue), Pixels(ChartOfPage("tabShapePlot"), Color.Blue));
+            Assert.NotEqual(FormDriver.CountPixels(before, Color.Blue), FormDriver.CountPixels(ChartOfPage("tabShapePlot"), Color.Blue));
             FormDriver.MenuItem(_main, "mniOffsetLeft").PerformClick();
             Assert.Equal(samples, recording.DisplacementArray);
 
             FormDriver.MenuItem(_main, "mniFlipXAxis").PerformClick();
             Assert.Equal(samples.Reverse(), recording.DisplacementArray);
-            Assert.NotEqual(Pixels(before, Color.Blue), Pixels(ChartOfPage("tabShapePlot"), Color.Blue));
+            Assert.NotEqual(FormDriver.CountPixels(before, Color.Blue), FormDriver.CountPixels(ChartOfPage("tabShapePlot"), Color.Blue));
             FormDriver.MenuItem(_main, "mniFlipXAxis").PerformClick();
 
             FormDriver.MenuItem(_main, "mniYScaleUp").PerformClick();
@@ -189,7 +173,7 @@ namespace Ralnotec.Desktop.Tests
             var antenna = Application.OpenForms.OfType<AntennaChartForm>().Single();
             var view = FormDriver.Find<com.ixnerel.chart2dnet.ChartView>(antenna, "chartViewPolar");
             var image = (Bitmap)new com.ixnerel.chart2dnet.BufferedImage(view, System.Drawing.Imaging.ImageFormat.Bmp).GetBufferedImage();
-            Assert.True(Pixels(image, Color.Blue) > 100);
+            Assert.True(FormDriver.CountPixels(image, Color.Blue) > 100);
         }
 
         [Fact]

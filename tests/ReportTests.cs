@@ -251,25 +251,9 @@ namespace Ralnotec.Desktop.Tests
                 using (var image = (Bitmap)new BufferedImage(view, ImageFormat.Bmp).GetBufferedImage())
                 {
                     // Blue is the colour of the first recording shown.
-                    Assert.True(CountPixels(image, Color.Blue) > 50, page + " shows no recording");
+                    Assert.True(FormDriver.CountPixels(image, Color.Blue) > 50, page + " shows no recording");
                 }
             }
-        }
-
-        private static int CountPixels(Bitmap image, Color color)
-        {
-            int count = 0;
-            for (int x = 0; x < image.Width; x++)
-            {
-                for (int y = 0; y < image.Height; y++)
-                {
-                    if (image.GetPixel(x, y).ToArgb() == color.ToArgb())
-                    {
-                        count++;
-                    }
-                }
-            }
-            return count;
         }
     }
 }

@@ -88,6 +88,25 @@ namespace Ralnotec.Desktop.Tests.Support
         }
 
         /// <summary>
+        /// How many pixels of the image have exactly the colour.
+        /// </summary>
+        public static int CountPixels(System.Drawing.Bitmap image, System.Drawing.Color color)
+        {
+            int count = 0;
+            for (int x = 0; x < image.Width; x++)
+            {
+                for (int y = 0; y < image.Height; y++)
+                {
+                    if (image.GetPixel(x, y).ToArgb() == color.ToArgb())
+                    {
+                        count++;
+                    }
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
         /// Lets the forms process their pending messages.
         /// </summary>
         public static void Pump(int times = 5)
