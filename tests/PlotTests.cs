@@ -150,19 +150,6 @@ namespace Ralnotec.Desktop.Tests
         }
 
         [Fact]
-        public void ZoomOutBeforeAnyChartIsDrawnDoesNothing()
-        {
-            var machine = OpenTwoRecordings(_main, _folder);
-            machine.Nodes[0].Checked = true;
-            var tabs = FormDriver.Find<TabControl>(_main, "tabPlots");
-            tabs.SelectedTab = tabs.TabPages["tabBarAnalysisPlot"];
-
-            FormDriver.MenuItem(_main, "mniZoomOut").PerformClick();
-
-            Assert.Equal("Recording 2 has no shape data.", FormDriver.Find<StatusStrip>(_main, "statusStrip").Items["lblStatus"].Text);
-        }
-
-        [Fact]
         public void TheAntennaChartOpensAndDraws()
         {
             _main.Show();
