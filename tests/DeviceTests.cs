@@ -32,12 +32,7 @@ namespace Ralnotec.Desktop.Tests
 
         public void Dispose()
         {
-            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != _main).ToList())
-            {
-                form.Close();
-            }
-            _main.Close();
-            _main.Dispose();
+            FormDriver.CloseAll(_main);
             Environment.SetEnvironmentVariable(DeviceFolderVariable, _savedDeviceFolder);
             HandlerType = _savedHandlerType;
             Directory.Delete(_folder, true);

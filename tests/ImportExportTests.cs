@@ -25,12 +25,7 @@ namespace Ralnotec.Desktop.Tests
 
         public void Dispose()
         {
-            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != _main).ToList())
-            {
-                form.Close();
-            }
-            _main.Close();
-            _main.Dispose();
+            FormDriver.CloseAll(_main);
             Directory.Delete(_folder, true);
         }
 

@@ -88,6 +88,19 @@ namespace Ralnotec.Desktop.Tests.Support
         }
 
         /// <summary>
+        /// Closes every form the test left open, then the main window.
+        /// </summary>
+        public static void CloseAll(Form main)
+        {
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != main).ToList())
+            {
+                form.Close();
+            }
+            main.Close();
+            main.Dispose();
+        }
+
+        /// <summary>
         /// How many pixels of the image have exactly the colour.
         /// </summary>
         public static int CountPixels(System.Drawing.Bitmap image, System.Drawing.Color color)
