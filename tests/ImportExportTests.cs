@@ -156,6 +156,11 @@ namespace Ralnotec.Desktop.Tests
 
             Assert.Equal(Contents(source), Contents(empty));
             Assert.Equal(new[] { "Site A" }, TreeFolders());
+
+            // An export straight after the import reads the imported samples and bars.
+            var again = TestData.NewDatabase(_folder, "again.sdf");
+            CopyAllRecordings("mniExportToDatabase", again);
+            Assert.Equal(Contents(source), Contents(again));
         }
 
         private string WriteMASFile(string name, params string[] lines)

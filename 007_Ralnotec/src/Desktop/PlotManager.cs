@@ -228,15 +228,6 @@ namespace Ralnotec.Desktop
             RedrawCurrent();
         }
 
-        public void SetBarCountsVisible(bool visible)
-        {
-            foreach (PlotBase plot in _plots.Values)
-            {
-                plot.SetBarCountsVisible(visible);
-            }
-            RedrawCurrent();
-        }
-
         public void FlipRecordingXAxis(PlotRecording recording)
         {
             recording.XAxisIsFlipped = !recording.XAxisIsFlipped;
