@@ -101,7 +101,10 @@ namespace Ralnotec.Desktop.Tests
             var barData = TableOfPage("tabBarDataTable");
             Assert.Equal(12, barData.RowCount);
             Assert.Equal("1.010", barData.Rows[0].Cells[2].Value);
-            Assert.Equal(TestData.ShapeSamples().Count, TableOfPage("tabBarAnalysisTable").RowCount);
+            var analysis = TableOfPage("tabBarAnalysisTable");
+            Assert.Equal(TestData.ShapeSamples().Count, analysis.RowCount);
+            // Samples before the first gap belong to no complete bar; the rest carry their bar's number.
+            Assert.Equal("- 1 2 3 4 5 6 7 8", string.Join(" ", analysis.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[5].Value ?? "-").Distinct()));
 
             // The bar recording first: the bar layout draws its bars, the shape recording is left out.
             shape.Checked = false;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using Ralnotec.Desktop.DAL.Compact;
 using Ralnotec.Profiler;
@@ -78,6 +79,7 @@ namespace Ralnotec.Desktop
                 BarDetector.AddSample(new Sample(rd.Position,rd.NominalDisplacement));
             }
             BarDetector.FinaliseRecording();
+            List<Profiler.Bar> barList = BarDetector.BarListCompletedOnly;
             foreach(BarDetectorSampleState sampleState in BarDetector.SampleStateList)
             {
                 arrayEntry entry = new arrayEntry();
@@ -86,6 +88,8 @@ namespace Ralnotec.Desktop
                 entry.displacementChange = sampleState.DisplacementChange;
                 entry.Explanation = sampleState.Explanation;
                 entry.slope = sampleState.Slope;
+                Profiler.Bar bar = barList.FirstOrDefault(b => b.SampleList.Contains(sampleState.Sample));
+                entry.barNumber = bar == null ? null : bar.ID.ToString();
                 array.Add(entry);
             }
             if (array.Count > 0)
@@ -115,8 +119,6 @@ namespace Ralnotec.Desktop
                     cell.Value = e.Explanation;
                     row.Cells.Add(cell);
                     cell = new DataGridViewTextBoxCell();
-                    // The bar number is never set while entries are built, so this column is
-                    // always blank.
                     cell.Value = e.barNumber;
                     row.Cells.Add(cell);
 
