@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using Ralnotec.Desktop.DatabaseHelpers;
 using Ralnotec.Desktop.DAL.Compact;
 using Ralnotec.Desktop.Tests.Support;
 using Ralnotec.Profiler.DAL;
@@ -173,13 +172,7 @@ namespace Ralnotec.Desktop.Tests
             Environment.SetEnvironmentVariable(DeviceFolderVariable, _device);
             _main.Show();
             _main.EnableApp();
-            FormDriver.WhenShown<frmOpenDatabase>(open =>
-            {
-                FormDriver.Find<RadioButton>(open, "rdoExisting").Checked = true;
-                FormDriver.Find<TextBox>(open, "txtOpenDatabaseName").Text = database;
-                FormDriver.Find<Button>(open, "btnOpen").PerformClick();
-            });
-            FormDriver.MenuItem(_main, "mniOpenDatabase").PerformClick();
+            FormDriver.OpenDatabase(_main, database);
         }
 
         private List<string> ImportFromDevice(bool deleteFromDevice)

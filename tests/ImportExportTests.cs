@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Ralnotec.Desktop.DatabaseHelpers;
 using Ralnotec.Desktop.Tests.Support;
 using Xunit;
 
@@ -27,22 +26,6 @@ namespace Ralnotec.Desktop.Tests
         {
             FormDriver.CloseAll(_main);
             Directory.Delete(_folder, true);
-        }
-
-        private static void AnswerOpenDatabase(string path)
-        {
-            FormDriver.WhenShown<frmOpenDatabase>(open =>
-            {
-                FormDriver.Find<RadioButton>(open, "rdoExisting").Checked = true;
-                FormDriver.Find<TextBox>(open, "txtOpenDatabaseName").Text = path;
-                FormDriver.Find<Button>(open, "btnOpen").PerformClick();
-            });
-        }
-
-        private void OpenInMain(string path)
-        {
-            AnswerOpenDatabase(path);
-            FormDriver.MenuItem(_main, "mniOpenDatabase").PerformClick();
         }
 
         /// <summary>
@@ -89,7 +72,7 @@ namespace Ralnotec.Desktop.Tests
             Func<string> shown = null;
             FormDriver.WhenShown<frmImportExportDatabase>(form =>
             {
-                AnswerOpenDatabase(otherDatabase);
+                FormDriver.AnswerOpenDatabase(otherDatabase);
                 FormDriver.Find<Button>(form, "btnBrowseDatabase").PerformClick();
                 FormDriver.Find<CheckBox>(form, "chkSelectAll").Checked = true;
                 shown = CloseWithMessage(form);
@@ -110,13 +93,13 @@ namespace Ralnotec.Desktop.Tests
             var source = TestData.DatabaseWithTwoRecordings(_folder, "source.sdf");
             var second = TestData.NewDatabase(_folder, "second.sdf");
             var third = TestData.NewDatabase(_folder, "third.sdf");
-            OpenInMain(source);
+            FormDriver.OpenDatabase(_main, source);
 
             Assert.Equal("Export  completed:\r\n2 exported  OK,\r\n0 failed with errors, \r\n0 already existed in target database.",
                 CopyAllRecordings("mniExportToDatabase", second));
             Assert.Equal(Contents(source), Contents(second));
 
-            OpenInMain(third);
+            FormDriver.OpenDatabase(_main, third);
             Assert.StartsWith("Import  completed:\r\n2 imported  OK", CopyAllRecordings("mniImportFromDatabase", second));
             Assert.Equal(Contents(source), Contents(third));
             Assert.Equal(new[] { "Site A" }, TreeFolders());
@@ -134,7 +117,7 @@ namespace Ralnotec.Desktop.Tests
             // The folder the form offers is the one saved by the last export.
             var settings = typeof(frmExportToPTRFile).Assembly.GetType("Ralnotec.Desktop.DatabaseExportImport.Properties.Settings").GetProperty("Default").GetValue(null);
             settings.GetType().GetProperty("ExportRecordingsDefaultFolder").SetValue(settings, exportFolder);
-            OpenInMain(source);
+            FormDriver.OpenDatabase(_main, source);
 
             Func<string> shown = null;
             FormDriver.WhenShown<frmExportToPTRFile>(form =>
@@ -150,7 +133,7 @@ namespace Ralnotec.Desktop.Tests
             Assert.Equal(new[] { "Site A!Motor 1!20240301_100000.dat", "Site A!Motor 1!20240302_113000.dat" }, files.Select(Path.GetFileName));
 
             var empty = TestData.NewDatabase(_folder, "empty.sdf");
-            OpenInMain(empty);
+            FormDriver.OpenDatabase(_main, empty);
             AnswerFileDialog(files);
             FormDriver.MenuItem(_main, "mniImportRecordingFiles").PerformClick();
 
@@ -195,7 +178,7 @@ namespace Ralnotec.Desktop.Tests
                 "Item 1", "10 20 30 40",
                 "Item 2", "1 2 3 4");
             var db = TestData.NewDatabase(_folder);
-            OpenInMain(db);
+            FormDriver.OpenDatabase(_main, db);
 
             string[] listed = null;
             string status = null;
@@ -225,7 +208,7 @@ namespace Ralnotec.Desktop.Tests
         public void MASFileWithoutItemsHeaderIsRefused()
         {
             var mas = WriteMASFile("broken.mas", "Database:broken", Detail("Slip ring", "segments", "um", "Rings", "", ""), "Item 0", "250");
-            OpenInMain(TestData.NewDatabase(_folder));
+            FormDriver.OpenDatabase(_main, TestData.NewDatabase(_folder));
 
             string shown = null;
             int listed = -1;
@@ -247,7 +230,7 @@ namespace Ralnotec.Desktop.Tests
         {
             var db = TestData.NewDatabase(_folder);
             var files = Enumerable.Range(0, 3).Select(i => TestData.WriteRecordingFile(TestData.ShapeRecording("Site A", "Motor 1", TestData.ShapeCreated.AddDays(i)), _folder).FullName).ToArray();
-            OpenInMain(db);
+            FormDriver.OpenDatabase(_main, db);
 
             int importedAtCancel = -1;
             var laterFiles = files.Skip(1).Select(Path.GetFileName).ToList();

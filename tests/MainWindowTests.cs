@@ -50,13 +50,7 @@ namespace Ralnotec.Desktop.Tests
             _main.Show();
             _main.EnableApp();
 
-            FormDriver.WhenShown<frmOpenDatabase>(open =>
-            {
-                FormDriver.Find<RadioButton>(open, "rdoExisting").Checked = true;
-                FormDriver.Find<TextBox>(open, "txtOpenDatabaseName").Text = path;
-                FormDriver.Find<Button>(open, "btnOpen").PerformClick();
-            });
-            FormDriver.MenuItem(_main, "mniOpenDatabase").PerformClick();
+            FormDriver.OpenDatabase(_main, path);
 
             Assert.Equal(path, _main.LINQContext.Connection.Database);
             var tree = FormDriver.Find<TreeView>(_main, "tvRecordings");

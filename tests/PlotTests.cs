@@ -3,7 +3,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Ralnotec.Desktop.DatabaseHelpers;
 using Ralnotec.Desktop.Tests.Support;
 using Xunit;
 
@@ -32,13 +31,7 @@ namespace Ralnotec.Desktop.Tests
             var path = TestData.DatabaseWithTwoRecordings(folder);
             main.Show();
             main.EnableApp();
-            FormDriver.WhenShown<frmOpenDatabase>(open =>
-            {
-                FormDriver.Find<RadioButton>(open, "rdoExisting").Checked = true;
-                FormDriver.Find<TextBox>(open, "txtOpenDatabaseName").Text = path;
-                FormDriver.Find<Button>(open, "btnOpen").PerformClick();
-            });
-            FormDriver.MenuItem(main, "mniOpenDatabase").PerformClick();
+            FormDriver.OpenDatabase(main, path);
             return FormDriver.Find<TreeView>(main, "tvRecordings").Nodes[0].Nodes[0];
         }
 

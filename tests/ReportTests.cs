@@ -10,7 +10,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using com.ixnerel.chart2dnet;
-using Ralnotec.Desktop.DatabaseHelpers;
 using Ralnotec.Desktop.Tests.Support;
 using Xunit;
 
@@ -91,13 +90,7 @@ namespace Ralnotec.Desktop.Tests
         {
             _main.Show();
             _main.EnableApp();
-            FormDriver.WhenShown<frmOpenDatabase>(open =>
-            {
-                FormDriver.Find<RadioButton>(open, "rdoExisting").Checked = true;
-                FormDriver.Find<TextBox>(open, "txtOpenDatabaseName").Text = _database;
-                FormDriver.Find<Button>(open, "btnOpen").PerformClick();
-            });
-            FormDriver.MenuItem(_main, "mniOpenDatabase").PerformClick();
+            FormDriver.OpenDatabase(_main, _database);
 
             var tree = FormDriver.Find<TreeView>(_main, "tvRecordings");
             var recordingNodes = tree.Nodes.Cast<TreeNode>().SelectMany(f => f.Nodes.Cast<TreeNode>())

@@ -88,6 +88,28 @@ namespace Ralnotec.Desktop.Tests.Support
         }
 
         /// <summary>
+        /// Answers the next frmOpenDatabase as a user opening the existing database at path.
+        /// </summary>
+        public static void AnswerOpenDatabase(string path)
+        {
+            WhenShown<DatabaseHelpers.frmOpenDatabase>(open =>
+            {
+                Find<RadioButton>(open, "rdoExisting").Checked = true;
+                Find<TextBox>(open, "txtOpenDatabaseName").Text = path;
+                Find<Button>(open, "btnOpen").PerformClick();
+            });
+        }
+
+        /// <summary>
+        /// Opens the existing database at path through the main window's File > Open Database.
+        /// </summary>
+        public static void OpenDatabase(Form main, string path)
+        {
+            AnswerOpenDatabase(path);
+            MenuItem(main, "mniOpenDatabase").PerformClick();
+        }
+
+        /// <summary>
         /// Closes every form the test left open, then the main window.
         /// </summary>
         public static void CloseAll(Form main)
