@@ -20,8 +20,10 @@ namespace Ralnotec.Desktop.Tests
 
         private class TickListAxis : EventAxis
         {
+            public TickListAxis() { }
             public TickListAxis(EventCoordinates transform) : base(transform, 0) { }
             public List<TickMark> Ticks { get { return axisTicksArrayList.Cast<TickMark>().ToList(); } }
+            public double[] Range { get { return new[] { axisMin, axisMax }; } set { axisMin = value[0]; axisMax = value[1]; } }
         }
 
         [Fact]
@@ -121,6 +123,45 @@ namespace Ralnotec.Desktop.Tests
                 .Select(t => string.Format("{0:00}:{1:00}", t.tickDate.Get(ChartCalendar.MINUTE), t.tickDate.Get(ChartCalendar.SECOND))).ToList();
             Assert.Equal(new[] { "58:40", "59:00", "59:40", "00:00", "00:40", "01:00", "01:40", "02:00" }, majors);
             Assert.Equal(13, axis.Ticks.Count(t => t.tickType == EventTicks.MINOR));
+        }
+
+        [Fact]
+        public void OneEventScalesItsDatesOverTheYearFromThatEvent()
+        {
+            var t = new DateTime(2020, 1, 1, 10, 0, 0);
+            var cc = new EventCoordinates();
+            cc.AutoScale(new EventSimpleDataset("one", Events(t, 60, Values(4))));
+            var callers = new ChartCalendar(new DateTime(2000, 1, 1));
+            var a = new EventAutoScale(cc) { DateStop = callers };
+
+            a.CalcChartAutoScaleTransform();
+            a.CalcChartAutoScaleTransform();
+
+            Assert.Equal(new ChartCalendar(t.AddYears(1)).GetCalendarMsecs(), a.DateStop.GetCalendarMsecs());
+            Assert.Equal(2000, callers.Get(ChartCalendar.YEAR));
+        }
+
+        [Fact]
+        public void EventAxisOrdersItsLimitsTicksEveryNthEventAndCopiesItsCoordinates()
+        {
+            var ds = new EventSimpleDataset("events", Events(new DateTime(2020, 1, 1, 10, 0, 0), 1, Values(Enumerable.Range(0, 91).Select(i => (double)i).ToArray())));
+            var cc = new EventCoordinates();
+            cc.AutoScale(ds);
+            var axis = new TickListAxis(cc);
+
+            axis.Range = new double[] { 5, 2 };
+            axis.ErrorCheck(0);
+            Assert.Equal(new double[] { 2, 5 }, axis.Range);
+
+            axis.CalcAutoAxis(ChartObj.TICK_RULE.MAJOREVENT, cc.ScaleStartX, cc.ScaleStopX);
+            // 90 s of events tick every 15th event (NthTickMajor 15).
+            Assert.Equal(new double[] { 0, 15, 30, 45, 60, 75, 90 }, axis.Ticks.Select(t => t.tickValue - axis.Ticks[0].tickValue));
+
+            var crossover = new TickListAxis(cc);
+            var copy = new TickListAxis();
+            copy.Copy(crossover);
+            copy.DefineEventAxisTicks();
+            Assert.Equal(crossover.Ticks.Count, copy.Ticks.Count);
         }
 
         [Fact]

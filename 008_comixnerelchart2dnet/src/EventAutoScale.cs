@@ -627,6 +627,7 @@ private void GetStartAndEndingDates()
     {
         edataset = ((EventCoordinates)theChartCoordinates).megaDataset;
         dateStart = edataset.ConvertScaleToDate(0.0, DATE_ROUND_NONE);
+        dateStop = (ChartCalendar)dateStart.Clone();
         dateStop.Add(CALENDAR_FIELD_YEAR, 1);
         return;
     }

@@ -151,6 +151,7 @@ public class EventAxis : Axis
 			majorTickCrossoverEvent   = source.majorTickCrossoverEvent;
 			minorTickCrossoverEvent   = source.minorTickCrossoverEvent;
 			majorTickCrossoverEventSecondLine   = source.majorTickCrossoverEventSecondLine;
+			eventCoords               = source.eventCoords;
 			// The event array is shared between the copies, not duplicated.
 			tickEventArray            = source.tickEventArray;
 		}
@@ -182,10 +183,8 @@ public class EventAxis : Axis
 		savemin = axisMin;
 		savemax = axisMax;
 
-		// axisMin is replaced before axisMax is computed. Because Min(a,b) is never greater than
-		// Max(a,b), the pair still ends up ordered.
-		axisMin = Math.Min(axisMin,axisMax);
-		axisMax = Math.Max(axisMin,axisMax);
+		axisMin = Math.Min(savemin,savemax);
+		axisMax = Math.Max(savemin,savemax);
 		// A zero-width range is widened so the scale never divides by zero. For example, 5..5
 		// becomes 0..5, -3..-3 becomes -3..0, and 0..0 becomes 0..1.
 		if (axisMin == axisMax)
@@ -1161,17 +1160,15 @@ public class EventAxis : Axis
 
 				atickvalue = curEvent.Position;
 
-				// timeValueCounter advances only when a tick is added, so the same value stays in
-				// place until it is a multiple of axisMajorNthTick. With Nth greater than 1, only
-				// the first event qualifies.
+				// timeValueCounter advances with every visible event, so every axisMajorNthTick-th
+				// event gets a tick.
 				if ((timeValueCounter % axisMajorNthTick) == 0)
 				{
 					CalcCartesianTickPoint (atickvalue,ticktype,startpt,stoppt,tickstagger);
 
 					AddAxisTick(curEvent,startpt,stoppt, atickvalue,ticktype);
-
-					timeValueCounter++;
 				}
+				timeValueCounter++;
 
 				if (ticktype == EventTicks.MAJOR)
 				{

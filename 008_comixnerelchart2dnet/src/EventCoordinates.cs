@@ -77,6 +77,9 @@ namespace com.ixnerel.chart2dnet
 				base.Copy((CartesianCoordinates)source);
 				eventAxis = source.eventAxis;
 				minScaleRange = source.minScaleRange;
+				autoScaleRoundUpAdjust = source.autoScaleRoundUpAdjust;
+				autoScaleRoundDownAdjust = source.autoScaleRoundDownAdjust;
+				autoScaleStartingValue = source.autoScaleStartingValue;
 
 				// The dataset list is copied by reference, so both objects share the same dataset
 				// instances. megaDataset, by contrast, is cloned.
