@@ -74,6 +74,32 @@ namespace Ralnotec.Desktop.Tests
         }
 
         [Fact]
+        public void BarStatisticsReadWhileOpenAreTakenAfreshWhenFinalised()
+        {
+            var bar = new Profiler.Bar();
+            bar.SampleList.Add(new Sample(0, 1.0));
+            Assert.Equal(1.0, bar.MinDisplacement);
+            bar.SampleList.Add(new Sample(0.5, 0.2));
+            bar.SamplesFinalised = true;
+            Assert.Equal(0.2, bar.MinDisplacement);
+        }
+
+        [Fact]
+        public void BarNeighboursAndSteepestSlopesReachItsLastSample()
+        {
+            var bar = new Profiler.Bar();
+            bar.SampleList.AddRange(new[] { new Sample(0, 1.0), new Sample(1, 1.0), new Sample(2, 3.0) });
+            Sample start;
+            Assert.Same(bar.SampleList[1], bar.GetPreviousSample(bar.SampleList[2]));
+            Assert.Equal(2.0, bar.GetPointSlope(bar.SampleList[1]));
+            Assert.Equal(2.0, bar.GetSteepestRisingSlopeStart(out start));
+            Assert.Same(bar.SampleList[1], start);
+            bar.SampleList[2].Displacement = -1.0;
+            Assert.Equal(-2.0, bar.GetSteepestFallingSlopeStart(out start));
+            Assert.Same(bar.SampleList[1], start);
+        }
+
+        [Fact]
         public void StatisticsHelpersComputeMeanMedianDeviationAndRange()
         {
             var values = new List<double> { 4, 1, 3, 2 };

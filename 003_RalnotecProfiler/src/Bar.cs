@@ -20,9 +20,9 @@ namespace Ralnotec.Profiler
             }
             set
             {
-                // Clearing the flag drops every cache so values taken while the bar was still
+                // Changing the flag drops every cache so values taken while the bar was still
                 // growing are never returned after more samples arrive.
-                if (!value)
+                if (value != _samplesFinalised)
                 {
                     ClearCachedValues();
                 }
@@ -120,13 +120,12 @@ namespace Ralnotec.Profiler
         }
 
         /// <summary>
-        /// Matches on exact position equality and never looks at the last sample, so the last
-        /// sample and any position not present both give -1.
+        /// Matches on exact position equality, so any position not present gives -1.
         /// </summary>
         private int FindSampleIndex(double position)
         {
             int currentSampleIndex = -1;
-            for (int i = 0; i < SampleList.Count - 1; i++)
+            for (int i = 0; i < SampleList.Count; i++)
             {
                 if (SampleList[i].Position == position)
                 {
@@ -146,9 +145,8 @@ namespace Ralnotec.Profiler
         {
             DAL.Sample nextSample = null;
             var currentSampleIndex = FindSampleIndex(position);
-            // Stops one short of the true end, so the sample before the last also gets null as its
-            // next sample.
-            if (currentSampleIndex >= 0 && currentSampleIndex < SampleList.Count - 2)
+            // The last sample gets null as its next sample.
+            if (currentSampleIndex >= 0 && currentSampleIndex < SampleList.Count - 1)
             {
                 nextSample = SampleList[currentSampleIndex + 1];
             }
@@ -165,9 +163,9 @@ namespace Ralnotec.Profiler
         {
             DAL.Sample steepestSlopeSample = null;
             double steepestSlope = double.MinValue;
-            // The final pair of samples is never considered, and with fewer than three samples the
-            // loop does not run, returning double.MinValue and a null sample.
-            for (int i = 0; i < SampleList.Count - 2; i++)
+            // With fewer than two samples the loop does not run, returning double.MinValue and a
+            // null sample.
+            for (int i = 0; i < SampleList.Count - 1; i++)
             {
                 var slope = DAL.Sample.CalculateSlope(SampleList[i], SampleList[i + 1]);
                 if (slope > steepestSlope)
@@ -181,14 +179,14 @@ namespace Ralnotec.Profiler
         }
 
         /// <summary>
-        /// Same scan as the rising version but keeps the most negative slope; fewer than three
+        /// Same scan as the rising version but keeps the most negative slope; fewer than two
         /// samples return double.MaxValue and a null sample.
         /// </summary>
         public double GetSteepestFallingSlopeStart(out DAL.Sample startingSample)
         {
             DAL.Sample steepestSlopeSample = null;
             var steepestSlope = double.MaxValue;
-            for (int i = 0; i < SampleList.Count - 2; i++)
+            for (int i = 0; i < SampleList.Count - 1; i++)
             {
                 var slope = ((SampleList[i + 1].Displacement - SampleList[i].Displacement) / (SampleList[i + 1].Position - SampleList[i].Position));
                 if (slope < steepestSlope)
@@ -302,7 +300,7 @@ namespace Ralnotec.Profiler
         }
 
         /// <summary>
-        /// GetNextSample gives null near the end of the bar, so the slope call receives null there.
+        /// GetNextSample gives null for the bar's last sample, so the slope call receives null there.
         /// </summary>
         public double GetPointSlope(DAL.Sample startingSample)
         {
@@ -311,13 +309,13 @@ namespace Ralnotec.Profiler
         }
 
         /// <summary>
-        /// Builds one segment per adjacent pair, so n samples give n - 1 slopes; the list passed in
-        /// is read in its given order.
+        /// Builds one segment per adjacent pair, so n samples give n - 1 slopes and an empty list
+        /// none; the list passed in is read in its given order.
         /// </summary>
         public List<SlopeSegments> GetSlopeSegmentList(List<DAL.Sample> sampleList, out double slopeMean, out double slopeStdDev)
         {
-            List<SlopeSegments> slopeSegments = new List<SlopeSegments>(sampleList.Count - 1);
-            var slopeValues = new List<double>(sampleList.Count - 1);
+            List<SlopeSegments> slopeSegments = new List<SlopeSegments>(Math.Max(sampleList.Count - 1, 0));
+            var slopeValues = new List<double>(Math.Max(sampleList.Count - 1, 0));
             for (var i = 0; i < sampleList.Count - 1; i++)
             {
                 var segment = new SlopeSegments() { Start = sampleList[i], End = sampleList[i + 1] };
@@ -426,12 +424,12 @@ namespace Ralnotec.Profiler
                         foundSampleIndex = outputSampleList.FindIndex(s => s.Position == midpointPosition);
                         // Walks right from the middle to the first sample at or below the offset
                         // and drops it with everything after it; if every sample to the right
-                        // stays above, only the last one is dropped.
+                        // stays above, none is dropped.
                         while (foundSampleIndex >= 0 && foundSampleIndex < outputSampleList.Count - 1 && outputSampleList[foundSampleIndex].Displacement > offset)
                         {
                             foundSampleIndex++;
                         }
-                        if (foundSampleIndex >= 0 && foundSampleIndex < outputSampleList.Count)
+                        if (foundSampleIndex >= 0 && foundSampleIndex < outputSampleList.Count && outputSampleList[foundSampleIndex].Displacement <= offset)
                         {
                             cuttingOffCount = outputSampleList.Count - foundSampleIndex;
                             for (var j = 0; j < cuttingOffCount; j++)
