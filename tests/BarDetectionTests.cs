@@ -60,6 +60,29 @@ namespace Ralnotec.Desktop.Tests
             Assert.Equal(new[] { 2.0, 26.0 }, detector.BarList.Skip(1).Take(2).Select(b => b.StartPosition));
         }
 
+        /// <summary>
+        /// The shape profile with the given samples in place of those at their positions, and the
+        /// gaps the detector flags.
+        /// </summary>
+        private static List<double> GapsFound(IBarDetector detector, params Sample[] changed)
+        {
+            foreach (var s in TestData.ShapeSamples()) detector.AddSample(changed.FirstOrDefault(c => c.Position == s.Position) ?? s);
+            detector.FinaliseRecording();
+            return detector.SampleStateList.Where(s => s.IsPeak).Select(s => s.Sample.Position).ToList();
+        }
+
+        [Fact]
+        public void MovingAverageDetectorsTakeNoDipWithALowerSampleInItsWindowForAGap()
+        {
+            // A dip at 11 two samples after a lower one at 10, and dips whose window's newest
+            // sample is the gap bottom at 74.
+            var lowerTwoBefore = new[] { new Sample(10, 0.5), new Sample(11, 0.6) };
+            Assert.DoesNotContain(11.0, GapsFound(new BarDetectorMovingAverage(ErrorLogger.Instance), lowerTwoBefore));
+            Assert.DoesNotContain(11.0, GapsFound(new BarDetectorMovingAverageDrop(ErrorLogger.Instance), lowerTwoBefore));
+            Assert.DoesNotContain(70.5, GapsFound(new BarDetectorMovingAverage(ErrorLogger.Instance), new Sample(70.5, 0.3)));
+            Assert.DoesNotContain(71.5, GapsFound(new BarDetectorMovingAverageDrop(ErrorLogger.Instance), new Sample(71.5, 0.3)));
+        }
+
         [Fact]
         public void SlopeBasedDetectorTakesTheFirstSampleAndKeepsOneStatePerSample()
         {

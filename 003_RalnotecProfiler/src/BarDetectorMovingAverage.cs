@@ -186,11 +186,11 @@ namespace Ralnotec.Profiler
                 {
                     try
                     {
-                        // GetSampleRangeStats excludes its end index. So the leading range stops
-                        // two samples before the test point, and the trailing range leaves out the
+                        // GetSampleRangeStats excludes its end index. So the leading range ends
+                        // two samples before the test point, and the trailing range takes in the
                         // newest sample.
-                        var leadingSamplesCount = GetSampleRangeStats(firstLeadingIndex, firstTrailingIndex - 1, out leadingSamplesAvg, out leadingSamplesStdDev, out leadingSamplesMin);
-                        var trailingSamplesCount = GetSampleRangeStats(lastTrailingIndex + 1, thisSampleIndex, out trailingSamplesAvg, out trailingSamplesStdDev, out trailingSamplesMin);
+                        var leadingSamplesCount = GetSampleRangeStats(firstLeadingIndex, firstTrailingIndex, out leadingSamplesAvg, out leadingSamplesStdDev, out leadingSamplesMin);
+                        var trailingSamplesCount = GetSampleRangeStats(lastTrailingIndex + 1, thisSampleIndex + 1, out trailingSamplesAvg, out trailingSamplesStdDev, out trailingSamplesMin);
                         // The candidate must be no higher than every sample on both sides. An
                         // empty side passes.
                         if (leadingSamplesCount == 0 || leadingSamplesMin >= _sampleStateList[testSampleIndex].Sample.Displacement)

@@ -314,8 +314,8 @@ namespace Ralnotec.Profiler
                     try
                     {
                         // possible candidate .... but need to do more investigation
-                        int leadingSampleCount = GetSampleRangeStats(startIndex, prevSampleIndex - 1, out leadingSampleAverage, out leadingSampleStdDev, out leadingSampleMin);
-                        int trailingSampleCount = GetSampleRangeStats(nextSampleIndex + 1, endIndex, out trailingSampleAverage, out trailingSampleStdDev, out trailingSampleMin);
+                        int leadingSampleCount = GetSampleRangeStats(startIndex, prevSampleIndex, out leadingSampleAverage, out leadingSampleStdDev, out leadingSampleMin);
+                        int trailingSampleCount = GetSampleRangeStats(nextSampleIndex + 1, endIndex + 1, out trailingSampleAverage, out trailingSampleStdDev, out trailingSampleMin);
                         // An empty range does not block the candidate. This lets early and late
                         // targets with clipped windows still qualify.
                         if (((leadingSampleCount == 0) || (leadingSampleMin >= _sampleStateList[targetIndex].Sample.Displacement))
