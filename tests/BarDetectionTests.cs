@@ -84,7 +84,7 @@ namespace Ralnotec.Desktop.Tests
         }
 
         [Fact]
-        public void SlopeBasedDetectorTakesTheFirstSampleAndKeepsOneStatePerSample()
+        public void SlopeBasedDetectorTakesEachSampleOnceAndStartsEachBarAfterItsGap()
         {
             var detector = new BarDetectorSlopeBased(ErrorLogger.Instance);
             var profile = TestData.ShapeSamples();
@@ -92,7 +92,7 @@ namespace Ralnotec.Desktop.Tests
 
             Assert.Equal(profile.Count, detector.SampleStateList.Count);
             Assert.Equal(0, detector.SampleStateList[0].Slope);
-            Assert.NotEmpty(detector.BarListCompletedOnly);
+            Assert.Equal(Enumerable.Range(0, 8).Select(i => 4.0 + 24 * i), detector.BarListCompletedOnly.Select(b => b.StartPosition));
             Assert.Throws<NotSupportedException>(() => detector.FinaliseRecording());
         }
 

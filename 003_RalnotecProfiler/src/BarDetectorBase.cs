@@ -27,6 +27,7 @@ namespace Ralnotec.Profiler
         protected List<Bar> _barList = new List<Bar>();
         protected bool reachedEndOfFirstPartialBar;
         protected double _barStartPosition;
+        private EBarState _currentBarState;
 
         public BarDetectorBase()
         {
@@ -55,7 +56,11 @@ namespace Ralnotec.Profiler
         {
             get
             {
-                return EBarState.OnABar;
+                return _currentBarState;
+            }
+            set
+            {
+                _currentBarState = value;
             }
         }
         /// <summary>
@@ -171,6 +176,7 @@ namespace Ralnotec.Profiler
             _barList = new List<Bar>();
 
             _barStartPosition = 0;
+            _currentBarState = EBarState.OnABar;
             reachedEndOfFirstPartialBar = false;
         }
 

@@ -7,8 +7,8 @@ using Ralnotec.Profiler.ErrorLogger;
 namespace Ralnotec.Profiler
 {
     /// <summary>
-    /// A state-machine detector driven by the slope between consecutive samples. It reads
-    /// CurrentBarState but never changes it.
+    /// A state-machine detector driven by the slope between consecutive samples: on a bar, down
+    /// the gap, up the gap and back on a bar.
     /// </summary>
     public class BarDetectorSlopeBased : BarDetectorBase, IBarDetector
     {
@@ -52,6 +52,7 @@ namespace Ralnotec.Profiler
                     else
                     {
                         // End Of Bar and start of a gap
+                        CurrentBarState = EBarState.OnAGapDownslope;
                         Bar bar = new Bar() { ID = _barList.Count };
                         foreach(BarDetectorSampleState thisBarDetectionState in _sampleStateList.Where(p => (p.Sample.Position >= _barStartPosition) && (p.Sample.Position < thisSample.Sample.Position)))
                         {
@@ -77,6 +78,7 @@ namespace Ralnotec.Profiler
                     if ((Math.Abs(Slope) > KMaxBarSlope) && (Slope > 0))
                     {
                         // Down slope of gap is complete - and now begginning upslope
+                        CurrentBarState = EBarState.OnAGapUpslope;
                     }
                     else
                     {
@@ -88,6 +90,7 @@ namespace Ralnotec.Profiler
                     if (Math.Abs(Slope) < KMaxBarSlope)
                     {
                         _barStartPosition = lastSample.Sample.Position;
+                        CurrentBarState = EBarState.OnABar;
                     }
                 }
                 else
