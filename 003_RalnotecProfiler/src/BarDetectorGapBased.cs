@@ -295,7 +295,10 @@ namespace Ralnotec.Profiler
             {
                 while (CurrentBar.SampleList.First().Position < barStartSample.Position)
                 {
-                    prevBar.SampleList.Add(CurrentBar.SampleList.First());
+                    if (prevBar.SampleList.LastOrDefault() != CurrentBar.SampleList.First())
+                    {
+                        prevBar.SampleList.Add(CurrentBar.SampleList.First());
+                    }
                     CurrentBar.SampleList.RemoveAt(0);
                 }
                 prevBar.SampleList.Add(barStartSample);
