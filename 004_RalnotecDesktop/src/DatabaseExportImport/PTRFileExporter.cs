@@ -75,18 +75,16 @@ namespace Ralnotec.Desktop.DatabaseExportImport
                 //*************************************
                 //Create Output file
                 //*************************************
-                StreamWriter outputfile;
                 // Append is false, so an existing file with this name is overwritten;
                 // Encoding.Default is the system's ANSI code page.
-                outputfile = new StreamWriter(ptrFilename, false, Encoding.Default);
+                using (StreamWriter outputfile = new StreamWriter(ptrFilename, false, Encoding.Default))
+                {
+                    DeviceRecording recording2 = _dbHelperSource.LoadDeviceRecordingFromDatabase(recording);
 
-                DeviceRecording recording2 = _dbHelperSource.LoadDeviceRecordingFromDatabase(recording);
+                    _deviceRecordingSerializer.SerializeToFile(outputfile, recording2);
 
-                _deviceRecordingSerializer.SerializeToFile(outputfile, recording2);
-
-                 outputfile.Flush();
-                
-                outputfile.Close();
+                    outputfile.Flush();
+                }
 
                 result.Result = RecordExportResult.OK;
             }
