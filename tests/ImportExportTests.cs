@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Ralnotec.Desktop.DatabaseExportImport;
 using Ralnotec.Desktop.Tests.Support;
 using Xunit;
 
@@ -144,6 +145,26 @@ namespace Ralnotec.Desktop.Tests
             var again = TestData.NewDatabase(_folder, "again.sdf");
             CopyAllRecordings("mniExportToDatabase", again);
             Assert.Equal(Contents(source), Contents(again));
+        }
+
+        [Fact]
+        public void ARecordingTheTargetRefusesLeavesTheRestOfTheExportToRun()
+        {
+            var source = TestData.DatabaseWithTwoRecordings(_folder, "source.sdf");
+            var target = TestData.NewDatabase(_folder, "target.sdf");
+            using (var sourceContext = TestData.Open(source))
+            using (var targetContext = TestData.Open(target))
+            {
+                // The target keeps one recording per machine and time, and has a bar recording at
+                // the time of the source's shape recording.
+                targetContext.ExecuteCommand("CREATE UNIQUE INDEX [IX_MachineTime] ON [Recordings] ([FKMachineID], [DatetimeCreated])");
+                TestData.Import(targetContext, TestData.BarRecording("Site A", "Motor 1", TestData.ShapeCreated), _folder);
+
+                var results = new DatabaseExporter(sourceContext, targetContext).ExportRecordings(sourceContext.Recordings.OrderBy(r => r.DatetimeCreated).ToList());
+
+                Assert.Equal(new[] { RecordExportResult.Failed, RecordExportResult.OK }, results.Select(r => r.Result).ToArray());
+            }
+            Assert.Equal(2, Contents(target).Length);
         }
 
         private string WriteMASFile(string name, params string[] lines)

@@ -148,6 +148,12 @@ namespace Ralnotec.Desktop.DatabaseExportImport
             {
                 exportResult.Result = RecordExportResult.Failed;
                 exportResult.Message = exception.Message;
+                // The inserts that failed are dropped, so the next recording's SubmitChanges does
+                // not send them again.
+                foreach (object pendingInsert in _LINQContextTarget.GetChangeSet().Inserts)
+                {
+                    _LINQContextTarget.GetTable(pendingInsert.GetType()).DeleteOnSubmit(pendingInsert);
+                }
             }
             return exportResult;
         }
