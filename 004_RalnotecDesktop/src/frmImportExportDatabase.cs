@@ -32,6 +32,9 @@ namespace Ralnotec.Desktop
         private OperatingMode _OperatingMode;
 
         private List<DatabaseExporterResult> exporterResultList;
+        private static readonly Font _nodeFontRegular = new Font("Microsoft Sans Serif", 12, FontStyle.Regular);
+        private static readonly Font _nodeFontBold = new Font("Microsoft Sans Serif", 12, FontStyle.Bold);
+        private static readonly Font _recordingNodeFont = new Font("Microsoft Sans Serif", 10, FontStyle.Regular);
         public RalnotecCompact _LINQContextSource;
         public RalnotecCompact _LINQContextTarget;
 
@@ -100,7 +103,7 @@ namespace Ralnotec.Desktop
                 var parentRecCount = folder.GetRecordingCount(_LINQContextSource);
                 // Bold marks a folder that has recordings. Folders and machines with none still
                 // appear and still add to the counts.
-                folderNode.NodeFont = new Font("Microsoft Sans Serif", 12, parentRecCount > 0 ? FontStyle.Bold : FontStyle.Regular);
+                folderNode.NodeFont = parentRecCount > 0 ? _nodeFontBold : _nodeFontRegular;
                 int newFolderNodeIndex = trvRecordings.Nodes.Add(folderNode);
                 trvRecordings.Nodes[newFolderNodeIndex].Text += string.Empty;
 
@@ -112,7 +115,7 @@ namespace Ralnotec.Desktop
                     machineCount++;
                     TreeNode machineNode = new TreeNode(machine.MachineName);
                     var childRecCount = machine.GetRecordingCount(_LINQContextSource);
-                    machineNode.NodeFont = new Font("Microsoft Sans Serif", 12, childRecCount > 0 ? FontStyle.Bold : FontStyle.Regular);
+                    machineNode.NodeFont = childRecCount > 0 ? _nodeFontBold : _nodeFontRegular;
                     machineNode.Tag = machine;
                     int newMachineNodeIndex = folderNode.Nodes.Add(machineNode);
                     folderNode.Nodes[newMachineNodeIndex].Text += string.Empty;
@@ -126,7 +129,7 @@ namespace Ralnotec.Desktop
                         // RecordingType 1 is labelled Bars; every other value is labelled
                         // Continuous.
                         TreeNode recordingNode = new TreeNode(recording.DatetimeCreated + " (" + (recording.RecordingType == 1 ? "Bars)" : "Continuous)"));
-                        recordingNode.NodeFont = new Font("Microsoft Sans Serif", 10, FontStyle.Regular);
+                        recordingNode.NodeFont = _recordingNodeFont;
                         recordingNode.Tag = recording;
                         newFolderNodeIndex = machineNode.Nodes.Add(recordingNode);
                     }
@@ -298,6 +301,9 @@ namespace Ralnotec.Desktop
                 throw new ApplicationException("Invalid Operating Mode param '" + _OperatingMode + "' supplied.");
 
             progressBar.Visible = true;
+            // Import and browse stay disabled until the run completes, so one run uses the
+            // contexts at a time.
+            btnImport.Enabled = btnBrowseDatabase.Enabled = false;
             DoExport(recordings);
         }
 
@@ -327,10 +333,11 @@ namespace Ralnotec.Desktop
             exporterResultList = new List<DatabaseExporterResult>();
             var exporter = new DatabaseExporter(_LINQContextSource, _LINQContextTarget);
             int i = 0;
-            var recordProgress = new ExportProgressStatus();
             for (; (i < args.Recordings.Count) && (!backgroundWorker.CancellationPending); i++)
             {
                 Recordings recording = args.Recordings[i];
+                // One status per report, as the UI thread reads it after the worker has moved on.
+                var recordProgress = new ExportProgressStatus();
                 recordProgress.RecordName = recording.Machines.MachineName + " - " + recording.DatetimeCreated;
                 // The percentage is reported before item i is exported, so it counts the item
                 // being started. With 3 recordings it reads 33, 66, 100, and the bar shows 100
@@ -361,6 +368,7 @@ namespace Ralnotec.Desktop
         private void ExportImportCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             progressBar.Visible = false;
+            btnImport.Enabled = btnBrowseDatabase.Enabled = true;
             if (e.Error == null)
             {
                 // Export results handling
@@ -415,18 +423,24 @@ namespace Ralnotec.Desktop
         private void btnBrowseDatabase_Click(object sender, EventArgs e)
         {
             var caption = _OperatingMode == OperatingMode.Import ? "Import Recordings from..." : "Export Recordings to...";
-            var open = new frmOpenDatabase("", caption, false,  _OperatingMode == OperatingMode.Export );
-            if (open.ShowDialog() == DialogResult.OK)
+            using (var open = new frmOpenDatabase("", caption, false,  _OperatingMode == OperatingMode.Export ))
             {
-                txtOpenDatabaseName.Text = open.DatabaseFilename;
-                if (_OperatingMode == OperatingMode.Export)
-                    _LINQContextTarget = DatabaseConnectionHelpers.GetLINQDataContext(open.ConnectionString);
-                else if (_OperatingMode == OperatingMode.Import)
-                    _LINQContextSource = DatabaseConnectionHelpers.GetLINQDataContext(open.ConnectionString);
-                else
-                    throw new ApplicationException("ShowOpenDatabaseDialog(): Invalid Operating Mode param '" +
-                                                   _OperatingMode + "' supplied.");
-                LoadSourceRecordingList();
+                if (open.ShowDialog() == DialogResult.OK)
+                {
+                    // The context browsed to before is replaced, so it is closed.
+                    var previous = _OperatingMode == OperatingMode.Export ? _LINQContextTarget : _LINQContextSource;
+                    txtOpenDatabaseName.Text = open.DatabaseFilename;
+                    if (_OperatingMode == OperatingMode.Export)
+                        _LINQContextTarget = DatabaseConnectionHelpers.GetLINQDataContext(open.ConnectionString);
+                    else if (_OperatingMode == OperatingMode.Import)
+                        _LINQContextSource = DatabaseConnectionHelpers.GetLINQDataContext(open.ConnectionString);
+                    else
+                        throw new ApplicationException("ShowOpenDatabaseDialog(): Invalid Operating Mode param '" +
+                                                       _OperatingMode + "' supplied.");
+                    if (previous != null)
+                        previous.Dispose();
+                    LoadSourceRecordingList();
+                }
             }
         }
 
