@@ -169,6 +169,9 @@ namespace Ralnotec.Desktop
 
             statusLabel.Text = "Exporting...";
             progressBar.Visible = true;
+            // Export stays disabled until the run completes, so one worker fills the results at a
+            // time.
+            btnExport.Enabled = false;
             DoExport(selectedRecordings);
         }
         #endregion
@@ -221,10 +224,11 @@ namespace Ralnotec.Desktop
             PTRFileExporter DefaultExportImportInstance = new PTRFileExporter(_LINQContextSource, args.ExportFolderPath);
 
             int count = 0;
-            ExportProgressStatus progress = new ExportProgressStatus();
             while (count < args.Recordings.Count && !worker.CancellationPending)
             {
                 Recordings recording = args.Recordings[count];
+                // One status per report, as the UI thread reads it after the worker has moved on.
+                ExportProgressStatus progress = new ExportProgressStatus();
                 progress.RecordName = recording.Machines.MachineName + " - " + recording.DatetimeCreated.ToString();
                 // The percentage is reported before the recording is exported and already counts
                 // it as done. With 3 recordings this gives 33, 66, 100, because the int cast
@@ -261,6 +265,7 @@ namespace Ralnotec.Desktop
         private void ExportCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             progressBar.Visible = false;
+            btnExport.Enabled = true;
             // e.Error is set when DoWork threw, for example from ExportRecording. In that case no
             // per-recording totals are shown.
             if (e.Error == null)
