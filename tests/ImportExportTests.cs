@@ -226,6 +226,22 @@ namespace Ralnotec.Desktop.Tests
         }
 
         [Fact]
+        public void MASSamplesWithADecimalPointReadTheSameUnderACommaDecimalCulture()
+        {
+            var mas = WriteMASFile("decimals.mas", "Database:decimals", "Items:1", Detail("Slip ring", "segments", "um", "Rings", "", ""), "Item 0", "250.5", "500.25 750");
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(new[] { 250.5, 500.25, 750 }, new MASDBConverter.MASDBFileReader(null, mas).ProfileRecords.Single().RecordingData.ToArray());
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void MASFileWithoutItemsHeaderIsRefused()
         {
             var mas = WriteMASFile("broken.mas", "Database:broken", Detail("Slip ring", "segments", "um", "Rings", "", ""), "Item 0", "250");

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Data;
+using System.Globalization;
 using Ralnotec.Desktop.DAL.Compact;
 
 
@@ -61,6 +62,7 @@ namespace Ralnotec.Desktop.MASDBConverter
                 throw new ApplicationException("Profiler MAS Data File '" + _MASFilename + "' does not exist,");
             }
 
+            StreamReader srMASFile = null;
             try
             {
                 _MASDatabase = new MASDatabase();
@@ -68,7 +70,7 @@ namespace Ralnotec.Desktop.MASDBConverter
                 String line;
                 int startPosition;
 
-                StreamReader srMASFile = new StreamReader(_MASFilename);
+                srMASFile = new StreamReader(_MASFilename);
                 line = srMASFile.ReadLine();
 
                 while (line != null)
@@ -117,13 +119,20 @@ namespace Ralnotec.Desktop.MASDBConverter
 
                         // A details block starts at the current line, which is the "HighRes" line
                         // for the first record. It ends before the next "HighRes" or "Item 0"
-                        // line. Every line in it must contain a colon.
+                        // line. Lines without a colon are skipped, as in the header.
+                        if (line == null)
+                        {
+                            throw new DataException("Profiler MAS Data File '" + _MASFilename + "' is invalid or corrupt: missing 'HighRes' record");
+                        }
                         do
                         {
                             startPosition = line.IndexOf(":");
-                            String key = line.Substring(0, startPosition);
-                            String value = line.Substring(startPosition + 1);
-                            r.RecordingDetails.Add(key, value);
+                            if (startPosition >= 0)
+                            {
+                                String key = line.Substring(0, startPosition);
+                                String value = line.Substring(startPosition + 1);
+                                r.RecordingDetails.Add(key, value);
+                            }
                             line = srMASFile.ReadLine();
                         } while (line != null && (!line.StartsWith("HighRes") && !line.StartsWith("Item 0")));
 
@@ -143,7 +152,7 @@ namespace Ralnotec.Desktop.MASDBConverter
                         {
                             if (!line.Contains(' '))
                             {
-                                Double displacement = Convert.ToDouble(line);
+                                Double displacement = Convert.ToDouble(line, CultureInfo.InvariantCulture);
                                 r.RecordingData.Add(displacement);
                             }
                             else
@@ -153,7 +162,7 @@ namespace Ralnotec.Desktop.MASDBConverter
                                 {
                                     if (s != "")
                                     {
-                                        Double displacement = Convert.ToDouble(s);
+                                        Double displacement = Convert.ToDouble(s, CultureInfo.InvariantCulture);
                                         r.RecordingData.Add(displacement);
                                     }
                                 }
@@ -167,6 +176,11 @@ namespace Ralnotec.Desktop.MASDBConverter
             catch (Exception)
             {
                 throw;
+            }
+            finally
+            {
+                if (srMASFile != null)
+                    srMASFile.Close();
             }
         }
     }
