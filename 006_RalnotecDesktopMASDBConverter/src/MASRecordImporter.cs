@@ -111,8 +111,7 @@ namespace Ralnotec.Desktop.MASDBConverter
 
                     double displ = displacement;
                     // Converted to millimetres: 250 um gives 0.25 mm, and 10 mil gives 0.254 mm (1
-                    // mil = 0.0254 mm). Unknown units stop an attached debugger and keep the raw
-                    // value.
+                    // mil = 0.0254 mm). Unknown units are not supported.
                     if (MASrecord.MASYUnits == eMASYUnits.um)
                     {
                         displ = displacement / 1000;
@@ -123,7 +122,7 @@ namespace Ralnotec.Desktop.MASDBConverter
                     }
                     else
                     {
-                        Debugger.Break();
+                        throw new NotSupportedException();
                     }
 
                     // With one reading per position, min and max hold the same value.
@@ -186,7 +185,7 @@ namespace Ralnotec.Desktop.MASDBConverter
             }
             else
             {
-                Debugger.Break();
+                throw new NotSupportedException();
             }
 
             rd.MinDisplacement = displacement;
@@ -216,7 +215,7 @@ namespace Ralnotec.Desktop.MASDBConverter
             }
             else
             {
-                Debugger.Break();
+                throw new NotSupportedException();
             }
 
             bd.MinDisplacement = displ;
