@@ -8,7 +8,8 @@ using Xunit;
 namespace Ralnotec.Desktop.Tests
 {
     /// <summary>
-    /// The Recording menu on the selected tree node, through frmMain and DatabaseHelper.
+    /// The Recording menu on the selected tree node, through frmMain and DatabaseHelper, and its
+    /// notes editor.
     /// </summary>
     public class RecordingCommandTests : IDisposable
     {
@@ -38,6 +39,27 @@ namespace Ralnotec.Desktop.Tests
         private static void AnswerMessageBox(string button)
         {
             FormDriver.WhenShown(f => f.GetType().Name == "MessageBoxForm", f => f.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == button).PerformClick());
+        }
+
+        [Fact]
+        public void NotesPasteInsertsTheClipboardTextAndKeepsASelectionTheUserKeeps()
+        {
+            _main.Show();
+            _main.EnableApp();
+            FormDriver.MenuItem(_main, "mniEditNotes").PerformClick();
+            var editor = Application.OpenForms.OfType<frmEditRecordingNotes>().Single();
+            var notes = editor.Controls.OfType<RichTextBox>().Single();
+            var paste = editor.Menu.MenuItems[1].MenuItems[5];
+            Clipboard.SetText("X");
+
+            notes.Select(0, 0);
+            paste.PerformClick();
+            Assert.Equal("XEnter text here.", notes.Text);
+
+            notes.Select(1, 5);
+            AnswerMessageBox("No");
+            paste.PerformClick();
+            Assert.Equal("XEnterX text here.", notes.Text);
         }
 
         [Fact]

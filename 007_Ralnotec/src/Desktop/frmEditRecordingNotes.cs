@@ -39,11 +39,12 @@ namespace Ralnotec.Desktop
 			{
 				try
 				{
-					StreamReader reader = new StreamReader(openFileDialog1.FileName);
-					// The file text is assigned to Rtf, so it must be valid RTF. Otherwise the
-					// exception is caught below, logged and shown.
-					rtxt.Rtf = reader.ReadToEnd();
-					reader.Close();
+					using (StreamReader reader = new StreamReader(openFileDialog1.FileName))
+					{
+						// The file text is assigned to Rtf, so it must be valid RTF. Otherwise the
+						// exception is caught below, logged and shown.
+						rtxt.Rtf = reader.ReadToEnd();
+					}
 				}
 				catch(Exception ex)
 				{
@@ -85,13 +86,13 @@ namespace Ralnotec.Desktop
 
 		private void mnuPaste_Click(object sender, System.EventArgs e)
 		{
-            if (Clipboard.GetDataObject().GetDataPresent(DataFormats.Text) && rtxt.CanUndo)
+            if (Clipboard.GetDataObject().GetDataPresent(DataFormats.Text))
 			{
                 if (rtxt.SelectionLength > 0 && MessageBox.Show("Do you want to overwrite the currently selected text?", "Cut & Paste", MessageBoxButtons.YesNo) == DialogResult.No)
 				{
 					// Answering No moves the selection start past the selected text, so the paste
 					// does not replace it.
-					rtxt.SelectionStart = rtxt.SelectionStart+rtxt.SelectionLength;
+					rtxt.Select(rtxt.SelectionStart+rtxt.SelectionLength, 0);
 				}
 				rtxt.Paste();
 			}
@@ -158,7 +159,9 @@ namespace Ralnotec.Desktop
 		private void mnuBold_Click(object sender, System.EventArgs e)
 		{
 			// Bold is toggled by replacing the whole style, so italic or underline on the
-			// selection is dropped as well.
+			// selection is dropped as well. A selection of mixed fonts takes the box's font.
+			if(rtxt.SelectionFont == null)
+				rtxt.SelectionFont = rtxt.Font;
 			if(rtxt.SelectionFont.Bold)
 				rtxt.SelectionFont = new Font (rtxt.SelectionFont, FontStyle.Regular);
 			else rtxt.SelectionFont = new Font (rtxt.SelectionFont, FontStyle.Bold);
