@@ -87,33 +87,37 @@ namespace Ralnotec.Desktop
                 masRecordsList.Add(masRecord);
             }
 
-            frmImportMASRecordings frmImportMasRecordings = new frmImportMASRecordings(_frmMain, _LINQContext, masRecordsList);
-            // Cancel only updates the status text. Otherwise both counts are read from the dialog,
-            // for example "3 Recordings imported OK, 1 had errors."
-            if (frmImportMasRecordings.ShowDialog() == DialogResult.Cancel)
+            using (frmImportMASRecordings frmImportMasRecordings = new frmImportMASRecordings(_frmMain, _LINQContext, masRecordsList))
             {
-                statusLabel.Text = "Import Cancelled";
+                // Cancel only updates the status text. Otherwise both counts are read from the dialog,
+                // for example "3 Recordings imported OK, 1 had errors."
+                if (frmImportMasRecordings.ShowDialog() == DialogResult.Cancel)
+                {
+                    statusLabel.Text = "Import Cancelled";
 
-            }
-            else
-            {
-                statusLabel.Text = frmImportMasRecordings.OKCount + " Recordings imported OK, " + frmImportMasRecordings.ErrorCount +
-                                   " had errors.";
+                }
+                else
+                {
+                    statusLabel.Text = frmImportMasRecordings.OKCount + " Recordings imported OK, " + frmImportMasRecordings.ErrorCount +
+                                       " had errors.";
+                }
             }
         }
 
         private void btnBrowseDatabase_Click(object sender, EventArgs e)
         {
-            OpenFileDialog fileDialog = new OpenFileDialog();
-            fileDialog.AddExtension = true;
-            fileDialog.DefaultExt = "mas";
-            fileDialog.Filter = "Telveria Profiler MAS Data Files (*.mas)|*.mas|All files (*.*)|*.*";
-            fileDialog.Multiselect = false;
-            fileDialog.Title = "Select a Telveria Profiler MAS Data File to open";
-            if (fileDialog.ShowDialog() == DialogResult.OK)
+            using (OpenFileDialog fileDialog = new OpenFileDialog())
             {
-                txtOpenDatabaseName.Text = fileDialog.FileName;
-                OpenMASDatabase(fileDialog.FileName);
+                fileDialog.AddExtension = true;
+                fileDialog.DefaultExt = "mas";
+                fileDialog.Filter = "Telveria Profiler MAS Data Files (*.mas)|*.mas|All files (*.*)|*.*";
+                fileDialog.Multiselect = false;
+                fileDialog.Title = "Select a Telveria Profiler MAS Data File to open";
+                if (fileDialog.ShowDialog() == DialogResult.OK)
+                {
+                    txtOpenDatabaseName.Text = fileDialog.FileName;
+                    OpenMASDatabase(fileDialog.FileName);
+                }
             }
         }
 
