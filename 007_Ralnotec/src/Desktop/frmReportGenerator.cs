@@ -216,6 +216,7 @@ namespace Ralnotec.Desktop
     private void btnGenerate_Click(object sender, EventArgs e)
     {
       bool displayCharts = false;
+      frmReportGeneratorChart chartForm = null;
 
       try
       {
@@ -260,7 +261,7 @@ namespace Ralnotec.Desktop
           //
           // Create the chart form image - we will then resize it for each chart we include below
           //
-          frmReportGeneratorChart chartForm = new frmReportGeneratorChart();
+          chartForm = new frmReportGeneratorChart();
           chartForm.Visible = displayCharts;
           chartForm.Show();
           
@@ -370,6 +371,9 @@ namespace Ralnotec.Desktop
         // The cursor is reset before the message box. The finally block would only run after the
         // box is dismissed.
         Cursor.Current = Cursors.Default;
+        // A chart that failed leaves the chart form open, so it is disposed here.
+        if (chartForm != null)
+          chartForm.Dispose();
 
         MessageBox.Show("Report generation failed:\r\n" + formException.Message, "An Error Occurred", MessageBoxButtons.OK, MessageBoxIcon.Error);
       }
