@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
@@ -62,9 +63,9 @@ namespace Ralnotec.Desktop
         {
             // this will run in the UI thread
             if (progressChangedEventArgs.ProgressPercentage > 0)
-                MMS7000DeviceConnected(this, new EventArgs());
+                MMS7000DeviceConnected?.Invoke(this, new EventArgs());
             else
-                MMS7000DeviceDisconnected(this, new EventArgs());
+                MMS7000DeviceDisconnected?.Invoke(this, new EventArgs());
         }
 
         private void deviceConnectedBackgroundWorker_DoWork(object sender, DoWorkEventArgs e)
@@ -85,7 +86,8 @@ namespace Ralnotec.Desktop
             }
         }
 
-        //  Called by the periodic poll to see if device is connected
+        //  Called by the periodic poll to see if device is connected; the UI thread runs it too, so one at a time
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public bool ProfilerDeviceIsConnected()
         {
             //  may as well do this here as we are polling the device all the time
@@ -114,9 +116,8 @@ namespace Ralnotec.Desktop
                             {
                                 XmlSerializer ser = new XmlSerializer( typeof(DeviceInfo) );
                                 DeviceInfo devInfo;
-                                FileStream fs = new FileStream( fiDeviceInfoFile.FullName, FileMode.Open );
-                                devInfo = (DeviceInfo) ser.Deserialize( fs );
-                                fs.Close();
+                                using (FileStream fs = new FileStream( fiDeviceInfoFile.FullName, FileMode.Open ))
+                                    devInfo = (DeviceInfo) ser.Deserialize( fs );
                                 // On success DeviceID comes from the device's info file. On every
                                 // other path it is set to one of the bracketed placeholder texts.
                                 DeviceID = devInfo.DeviceID;

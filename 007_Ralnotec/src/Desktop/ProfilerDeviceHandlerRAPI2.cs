@@ -5,6 +5,7 @@ using System.Data.Linq;
 using System.Devices;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
@@ -89,6 +90,7 @@ namespace Ralnotec.Desktop
         /// A device counts as connected only if it holds the launcher file. Any other attached
         /// device gives false and leaves DeviceID empty.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private bool CheckIfProfilerDeviceIsConnected()
         {
             // DeviceID is cleared first, so it stays empty whenever no matching device is found.
@@ -127,9 +129,10 @@ namespace Ralnotec.Desktop
                     {
                         var serializer = new XmlSerializer(typeof (DeviceInfo));
                         DeviceInfo profilerInfo;
-                        var fs = new FileStream(fileInfo.FullName, FileMode.Open);
-                        profilerInfo = (DeviceInfo) serializer.Deserialize(fs);
-                        fs.Close();
+                        using (var fs = new FileStream(fileInfo.FullName, FileMode.Open))
+                        {
+                            profilerInfo = (DeviceInfo) serializer.Deserialize(fs);
+                        }
                         DeviceID = profilerInfo.DeviceID;
                     }
                     else
@@ -176,9 +179,7 @@ namespace Ralnotec.Desktop
                 {
                     if (CheckIfProfilerDeviceIsConnected() == true)
                     {
-                        // This throws NullReferenceException when there are no subscribers, and
-                        // that exception is not caught by the retry loop.
-                        MMS7000DeviceConnected(this, null);
+                        MMS7000DeviceConnected?.Invoke(this, null);
                     }
                     return;
                 }
@@ -192,7 +193,7 @@ namespace Ralnotec.Desktop
 
         private void Rapi2DeviceManagerDeviceDisconnected(object sender, EventArgs e)
         {
-            MMS7000DeviceDisconnected(this, null);
+            MMS7000DeviceDisconnected?.Invoke(this, null);
         }
 
 
