@@ -295,11 +295,11 @@ namespace Ralnotec.Desktop
                 var localDBfilename = Path.GetTempFileName();
                 XmlSerializer serializerObj = new XmlSerializer(typeof(Profiler.DAL.DeviceMachineDatastore));
                 //create a new file stream to start write(serialize) the object data to Txt file
-                TextWriter textWriter = new StreamWriter(localDBfilename, false);
-                serializerObj.Serialize(textWriter, deviceMachinesDatastore);
-                textWriter.Close();
+                using (TextWriter textWriter = new StreamWriter(localDBfilename, false))
+                    serializerObj.Serialize(textWriter, deviceMachinesDatastore);
                 //  copy the Machine XML data to the device
                 _rapi.CopyFileToDevice(localDBfilename, deviceMachineDatastoreFilename, true);
+                File.Delete(localDBfilename);
             }
             catch (Exception ex)
             {
@@ -352,16 +352,18 @@ namespace Ralnotec.Desktop
             try
             {
                 XmlSerializer ser = new XmlSerializer(typeof(Profiler.DAL.DeviceNotesDatastore));
-                FileStream fs = new FileStream(deviceData.FullName, FileMode.Open);
-
-                deviceNoteDatastore = (Profiler.DAL.DeviceNotesDatastore)ser.Deserialize(fs);
-                fs.Close();
+                using (FileStream fs = new FileStream(deviceData.FullName, FileMode.Open))
+                    deviceNoteDatastore = (Profiler.DAL.DeviceNotesDatastore)ser.Deserialize(fs);
             }
             catch (Exception e)
             {
                 var errText = "Unable to read Notes data from the " + Resources.DeviceName + " device:\r\n" + e.Message;
                 Profiler.ErrorLogger.ErrorLogger.Instance.WriteLogEntry(errText, e);
                 throw new RalnotecDeviceCommsException(errText);
+            }
+            finally
+            {
+                deviceData.Delete();
             }
 
             //  write the data to the datastore
@@ -419,12 +421,12 @@ namespace Ralnotec.Desktop
 
                     XmlSerializer serializerObj = new XmlSerializer(typeof(Profiler.DAL.DeviceNotesDatastore));
                     //create a new file stream to start write(serialize) the object data to Txt file
-                    TextWriter textWriter = new StreamWriter(localDBfilename, false);
-                    serializerObj.Serialize(textWriter, deviceNoteDatastore);
-                    textWriter.Close();
+                    using (TextWriter textWriter = new StreamWriter(localDBfilename, false))
+                        serializerObj.Serialize(textWriter, deviceNoteDatastore);
 
                     // copy the updated Notes datastore to the device
                     _rapi.CopyFileToDevice(localDBfilename, dBfile, true);
+                    File.Delete(localDBfilename);
                 }
             }
             catch (Exception e)
@@ -493,16 +495,18 @@ namespace Ralnotec.Desktop
             try
             {
                 XmlSerializer ser = new XmlSerializer(typeof(Profiler.DAL.DeviceUserNamesDatastore));
-                FileStream fs = new FileStream(deviceData.FullName, FileMode.Open);
-
-                deviceUsersDatastore = (Profiler.DAL.DeviceUserNamesDatastore)ser.Deserialize(fs);
-                fs.Close();
+                using (FileStream fs = new FileStream(deviceData.FullName, FileMode.Open))
+                    deviceUsersDatastore = (Profiler.DAL.DeviceUserNamesDatastore)ser.Deserialize(fs);
             }
             catch (Exception e)
             {
                 var errText = "Unable to import User Name data from the " + Resources.DeviceName + " device:\r\n" + e.Message;
                 Profiler.ErrorLogger.ErrorLogger.Instance.WriteLogEntry(errText, e);
                 throw new RalnotecDeviceCommsException(errText);
+            }
+            finally
+            {
+                deviceData.Delete();
             }
 
             //  write the new Device Users data to the PC LINQ datastore
@@ -558,12 +562,12 @@ namespace Ralnotec.Desktop
 
                     XmlSerializer serializerObj = new XmlSerializer(typeof(Profiler.DAL.DeviceUserNamesDatastore));
                     //create a new file stream to start write(serialize) the object data to Txt file
-                    TextWriter textWriter = new StreamWriter(localDBfilename, false);
-                    serializerObj.Serialize(textWriter, deviceUsersDatastore);
-                    textWriter.Close();
+                    using (TextWriter textWriter = new StreamWriter(localDBfilename, false))
+                        serializerObj.Serialize(textWriter, deviceUsersDatastore);
 
                     // copy the updated Users data datastore to the device
                     _rapi.CopyFileToDevice(localDBfilename, dBfile, true);
+                    File.Delete(localDBfilename);
                 }
             }
             catch (Exception ex)

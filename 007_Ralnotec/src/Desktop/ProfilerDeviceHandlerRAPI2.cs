@@ -335,12 +335,13 @@ namespace Ralnotec.Desktop
                 // Write the resulting device Machines DB to temporary file
                 string machinesTempFile = Path.GetTempFileName();
                 var serializer = new XmlSerializer(typeof(DeviceMachineDatastore));
-                var sw = new StreamWriter(machinesTempFile, false);
-
-                serializer.Serialize(sw, deviceMachineDB);
-                sw.Close();
+                using (var sw = new StreamWriter(machinesTempFile, false))
+                {
+                    serializer.Serialize(sw, deviceMachineDB);
+                }
 
                 RemoteFile.CopyFileToDevice(device, machinesTempFile, deviceMachineDBfile, true);
+                File.Delete(machinesTempFile);
             }
             catch (Exception ex)
             {
@@ -384,14 +385,19 @@ namespace Ralnotec.Desktop
             try
             {
                 var serializer = new XmlSerializer(typeof(DeviceNotesDatastore));
-                var fs = new FileStream(fileInfo.FullName, FileMode.Open);
-                deviceNotesDB = (DeviceNotesDatastore)serializer.Deserialize(fs);
-                fs.Close();
+                using (var fs = new FileStream(fileInfo.FullName, FileMode.Open))
+                {
+                    deviceNotesDB = (DeviceNotesDatastore)serializer.Deserialize(fs);
+                }
             }
             catch (Exception ex)
             {
                 throw new RalnotecDeviceCommsException("Unable to read Notes data from the " + Resources.DeviceName +
                                    " device:\r\n" + ex.Message);
+            }
+            finally
+            {
+                fileInfo.Delete();
             }
             try
             {
@@ -444,13 +450,14 @@ namespace Ralnotec.Desktop
                     // Write the resulting device Notes DB to temporary file
                     string deviceNotesTempFile = Path.GetTempFileName();
                     var serializer = new XmlSerializer(typeof (DeviceNotesDatastore));
-                    var sw = new StreamWriter(deviceNotesTempFile, false);
-
-                    serializer.Serialize(sw, deviceNotesDB);
-                    sw.Close();
+                    using (var sw = new StreamWriter(deviceNotesTempFile, false))
+                    {
+                        serializer.Serialize(sw, deviceNotesDB);
+                    }
                
                     // Copy Notes table from main DB to MMS7000 Note.db
                     RemoteFile.CopyFileToDevice(device, deviceNotesTempFile, dBfile, true);
+                    File.Delete(deviceNotesTempFile);
                 }
             }
             catch (Exception ex)
@@ -502,14 +509,19 @@ namespace Ralnotec.Desktop
             try
             {
                 var serializer = new XmlSerializer(typeof(DeviceUserNamesDatastore));
-                var fs = new FileStream(fileInfo.FullName, FileMode.Open);
-                deviceUserNamesDB = (DeviceUserNamesDatastore)serializer.Deserialize(fs);
-                fs.Close();
+                using (var fs = new FileStream(fileInfo.FullName, FileMode.Open))
+                {
+                    deviceUserNamesDB = (DeviceUserNamesDatastore)serializer.Deserialize(fs);
+                }
             }
             catch (Exception ex)
             {
                 throw new RalnotecDeviceCommsException("Unable to import User Name data from the " + Resources.DeviceName +
                                    " device:\r\n" + ex.Message);
+            }
+            finally
+            {
+                fileInfo.Delete();
             }
             try
             {
@@ -561,13 +573,14 @@ namespace Ralnotec.Desktop
                     // Write the resulting device User Name DB to temporary file
                     string deviceUserNamesTempFile = Path.GetTempFileName();
                     var serializer = new XmlSerializer(typeof(DeviceUserNamesDatastore));
-                    var sw = new StreamWriter(deviceUserNamesTempFile, false);
-
-                    serializer.Serialize(sw, deviceUserNamesDB);
-                    sw.Close();
+                    using (var sw = new StreamWriter(deviceUserNamesTempFile, false))
+                    {
+                        serializer.Serialize(sw, deviceUserNamesDB);
+                    }
 
                     // Copy Device User table from main DB to MMS7000 device .db file
                     RemoteFile.CopyFileToDevice(device, deviceUserNamesTempFile, dBfile, true);
+                    File.Delete(deviceUserNamesTempFile);
                 }
             }
             catch (Exception ex)
