@@ -38,14 +38,15 @@ namespace Ralnotec.Desktop.Tests
         }
 
         // A shape recording of 24 bars: 20 samples high (with a little ripple), then a V-shaped gap.
-        private static DeviceRecording MakeDeviceRecording(Guid groupID, bool withBars = true)
+        private static DeviceRecording MakeDeviceRecording(Guid groupID)
         {
             var recording = new DeviceRecording
             {
                 ID = Guid.NewGuid(), DeviceID = "DEV7", FolderName = "Site", MachineName = "Motor 1",
                 RecordingDatetimeCreated = Created, RecordingDatetimeLastSaved = Created.AddMinutes(1),
                 RecordingDatetimeStart = Created, RecordingNotes = "notes", RecordingType = eRecordingType.ShapeOnly,
-                AutostopBarCount = 24, AutostopCircumference = 0.5, UserCreatedBy = "Ann", RecordingGroupID = groupID
+                AutostopBarCount = 24, AutostopCircumference = 0.5, UserCreatedBy = "Ann", RecordingGroupID = groupID,
+                MeasuredExactlyOneRevolution = true
             };
             int n = 0;
             double[] gap = { 0.6, 0.3, 0.1, 0.3, 0.6 };
@@ -57,11 +58,8 @@ namespace Ralnotec.Desktop.Tests
                     recording.RecordingSamples.Add(new Sample(n++ * 0.5, displacement));
                 }
             }
-            if (withBars)
-            {
-                recording.Bars.Add(new Profiler.DAL.Bar { Sequence = 0, MinDispl = 0.9, MaxDispl = 1.1 });
-                recording.Bars.Add(new Profiler.DAL.Bar { Sequence = 1, MinDispl = 0.8, MaxDispl = 1.2 });
-            }
+            recording.Bars.Add(new Profiler.DAL.Bar { Sequence = 0, MinDispl = 0.9, MaxDispl = 1.1 });
+            recording.Bars.Add(new Profiler.DAL.Bar { Sequence = 1, MinDispl = 0.8, MaxDispl = 1.2 });
             return recording;
         }
 
@@ -75,9 +73,9 @@ namespace Ralnotec.Desktop.Tests
             return path;
         }
 
-        private Recordings ImportRecording(Guid groupID, bool withBars = true)
+        private Recordings ImportRecording(Guid groupID)
         {
-            int id = _dbHelper.ImportRecordingFileToDatabase(new FileInfo(WriteRecordingFile(MakeDeviceRecording(groupID, withBars))));
+            int id = _dbHelper.ImportRecordingFileToDatabase(new FileInfo(WriteRecordingFile(MakeDeviceRecording(groupID))));
             return _dbHelper.GetRecording(id);
         }
 
@@ -198,13 +196,14 @@ namespace Ralnotec.Desktop.Tests
         [Fact]
         public void ShapeRecordingConvertsToBarsAndBackAndBarsAreRedetected()
         {
-            Recordings shape = ImportRecording(Guid.Empty, false);
+            Recordings shape = ImportRecording(Guid.Empty);
             int shapeID = shape.RecordingID;
 
             Recordings bars = _dbHelper.ConvertToBarRecording(shape, false);
 
             Assert.Equal((int)eRecordingType.BarOnly, bars.RecordingType);
             Assert.Null(_dbHelper.GetRecording(shapeID));
+            // The two imported bars give way to the detected ones.
             int detected = _db.BarData.Count(b => b.FKRecordingID == bars.RecordingID);
             Assert.InRange(detected, 20, 24);
             Assert.Equal(600, _dbHelper.GetSampleCount(bars));
@@ -214,6 +213,8 @@ namespace Ralnotec.Desktop.Tests
             {
                 var dbHelper = new DatabaseHelper(db);
                 Recordings stored = dbHelper.GetRecording(bars.RecordingID);
+                Assert.Equal("Ann", stored.UserCreatedBy);
+                Assert.True(stored.RecordedOneRevolution);
                 dbHelper.RedetectBars(stored);
                 Assert.Equal(Enumerable.Range(0, detected), db.BarData.Where(b => b.FKRecordingID == bars.RecordingID).Select(b => b.Sequence).OrderBy(q => q));
 

@@ -1024,7 +1024,9 @@ namespace Ralnotec.Desktop.DAL.Compact
                             AutostopCircumference = prevRecording.AutostopCircumference,
                             DatetimeStart = prevRecording.DatetimeStart,
                             DatetimeEnd = prevRecording.DatetimeEnd,
-                            FKMachineID = prevRecording.FKMachineID
+                            FKMachineID = prevRecording.FKMachineID,
+                            RecordedOneRevolution = prevRecording.RecordedOneRevolution,
+                            UserCreatedBy = prevRecording.UserCreatedBy
                         };
 
                     // With a null machine ID the copy stays on the same machine as the source, as
@@ -1329,9 +1331,8 @@ namespace Ralnotec.Desktop.DAL.Compact
                 }
                 barDetector.FinaliseRecording();
 
-                // The check uses BarCount, which may include an unfinished bar, while only
-                // completed bars are stored below.
-                if (barDetector.BarCount == 0)
+                // The check counts completed bars only, matching what is stored below.
+                if (barDetector.CompleteBarCount == 0)
                 {
                     // Did not detect any bars - raise an exception
                     throw new ApplicationException("No Bars were detected.");
@@ -1356,10 +1357,12 @@ namespace Ralnotec.Desktop.DAL.Compact
                 // Change the type of the recording to Bar
                 newRecording.RecordingType = (int)eRecordingType.BarOnly;
 
+                // Drop the Bar Data the copy took from the original
+                _LINQRalnotecCompactDataContext.BarData.DeleteAllOnSubmit(_LINQRalnotecCompactDataContext.BarData.Where(b => b.FKRecordingID == newRecording.RecordingID));
+
                 // Store the Bar Data
                 int seq = 0;
                 // Sequence numbers start at 0 and follow the detector's order of completed bars.
-                // Only completed bars are stored even though the check above counts all bars.
                 foreach (Ralnotec.Profiler.Bar bar in barDetector.BarListCompletedOnly)
                 {
                     BarData barData = new BarData()
@@ -1660,14 +1663,13 @@ namespace Ralnotec.Desktop.DAL.Compact
             XmlSerializer x = new XmlSerializer(typeof(DeviceRecording));
             FileStream fs = new FileStream(tempFile.FullName, FileMode.Open);
             // DTDs are prohibited and no resolver is set, so the XML cannot pull in external
-            // entities.
-            XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
+            // entities. The reader closes the stream when disposed, also if deserialization throws.
+            XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null, CloseInput = true };
             DeviceRecording dRecording;
             using (XmlReader reader = XmlReader.Create(fs, settings))
             {
                 dRecording = (DeviceRecording)x.Deserialize(reader);
             }
-            // The stream is not closed if deserialization throws.
             fs.Close();
 
             return dRecording;
@@ -1730,9 +1732,11 @@ namespace Ralnotec.Desktop.DAL.Compact
         {
             DeviceRecordingSerializer drSerializer = new DeviceRecordingSerializer((IErrorLogger)ErrorLogger.Instance);
 
-            FileStream fs = new FileStream(tempFile.FullName, FileMode.Open);
-            DeviceRecording dRecording = drSerializer.DeserializeFromFile(fs);
-            fs.Close();
+            DeviceRecording dRecording;
+            using (FileStream fs = new FileStream(tempFile.FullName, FileMode.Open))
+            {
+                dRecording = drSerializer.DeserializeFromFile(fs);
+            }
 
             return dRecording;
 
@@ -1770,7 +1774,7 @@ namespace Ralnotec.Desktop.DAL.Compact
             }
             barDetector.FinaliseRecording();
 
-            // Unlike the bar conversion, this check counts completed bars only, matching what is
+            // As in the bar conversion, this check counts completed bars only, matching what is
             // stored.
             if(barDetector.CompleteBarCount  == 0)
             {
