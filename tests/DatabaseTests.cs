@@ -4,7 +4,10 @@ using System.Data;
 using System.Data.SqlServerCe;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Ralnotec.Desktop.DAL.Compact;
+using Ralnotec.Desktop.DatabaseHelpers;
+using Ralnotec.Desktop.Tests.Support;
 using Xunit;
 
 namespace Ralnotec.Desktop.Tests
@@ -80,11 +83,67 @@ namespace Ralnotec.Desktop.Tests
                 Assert.EndsWith(hasEmptyControlTable ? "[No Row]" : "[No Table]", e.Message);
             }
 
-            // The repair stops at version 1; the upgrades run on the next open.
-            Assert.Equal(1, RunVersionCheck(cs));
+            // The repair brings the file to version 1 and the upgrades follow in the same open.
             Assert.Equal(10, RunVersionCheck(cs));
 
             AssertOldRowsKeptAndNewTablesUsable(cs);
+        }
+
+        [Fact]
+        public void OpenDialogRepairsAndUpgradesAFileWithoutVersion()
+        {
+            string cs = CreateOldDatabase(false, null);
+
+            Assert.Equal(DialogResult.OK, OpenThroughDialog("OK", "Yes", "OK"));
+
+            Assert.Equal(10, new DatabaseHelper(DatabaseConnectionHelpers.GetLINQDataContext(cs)).ControlData.DatabaseVersion);
+        }
+
+        [Fact]
+        public void OpenDialogStaysOpenWhenAnUpgradeStepFails()
+        {
+            // A version 2 file that already has the column the step to version 3 adds.
+            string cs = CreateOldDatabase(true, 2);
+            using (var connection = new SqlCeConnection(cs))
+            {
+                connection.Open();
+                Execute(connection, "ALTER TABLE [Recordings] ADD [Comments] ntext NULL");
+            }
+
+            Assert.Equal(DialogResult.Cancel, OpenThroughDialog("Yes", "OK"));
+        }
+
+        // Opens old.sdf through frmOpenDatabase, clicking the buttons in the message boxes that
+        // show in turn, and cancels the dialog if it stays open.
+        private DialogResult OpenThroughDialog(params string[] buttons)
+        {
+            using (var open = new frmOpenDatabase(Path.Combine(_folder, "old.sdf"), "", false, false))
+            {
+                FormDriver.WhenShown<frmOpenDatabase>(f =>
+                {
+                    ClickInMessageBoxes(new Queue<string>(buttons));
+                    FormDriver.Find<Button>(f, "btnOpen").PerformClick();
+                    if (f.DialogResult != DialogResult.OK)
+                    {
+                        FormDriver.Find<Button>(f, "btnCancel").PerformClick();
+                    }
+                });
+                return open.ShowDialog();
+            }
+        }
+
+        private static void ClickInMessageBoxes(Queue<string> buttons)
+        {
+            string button = buttons.Dequeue();
+            Func<Form, Button> find = f => f.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == button);
+            FormDriver.WhenShown(f => f.GetType().Name == "MessageBoxForm" && find(f) != null, f =>
+            {
+                if (buttons.Count > 0)
+                {
+                    ClickInMessageBoxes(buttons);
+                }
+                find(f).PerformClick();
+            });
         }
 
         private void AssertOldRowsKeptAndNewTablesUsable(string cs)
@@ -136,8 +195,7 @@ namespace Ralnotec.Desktop.Tests
                 {
                     DatabaseConnectionHelpers.CreateControlTable(connection);
                     DatabaseConnectionHelpers.CreateBarDataTable(connection);
-                    DatabaseConnectionHelpers.SetDBControlVersion(connection, 1);
-                    return 1;
+                    DatabaseConnectionHelpers.SetDBControlVersion(connection, ++version);
                 }
                 while (version < 10)
                 {

@@ -303,8 +303,8 @@ namespace Ralnotec.Desktop.DatabaseHelpers
         /// <summary>
         /// Called after the connection fields are already set. Its ApplicationExceptions escape to
         /// the outer catch in btnOpen_Click, which shows them and leaves the dialog open. These
-        /// come from a declined repair, a declined upgrade, or a database newer than
-        /// CurrentDBVersion. In that case the recent list is not saved and no result is set.
+        /// come from a declined or failed repair, a declined or failed upgrade, or a database newer
+        /// than CurrentDBVersion. In that case the recent list is not saved and no result is set.
         /// </summary>
         private void DoDatabaseVersionCheck()
         {
@@ -329,9 +329,7 @@ namespace Ralnotec.Desktop.DatabaseHelpers
                 DBVersion = 0;
             }
 
-            // Repair only brings the file to version 1. Because this is an if/else-if chain, the
-            // upgrade steps from 1 onward run on a later open, not in this call. A failed repair
-            // is shown and not rethrown, so opening continues.
+            // Repair only brings the file to version 1; the upgrade steps below then run from there.
             if (DBVersion == 0)
             {
                 //  there is no DB version, so either the DB is very very old or needs
@@ -353,16 +351,16 @@ namespace Ralnotec.Desktop.DatabaseHelpers
                             dbConnection.Open();
                             DatabaseConnectionHelpers.CreateControlTable(dbConnection);
                             DatabaseConnectionHelpers.CreateBarDataTable(dbConnection);
-                            DatabaseConnectionHelpers.SetDBControlVersion(dbConnection, 1);
+                            DatabaseConnectionHelpers.SetDBControlVersion(dbConnection, ++DBVersion);
                         }
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show("Unable to repair Database version information - Contact Technical Support\r\n" + ex.Message, "Database Repair Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        throw new ApplicationException("Unable to repair Database version information - Contact Technical Support\r\n" + ex.Message);
                     }
                 }
             }
-            else if (DBVersion < CurrentDBVersion)
+            if (DBVersion < CurrentDBVersion)
             {
 
                 //  database version is older than the current version
@@ -484,15 +482,12 @@ namespace Ralnotec.Desktop.DatabaseHelpers
                         }
                     }
                     // Exceptions from any step, including the no-upgrade-utility one, land in the
-                    // catch below and are only shown. The dialog then still goes on to open the
-                    // database at whatever version was reached.
+                    // catch below and go on to the caller, so the database is not opened.
                     MessageBox.Show("The Database upgrade was completed OK", "Upgrade Successful");
                 }
                 catch (Exception ex)
                 {
-                    //  this doesn't throw an error.  this funtion should throw any errors it encounters, and we'll
-                    //  just show it here
-                    MessageBox.Show("An error occurred when attempting to upgrade the Database - Contact Technical Support\r\n" + ex.Message, "Database Upgrade Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    throw new ApplicationException("An error occurred when attempting to upgrade the Database - Contact Technical Support\r\n" + ex.Message);
                 }
             }
             else if (DBVersion != CurrentDBVersion)
