@@ -141,6 +141,19 @@ namespace Ralnotec.Desktop.Tests
         }
 
         [Fact]
+        public void ZoomOutBeforeAnythingIsDrawnDoesNothing()
+        {
+            _main.Show();
+            _main.EnableApp();
+            var tabs = FormDriver.Find<TabControl>(_main, "tabPlots");
+            foreach (var page in new[] { "tabShapePlot", "tabBarAnalysisPlot" })
+            {
+                tabs.SelectedTab = tabs.TabPages[page];
+                FormDriver.MenuItem(_main, "mniZoomOut").PerformClick();
+            }
+        }
+
+        [Fact]
         public void TheAntennaChartOpensAndDraws()
         {
             _main.Show();

@@ -56,9 +56,9 @@ namespace Ralnotec.Desktop
 
         public override void ZoomOut()
         {
-            // Throws if called before any successful draw, because the zoom object is only created
-            // at the end of DrawShapeGraph.
-            _zoomObj.PopZoomStack();
+            // The zoom object is only created at the end of DrawShapeGraph; before any successful
+            // draw there is nothing to zoom out of.
+            if (_zoomObj != null) _zoomObj.PopZoomStack();
         }
 
         public IBarDetector BarDetector { get; set; }

@@ -133,8 +133,8 @@ namespace Ralnotec.Desktop
         public override void ZoomOut()
         {
             // _zoomObj is assigned only when a shape line chart or one of the bar charts has been
-            // drawn. Before that, this call has no zoom object to act on.
-            this._zoomObj.PopZoomStack();
+            // drawn. Before that, there is nothing to zoom out of.
+            if (this._zoomObj != null) this._zoomObj.PopZoomStack();
         }
 
         #endregion
