@@ -134,6 +134,13 @@ namespace Ralnotec.Desktop.Tests
             Assert.True(Height(ChartOfPage("tabShapePlot"), Color.Blue) < Height(before, Color.Blue));
             FormDriver.MenuItem(_main, "mniResetChart").PerformClick();
             Assert.Equal(Height(before, Color.Blue), Height(ChartOfPage("tabShapePlot"), Color.Blue));
+            // The scale stops at 10%: 0% would collapse the axis.
+            for (int i = 0; i < 10; i++)
+            {
+                FormDriver.MenuItem(_main, "mniYScaleDown").PerformClick();
+            }
+            Assert.Equal("Y Axis scale = 10", FormDriver.Find<StatusStrip>(_main, "statusStrip").Items["lblStatus"].Text);
+            FormDriver.MenuItem(_main, "mniResetChart").PerformClick();
 
             Clipboard.Clear();
             FormDriver.MenuItem(_main, "mniCopyChart").PerformClick();

@@ -115,9 +115,11 @@ namespace Ralnotec.Desktop
 
         public void ChangeYAxisScale(int percentChange)
         {
-            // The change is cumulative and is not clamped here. A total of 0 collapses the axis
-            // range in ScaleYAxis, and a negative total swaps the scale start and stop.
-            YAxisScaleRangePercent += percentChange;
+            // The change is cumulative. A change that would bring the total to 0 or below is
+            // refused, since 0 collapses the axis range in ScaleYAxis and a negative total swaps
+            // the scale start and stop.
+            if (YAxisScaleRangePercent + percentChange > 0)
+                YAxisScaleRangePercent += percentChange;
             
 
             _statusMessageDisplayerDelegate("Y Axis scale = " + YAxisScaleRangePercent);
