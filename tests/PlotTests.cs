@@ -128,6 +128,10 @@ namespace Ralnotec.Desktop.Tests
             FormDriver.MenuItem(_main, "mniFlipXAxis").PerformClick();
             Assert.Equal(samples.Reverse(), recording.DisplacementArray);
             Assert.NotEqual(FormDriver.CountPixels(before, Color.Blue), FormDriver.CountPixels(ChartOfPage("tabShapePlot"), Color.Blue));
+            // Back at offset 0 the samples are read afresh, and still flipped.
+            FormDriver.MenuItem(_main, "mniOffsetRight").PerformClick();
+            FormDriver.MenuItem(_main, "mniOffsetLeft").PerformClick();
+            Assert.Equal(samples.Reverse(), recording.DisplacementArray);
             FormDriver.MenuItem(_main, "mniFlipXAxis").PerformClick();
 
             FormDriver.MenuItem(_main, "mniYScaleUp").PerformClick();

@@ -82,7 +82,8 @@ namespace Ralnotec.Desktop
                 if (value == _xAxisOffset) return;
 
                 // Zero reloads the samples from the database instead of shifting back, which
-                // throws away every in-memory shift.
+                // throws away every in-memory shift; the Y offset and flip of a continuous
+                // recording's samples are then applied again.
                 if (value == 0)
                 {
                     _xAxisOffset = 0;                    
@@ -90,6 +91,15 @@ namespace Ralnotec.Desktop
                     // The context hands back the samples it already holds, still shifted, so their
                     // stored values are read again.
                     _LINQDataContext.Refresh(System.Data.Linq.RefreshMode.OverwriteCurrentValues, _recordingDataList);
+                    if (Recording.RecordingType != (byte)eRecordingType.Bars)
+                    {
+                        double yAxisOffset = _yAxisOffset;
+                        bool xAxisIsFlipped = _xAxisIsFlipped;
+                        _yAxisOffset = 0;
+                        _xAxisIsFlipped = false;
+                        YAxisOffset = yAxisOffset;
+                        XAxisIsFlipped = xAxisIsFlipped;
+                    }
                     return;
                 }
 
