@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Ralnotec.Desktop.Tests.Support;
+using Ralnotec.Profiler.DAL;
 using Xunit;
 
 namespace Ralnotec.Desktop.Tests
@@ -33,6 +34,26 @@ namespace Ralnotec.Desktop.Tests
             main.EnableApp();
             FormDriver.OpenDatabase(main, path);
             return FormDriver.Find<TreeView>(main, "tvRecordings").Nodes[0].Nodes[0];
+        }
+
+        /// <summary>
+        /// Opens a new database of the recordings in the unlocked main window and returns the node
+        /// of their machine.
+        /// </summary>
+        private TreeNode Open(params DeviceRecording[] recordings)
+        {
+            var path = TestData.NewDatabase(_folder);
+            using (var context = TestData.Open(path))
+            {
+                foreach (var recording in recordings)
+                {
+                    TestData.Import(context, recording, _folder);
+                }
+            }
+            _main.Show();
+            _main.EnableApp();
+            FormDriver.OpenDatabase(_main, path);
+            return FormDriver.Find<TreeView>(_main, "tvRecordings").Nodes[0].Nodes[0];
         }
 
         private Bitmap ChartOfPage(string pageName)
@@ -70,6 +91,24 @@ namespace Ralnotec.Desktop.Tests
                 }
             }
             return bottom - top;
+        }
+
+        /// <summary>
+        /// The rightmost column holding the colour in the lower half of the image, below the legend.
+        /// </summary>
+        private static int Right(Bitmap image, Color color)
+        {
+            for (int x = image.Width - 1; x >= 0; x--)
+            {
+                for (int y = image.Height / 2; y < image.Height; y++)
+                {
+                    if (image.GetPixel(x, y).ToArgb() == color.ToArgb())
+                    {
+                        return x;
+                    }
+                }
+            }
+            return -1;
         }
 
         [Fact]
@@ -161,6 +200,27 @@ namespace Ralnotec.Desktop.Tests
             {
                 tabs.SelectedTab = tabs.TabPages[page];
                 FormDriver.MenuItem(_main, "mniZoomOut").PerformClick();
+            }
+        }
+
+        [Fact]
+        public void BarAnalysisPositionsAreShownInDegrees()
+        {
+            var shorter = TestData.ShapeRecording("Site A", "Motor 1", TestData.ShapeCreated.AddDays(1));
+            shorter.RecordingSamples = TestData.ShapeSamples(4);
+            var machine = Open(TestData.ShapeRecording("Site A", "Motor 1", TestData.ShapeCreated), shorter);
+            machine.Nodes[0].Checked = true;
+            machine.Nodes[1].Checked = true;
+            FormDriver.MenuItem(_main, "mniPositionDegrees").PerformClick();
+            try
+            {
+                // Each recording runs over one turn, 0 to 360 degrees, whatever its length.
+                var image = ChartOfPage("tabBarAnalysisPlot");
+                Assert.InRange(Right(image, Color.Red), Right(image, Color.Blue) - 5, Right(image, Color.Blue) + 5);
+            }
+            finally
+            {
+                FormDriver.MenuItem(_main, "mniPositionMillimetres").PerformClick();
             }
         }
 

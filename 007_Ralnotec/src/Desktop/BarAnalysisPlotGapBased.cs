@@ -288,7 +288,7 @@ namespace Ralnotec.Desktop
 
         /// <summary>
         /// Feeds every sample through the shared detector and returns the raw shape in display
-        /// displacement units and a four-point outline for each completed bar. Both outputs are
+        /// units and a four-point outline for each completed bar. Both outputs are
         /// null when the recording has no data.
         /// </summary>
         private void GetShapeDatasets(PlotRecording plotRecording, out SimpleDataset rawShape, out SimpleDataset detectedBars)
@@ -324,11 +324,10 @@ namespace Ralnotec.Desktop
                 foreach (BarDetectorSampleState sampleState in sampleStates)
                 {
                     y1[i] = ScaleDisplacementFromMmToDisplayUnits(sampleState.Sample.Displacement);
-                    // Positions are passed through unscaled; only displacement is converted to
-                    // display units.
                     x1[i] = sampleState.Sample.Position;
                     ++i;
                 }
+                ScalePositionDisplayUnits(plotRecording, x1);
 
                 rawShape = new SimpleDataset(plotRecording.ToString(), x1, y1);
 
@@ -357,7 +356,9 @@ namespace Ralnotec.Desktop
                     yList.Add(ScaleDisplacementFromMmToDisplayUnits(sample.Displacement));
                 }
                 
-                detectedBars = new SimpleDataset(plotRecording.ToString(), xList.ToArray(), yList.ToArray());
+                double[] x2 = xList.ToArray();
+                ScalePositionDisplayUnits(plotRecording, x2);
+                detectedBars = new SimpleDataset(plotRecording.ToString(), x2, yList.ToArray());
             }
 
             catch (Exception e)
