@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -74,14 +75,15 @@ namespace Ralnotec.Desktop.Tests
 
         /// <summary>
         /// The height in pixels between the highest and the lowest pixel of the colour in the upper
-        /// chart of the shape page, right of the legend.
+        /// chart of the shape page (or between the given percentages of the image height), right of
+        /// the legend.
         /// </summary>
-        private static int Height(Bitmap image, Color color)
+        private static int Height(Bitmap image, Color color, int fromPercent = 10, int toPercent = 70)
         {
             int top = int.MaxValue, bottom = -1;
             for (int x = image.Width * 6 / 10; x < image.Width * 95 / 100; x++)
             {
-                for (int y = image.Height / 10; y < image.Height * 7 / 10; y++)
+                for (int y = image.Height * fromPercent / 100; y < image.Height * toPercent / 100; y++)
                 {
                     if (image.GetPixel(x, y).ToArgb() == color.ToArgb())
                     {
@@ -201,6 +203,18 @@ namespace Ralnotec.Desktop.Tests
                 tabs.SelectedTab = tabs.TabPages[page];
                 FormDriver.MenuItem(_main, "mniZoomOut").PerformClick();
             }
+        }
+
+        [Fact]
+        public void TheRateOfChangeChartShowsTheLastPairOfSamples()
+        {
+            var shape = TestData.ShapeRecording("Site A", "Motor 1", TestData.ShapeCreated);
+            // Flat, then a step up between the last two samples.
+            shape.RecordingSamples = new List<Sample> { new Sample(0, 1), new Sample(1, 1), new Sample(2, 2) };
+            Open(shape).Nodes[0].Checked = true;
+
+            // The rate-of-change chart, below the shape chart, rises to the step and falls back.
+            Assert.True(Height(ChartOfPage("tabShapePlot"), Color.Blue, 75, 95) > 20);
         }
 
         [Fact]

@@ -1028,13 +1028,13 @@ namespace Ralnotec.Desktop
             List<double> newPositionArray = new List<double>();
             List<double> newDisplacementArray = new List<double>();
 
-            // count is one less than the samples. The loop below forms differences between
-            // neighbours up to that point, and the block after it adds one closing value.
+            // count is one less than the samples. The loop below forms the difference between
+            // each pair of neighbours, and the block after it adds one closing value.
             int count = plotRecording.SampleCount - 1;
-            for (int i = 0; i < count - 1; i++)
+            for (int i = 0; i < count; i++)
             {
                 RecordingData rec1 = plotRecording.RecordingDataList[i];
-                RecordingData rec2 = plotRecording.RecordingDataList[(i + 1) % count];
+                RecordingData rec2 = plotRecording.RecordingDataList[i + 1];
 
                 // Each difference is placed at the midpoint of its two samples. For positions 10
                 // and 12 mm, it is plotted at 11 mm.
