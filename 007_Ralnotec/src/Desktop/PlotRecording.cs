@@ -677,10 +677,10 @@ namespace Ralnotec.Desktop
                     {
                         s = s + ". TIR: " + UnitHelpers.MillimetresToDisplacementString(TotalIndicatedRunout);
                     }
-                    else
+                    else if (BarCount > 0)
                     {
-                        // This branch reads MinimumBar and MaximumBar, which are null when there
-                        // are no bars.
+                        // MinimumBar and MaximumBar are null when there are no bars, so a bar
+                        // recording without bars shows no TIR.
                         s = s + ". TIR: " + UnitHelpers.MillimetresToDisplacementString(MaximumBar.NominalDisplacement - MinimumBar.NominalDisplacement) +
                             "@Bars " + (MinimumBar.Sequence + 1) + " - " + (MaximumBar.Sequence + 1);
                     }
@@ -850,16 +850,16 @@ namespace Ralnotec.Desktop
                 }
 
                 //Need to check if we actually did a revolution
-                if (Recording.RecordedOneRevolution)
+                if (Recording.RecordedOneRevolution && this.BarCount > 0)
                 {
                     BarDataList.Add(_barDataList[0].NominalDisplacement -
                                     _barDataList[this.BarCount - 1].NominalDisplacement);
                 }
                 else
                 {
-                    // Without a full revolution the last and first bars are not neighbours, so 0
-                    // stands in for the wrapped difference to keep the array aligned with the
-                    // bars.
+                    // Without a full revolution (or without bars) the last and first bars are not
+                    // neighbours, so 0 stands in for the wrapped difference to keep the array
+                    // aligned with the bars.
                     BarDataList.Add(0);
                 }
 

@@ -495,7 +495,7 @@ namespace Ralnotec.Desktop
                 {
                     GroupDataset displacementDataset =
                     (GroupDataset)GetBarRecordingDisplacementDataset(plotRecording);
-                    if (displacementDataset.XData.Length <= 1)
+                    if (displacementDataset == null || displacementDataset.XData.Length <= 1)
                     {
                         _statusMessageDisplayerDelegate("Recording " + plotRecording.Recording.RecordingID + " has no Bar data.");
                     }
@@ -702,7 +702,7 @@ namespace Ralnotec.Desktop
                 {
                     SimpleDataset displacementDataset =
                     (SimpleDataset)GetBarRecordingBTBDataset(plotRecording);
-                    if (displacementDataset.XData.Length <= 1)
+                    if (displacementDataset == null || displacementDataset.XData.Length <= 1)
                     {
                         _statusMessageDisplayerDelegate("Recording " + plotRecording.Recording.RecordingID +
                                                         " has no Bar data.");
