@@ -443,6 +443,7 @@ namespace Ralnotec.Desktop
 
         public void RefreshData()
         {
+            _maxBarToBarDisplacement = null;
             LoadRecordingDataFromDB();
             if (_recording.RecordingType == (byte)eRecordingType.Bars)
             {
@@ -1113,8 +1114,8 @@ namespace Ralnotec.Desktop
         
         public double GetMaxBarToBarDetails(out BarData MaxBarToBarStartBar, out BarData MaxBarToBarEndBar)
         {
-            // The result is worked out once per instance and then reused. Later shifts, flips or
-            // reloads do not recompute it.
+            // The result is worked out once per load and then reused. Later shifts or flips do
+            // not recompute it; RefreshData does.
             if (_maxBarToBarDisplacement == null)
             {
                 double maxBTB = 0;
@@ -1171,7 +1172,7 @@ namespace Ralnotec.Desktop
                     int barCount = this.BarDataList.Count();
                     int BarDataCount = 0;
                     // There are barCount pairs for a full revolution and barCount - 1 otherwise.
-                    // The sum is still divided by barCount in both cases.
+                    // The sum is divided by the number of pairs.
                     while (BarDataCount < (this.Recording.RecordedOneRevolution ? barCount : barCount - 1))
                     {
                         double position1 = BarDataList[BarDataCount].NominalDisplacement;
@@ -1180,8 +1181,8 @@ namespace Ralnotec.Desktop
                         totalBTB += btb;
                         BarDataCount++;
                     }
-                    // With no bars the mean is 0 rather than a division by zero.
-                    meanBTB = barCount > 0 ? (totalBTB / barCount) : 0;
+                    // With no pairs the mean is 0 rather than a division by zero.
+                    meanBTB = BarDataCount > 0 ? (totalBTB / BarDataCount) : 0;
                 }
                 return meanBTB;
             }
