@@ -121,7 +121,7 @@ namespace Ralnotec.Desktop.Tests
             {
                 FormDriver.WhenShown<frmOpenDatabase>(f =>
                 {
-                    ClickInMessageBoxes(new Queue<string>(buttons));
+                    FormDriver.ClickInMessageBoxes(buttons);
                     FormDriver.Find<Button>(f, "btnOpen").PerformClick();
                     if (f.DialogResult != DialogResult.OK)
                     {
@@ -130,20 +130,6 @@ namespace Ralnotec.Desktop.Tests
                 });
                 return open.ShowDialog();
             }
-        }
-
-        private static void ClickInMessageBoxes(Queue<string> buttons)
-        {
-            string button = buttons.Dequeue();
-            Func<Form, Button> find = f => f.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == button);
-            FormDriver.WhenShown(f => f.GetType().Name == "MessageBoxForm" && find(f) != null, f =>
-            {
-                if (buttons.Count > 0)
-                {
-                    ClickInMessageBoxes(buttons);
-                }
-                find(f).PerformClick();
-            });
         }
 
         private void AssertOldRowsKeptAndNewTablesUsable(string cs)

@@ -36,11 +36,6 @@ namespace Ralnotec.Desktop.Tests
             FormDriver.MenuItem(_main, menuItem).PerformClick();
         }
 
-        private static void AnswerMessageBox(string button)
-        {
-            FormDriver.WhenShown(f => f.GetType().Name == "MessageBoxForm", f => f.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == button).PerformClick());
-        }
-
         [Fact]
         public void NotesPasteInsertsTheClipboardTextAndKeepsASelectionTheUserKeeps()
         {
@@ -57,7 +52,7 @@ namespace Ralnotec.Desktop.Tests
             Assert.Equal("XEnter text here.", notes.Text);
 
             notes.Select(1, 5);
-            AnswerMessageBox("No");
+            FormDriver.ClickInMessageBoxes("No");
             paste.PerformClick();
             Assert.Equal("XEnterX text here.", notes.Text);
         }
@@ -67,7 +62,7 @@ namespace Ralnotec.Desktop.Tests
         {
             var machine = Open();
 
-            AnswerMessageBox("Yes");
+            FormDriver.ClickInMessageBoxes("Yes");
             Run(machine.Parent, "mniDelete");
 
             Assert.Empty(_tree.Nodes);

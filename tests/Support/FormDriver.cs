@@ -44,6 +44,29 @@ namespace Ralnotec.Desktop.Tests.Support
             });
         }
 
+        /// <summary>
+        /// Clicks the named buttons, one in each of the message boxes that show in turn. A box
+        /// without the wanted button is left to the test.
+        /// </summary>
+        public static void ClickInMessageBoxes(params string[] buttons)
+        {
+            ClickInMessageBoxes(new System.Collections.Generic.Queue<string>(buttons));
+        }
+
+        private static void ClickInMessageBoxes(System.Collections.Generic.Queue<string> buttons)
+        {
+            string button = buttons.Dequeue();
+            Func<Form, Button> find = f => f.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == button);
+            WhenShown(f => f.GetType().Name == "MessageBoxForm" && find(f) != null, f =>
+            {
+                if (buttons.Count > 0)
+                {
+                    ClickInMessageBoxes(buttons);
+                }
+                find(f).PerformClick();
+            });
+        }
+
         public static void WhenShown(Func<Form, bool> match, Action<Form> answer)
         {
             var timer = new Timer { Interval = 50 };
