@@ -30,11 +30,7 @@ namespace Ralnotec.Desktop.Tests
         /// </summary>
         internal static TreeNode OpenTwoRecordings(frmMain main, string folder)
         {
-            var path = TestData.DatabaseWithTwoRecordings(folder);
-            main.Show();
-            main.EnableApp();
-            FormDriver.OpenDatabase(main, path);
-            return FormDriver.Find<TreeView>(main, "tvRecordings").Nodes[0].Nodes[0];
+            return OpenMachine(main, TestData.DatabaseWithTwoRecordings(folder));
         }
 
         /// <summary>
@@ -43,18 +39,15 @@ namespace Ralnotec.Desktop.Tests
         /// </summary>
         private TreeNode Open(params DeviceRecording[] recordings)
         {
-            var path = TestData.NewDatabase(_folder);
-            using (var context = TestData.Open(path))
-            {
-                foreach (var recording in recordings)
-                {
-                    TestData.Import(context, recording, _folder);
-                }
-            }
-            _main.Show();
-            _main.EnableApp();
-            FormDriver.OpenDatabase(_main, path);
-            return FormDriver.Find<TreeView>(_main, "tvRecordings").Nodes[0].Nodes[0];
+            return OpenMachine(_main, TestData.DatabaseWith(_folder, "test.sdf", recordings));
+        }
+
+        private static TreeNode OpenMachine(frmMain main, string path)
+        {
+            main.Show();
+            main.EnableApp();
+            FormDriver.OpenDatabase(main, path);
+            return FormDriver.Find<TreeView>(main, "tvRecordings").Nodes[0].Nodes[0];
         }
 
         private Bitmap ChartOfPage(string pageName)

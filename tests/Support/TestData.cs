@@ -47,11 +47,19 @@ namespace Ralnotec.Desktop.Tests.Support
         /// </summary>
         public static string DatabaseWithTwoRecordings(string folder, string name = "test.sdf")
         {
+            return DatabaseWith(folder, name, ShapeRecording("Site A", "Motor 1", ShapeCreated), BarRecording("Site A", "Motor 1", BarCreated));
+        }
+
+        /// <summary>A new database in the folder holding the recordings, imported in turn.</summary>
+        public static string DatabaseWith(string folder, string name, params DeviceRecording[] recordings)
+        {
             var path = NewDatabase(folder, name);
             using (var context = Open(path))
             {
-                Import(context, ShapeRecording("Site A", "Motor 1", ShapeCreated), folder);
-                Import(context, BarRecording("Site A", "Motor 1", BarCreated), folder);
+                foreach (var recording in recordings)
+                {
+                    Import(context, recording, folder);
+                }
             }
             return path;
         }
