@@ -151,10 +151,10 @@ namespace Ralnotec.Desktop.MASDBConverter
             if (MASrecord.MASXUnits == eMASXUnits.Bars)
             {
                 // Each sample is one bar, numbered from 0 in file order.
-                Double sequence = 0;
+                int sequence = 0;
                 foreach (double displacement in MASrecord.RecordingData)
                 {
-                    InsertBarSample(r, MASrecord, (int)sequence, displacement);
+                    InsertBarSample(r, MASrecord, sequence, displacement);
                     sequence += 1;
                 }
 
