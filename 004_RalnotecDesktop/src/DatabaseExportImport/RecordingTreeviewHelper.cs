@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Ralnotec.Desktop.DAL.Compact;
-using Profiler.Desktop.ErrorLogger;
+using Ralnotec.Profiler.ErrorLogger;
 using System.Linq;
 
 namespace Ralnotec.Desktop.DatabaseExportImport
