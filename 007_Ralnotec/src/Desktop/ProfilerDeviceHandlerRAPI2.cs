@@ -263,17 +263,17 @@ namespace Ralnotec.Desktop
             if (DeviceIsConnected)
             {
 
-                var excelpattern = "*" + Resources.DeviceRecordingFileExtension;
-                string[] excelfiles = RemoteDirectory.GetFiles(device, remdir, excelpattern);
-                foreach (string remfile in excelfiles)
+                var recordingPattern = "*" + Resources.DeviceRecordingFileExtension;
+                string[] recordingFiles = RemoteDirectory.GetFiles(device, remdir, recordingPattern);
+                foreach (string remfile in recordingFiles)
                 {
                     var fileinfo = new DeviceFileInformation(new RemoteFileInfo(device, remfile));
                     list.Add(fileinfo);
                 }
 
-                var pdfpattern = "*.xml";
-                string[] pdffiles = RemoteDirectory.GetFiles(device, remdir, pdfpattern);
-                foreach (string remfile in pdffiles)
+                var xmlPattern = "*.xml";
+                string[] xmlFiles = RemoteDirectory.GetFiles(device, remdir, xmlPattern);
+                foreach (string remfile in xmlFiles)
                 {
                     var fileinfo = new DeviceFileInformation(new RemoteFileInfo(device, remfile));
                     list.Add(fileinfo);
