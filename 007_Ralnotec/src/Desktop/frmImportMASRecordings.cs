@@ -7,9 +7,7 @@ using System.ComponentModel;
 
 using Ralnotec.Profiler.ErrorLogger;
 
-using Ralnotec.Desktop.BarDetector;
 using Ralnotec.Desktop;
-using Ralnotec.Desktop.Orders;
 using Ralnotec.Desktop.DAL.Compact;
 using Ralnotec.Desktop.DAL.Compact.Entities;
 using Ralnotec.Desktop.MASDBConverter;

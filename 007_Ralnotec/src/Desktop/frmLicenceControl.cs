@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Ralnotec.Desktop.Common;
-
 using Ralnotec.Desktop;
 using Ralnotec.Profiler.ErrorLogger;
 
