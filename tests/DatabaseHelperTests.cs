@@ -90,7 +90,7 @@ namespace Ralnotec.Desktop.Tests
 
             Recordings recording = _dbHelper.GetRecording(id);
             Assert.Equal(Created, recording.DatetimeEnd);
-            Assert.Equal(id, _dbHelper.GetRecordingsForRecordingGroupID(_dbHelper.GetRecordingGroupByGUID(original.RecordingGroupID).Value).Single().RecordingID);
+            Assert.Equal(id, _dbHelper.GetRecordingsForRecordingGroupID(_dbHelper.GetRecordingGroupID(original.RecordingGroupID).Value).Single().RecordingID);
             string exportPath = Path.Combine(_folder, "export.dat");
             using (var writer = new StreamWriter(exportPath, false, Encoding.Default))
             {
@@ -178,7 +178,7 @@ namespace Ralnotec.Desktop.Tests
 
             _dbHelper.DeleteRecording(first);
             _db.SubmitChanges();
-            Assert.Equal(2, _dbHelper.GetRecordingGroupItemCount(_dbHelper.GetRecordingGroupByGUID(group).Value));
+            Assert.Equal(2, _dbHelper.GetRecordingGroupItemCount(_dbHelper.GetRecordingGroupID(group).Value));
 
             _dbHelper.DeleteRecording(_dbHelper.GetRecordingsForMachineID(first.FKMachineID).First());
             _db.SubmitChanges();

@@ -597,7 +597,7 @@ namespace Ralnotec.Desktop.DAL.Compact
         }
 
         // Returns the recording group with the specified GUID, or null if there is none
-        public RecordingGroups GetRecordingGroupID(Guid recordingGroupGuid)
+        public RecordingGroups GetRecordingGroupByGUID(Guid recordingGroupGuid)
         {
             RecordingGroups aGroup = null;
             var dbQuery =
@@ -634,9 +634,9 @@ namespace Ralnotec.Desktop.DAL.Compact
 
 
         // Returns the ID of the recording group with the specified GUID, or null if there is none
-        public int? GetRecordingGroupByGUID(Guid recordingGroupGuid)
+        public int? GetRecordingGroupID(Guid recordingGroupGuid)
         {
-            RecordingGroups group = GetRecordingGroupID(recordingGroupGuid);
+            RecordingGroups group = GetRecordingGroupByGUID(recordingGroupGuid);
             if (group != null)
             {
                 return group.GroupID;
@@ -1617,7 +1617,7 @@ namespace Ralnotec.Desktop.DAL.Compact
                 if(dRecording.RecordingGroupID != Guid.Empty)
                 {
                     stage=26;
-                    int? recordingGroupID = GetRecordingGroupByGUID(dRecording.RecordingGroupID );
+                    int? recordingGroupID = GetRecordingGroupID(dRecording.RecordingGroupID );
                     if (recordingGroupID == null)
                     {
                         stage=27;
