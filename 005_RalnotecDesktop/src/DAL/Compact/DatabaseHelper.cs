@@ -1730,7 +1730,7 @@ namespace Ralnotec.Desktop.DAL.Compact
 
         public DeviceRecording LoadDeviceRecordingFromPTRFile(FileInfo tempFile)
         {
-            DeviceRecordingSerializer drSerializer = new DeviceRecordingSerializer((IErrorLogger)ErrorLogger.Instance);
+            DeviceRecordingSerializer drSerializer = new DeviceRecordingSerializer(ErrorLogger.Instance);
 
             DeviceRecording dRecording;
             using (FileStream fs = new FileStream(tempFile.FullName, FileMode.Open))
