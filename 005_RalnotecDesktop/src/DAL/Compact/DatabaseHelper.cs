@@ -462,21 +462,21 @@ namespace Ralnotec.Desktop.DAL.Compact
             return dbQuery.Count();
         }
 
-        public Recordings GetRecording(int RecID)
+        public Recordings GetRecording(int recordingID)
         {
 
-            var aRecording =
+            var dbQuery =
                 from a in _LINQRalnotecCompactDataContext.Recordings
-                where a.RecordingID == RecID
+                where a.RecordingID == recordingID
                 select a;
 
-            if (!aRecording.Any())
+            if (!dbQuery.Any())
             {
                 return null;
             }
             else
             {
-                return aRecording.First();
+                return dbQuery.First();
             }
 
         }
@@ -484,18 +484,18 @@ namespace Ralnotec.Desktop.DAL.Compact
         public Recordings GetRecording(Machines machine, DateTime datetimeCreated)
         {
 
-            var aRecording =
+            var dbQuery =
                 from a in _LINQRalnotecCompactDataContext.Recordings
                 where ((a.FKMachineID == machine.MachineID) && (a.DatetimeCreated == datetimeCreated))
                 select a;
 
-            if (!aRecording.Any())
+            if (!dbQuery.Any())
             {
                 return null;
             }
             else
             {
-                return aRecording.First();
+                return dbQuery.First();
             }
 
         }
@@ -503,9 +503,9 @@ namespace Ralnotec.Desktop.DAL.Compact
         // Returns a list of Recordings for the specified Folder
         public List<Recordings> GetRecordingsForFolderID(int FolderID)
         {
-            List<Recordings> Recordings = new List<Recordings>();
+            List<Recordings> recordings = new List<Recordings>();
 
-            var dbQuery1 =
+            var dbQuery =
                 from r in _LINQRalnotecCompactDataContext.Recordings
                 join m in _LINQRalnotecCompactDataContext.Machines on
                       r.FKMachineID equals m.MachineID
@@ -515,19 +515,19 @@ namespace Ralnotec.Desktop.DAL.Compact
 
 
     
-            foreach (Recordings rec in dbQuery1)
+            foreach (Recordings rec in dbQuery)
             {
-                Recordings.Add(rec);
+                recordings.Add(rec);
             }
 
-            return Recordings;
+            return recordings;
         }
 
         public List<Recordings> GetRecordingsForRecordingGroupID(int groupID)
         {
-            List<Recordings> Recordings = new List<Recordings>();
+            List<Recordings> recordings = new List<Recordings>();
 
-            var dbQuery1 =
+            var dbQuery =
                 from r in _LINQRalnotecCompactDataContext.Recordings
                 join g in _LINQRalnotecCompactDataContext.RecordingGroupItems on
                       r.RecordingID equals g.FKRecordingID
@@ -535,25 +535,25 @@ namespace Ralnotec.Desktop.DAL.Compact
                     g.FKGroupID == groupID
                 select r;
 
-            foreach (Recordings rec in dbQuery1)
+            foreach (Recordings rec in dbQuery)
             {
-                Recordings.Add(rec);
+                recordings.Add(rec);
             }
 
-            return Recordings;
+            return recordings;
         }
 
         public List<Recordings> GetRecordingsForMachineID(int MachineID)
         {
-            List<Recordings> Recordings = new List<Recordings>();
+            List<Recordings> recordings = new List<Recordings>();
             var records = from r in _LINQRalnotecCompactDataContext.Recordings
                                  where r.FKMachineID == MachineID
                                  select r;
             foreach (Recordings rec in records)
             {
-                Recordings.Add(rec);
+                recordings.Add(rec);
             }
-            return Recordings;
+            return recordings;
         }
 
         // Determines whether a record with the specified 'DatetimeCreated' already exists in this Machine's collection
@@ -756,9 +756,9 @@ namespace Ralnotec.Desktop.DAL.Compact
                 where rg.FKGroupID == recordingGroupID
                 select rg;
 
-            foreach (RecordingGroupItems aGroup in dbQuery)
+            foreach (RecordingGroupItems groupItem in dbQuery)
             {
-                _LINQRalnotecCompactDataContext.RecordingGroupItems.DeleteOnSubmit(aGroup);
+                _LINQRalnotecCompactDataContext.RecordingGroupItems.DeleteOnSubmit(groupItem);
             }
         }
 
@@ -796,13 +796,13 @@ namespace Ralnotec.Desktop.DAL.Compact
                     Folders rFolder = dbFolderQuery.First();
 
                     // Delete all machines in this folder
-                    var dbQuery2 =
+                    var dbMachineQuery =
                         from machine in _LINQRalnotecCompactDataContext.Machines
                         where (machine.FKFolderID == rFolder.FolderID)
                         select machine;
 
-                    foreach (Machines Machine in dbQuery2) {
-                        DeleteMachine(Machine);
+                    foreach (Machines folderMachine in dbMachineQuery) {
+                        DeleteMachine(folderMachine);
                     }
 
                     // Delete the folder
@@ -816,12 +816,12 @@ namespace Ralnotec.Desktop.DAL.Compact
         }
 
         //  Returns the Machine in this folder that alphabetically follows the specified Machine
-         public Machines GetNextMachine(Machines Machine) {
+         public Machines GetNextMachine(Machines currentMachine) {
              Machines machine = null;
-            if (Machine is Machines) {
+            if (currentMachine is Machines) {
                var allQuery =
                         from m in _LINQRalnotecCompactDataContext.Machines
-                        where ((m.MachineName.CompareTo(Machine.MachineName) > 0) && (m.FKFolderID == Machine.FKFolderID))
+                        where ((m.MachineName.CompareTo(currentMachine.MachineName) > 0) && (m.FKFolderID == currentMachine.FKFolderID))
                         orderby (m.MachineName) 
                         select m;
 
@@ -839,7 +839,7 @@ namespace Ralnotec.Desktop.DAL.Compact
         }
         
         // Deletes the specified Machine and all of its records from the database
-        public void DeleteMachine(Machines Machine)
+        public void DeleteMachine(Machines machineToDelete)
         {
              
 
@@ -847,7 +847,7 @@ namespace Ralnotec.Desktop.DAL.Compact
 
                 var dbQuery =
                     from recording in _LINQRalnotecCompactDataContext.Recordings
-                    where (recording.FKMachineID == Machine.MachineID)
+                    where (recording.FKMachineID == machineToDelete.MachineID)
                     select recording;
 
                 foreach (Recordings recording in dbQuery) {
@@ -856,7 +856,7 @@ namespace Ralnotec.Desktop.DAL.Compact
 
                 var dbMachineQuery =
                     from machine in _LINQRalnotecCompactDataContext.Machines
-                    where (machine.MachineID == Machine.MachineID)
+                    where (machine.MachineID == machineToDelete.MachineID)
                     select machine;
 
                 if(dbMachineQuery.Any())
@@ -1000,33 +1000,33 @@ namespace Ralnotec.Desktop.DAL.Compact
         }
 
         // Creates a copy of the specified Recording
-        public Recordings CopyRecording(Recordings prevRecording, int? NewMachineID)
+        public Recordings CopyRecording(Recordings sourceRecording, int? NewMachineID)
         {
 
             try
             {
                 Recordings newRecording = null;
 
-                if (prevRecording != null)
+                if (sourceRecording != null)
                 {
                     // Copy this record
 
                     // First copy the details about this Recording
                     newRecording = new Recordings
                         {
-                            DatetimeCreated = prevRecording.DatetimeCreated,
-                            DatetimeLastSaved = prevRecording.DatetimeLastSaved,
-                            AutostopBarCount = prevRecording.AutostopBarCount,
-                            Notes = prevRecording.Notes,
-                            Comments = prevRecording.Comments,
-                            RecordingType = prevRecording.RecordingType,
-                            DeviceID = prevRecording.DeviceID,
-                            AutostopCircumference = prevRecording.AutostopCircumference,
-                            DatetimeStart = prevRecording.DatetimeStart,
-                            DatetimeEnd = prevRecording.DatetimeEnd,
-                            FKMachineID = prevRecording.FKMachineID,
-                            RecordedOneRevolution = prevRecording.RecordedOneRevolution,
-                            UserCreatedBy = prevRecording.UserCreatedBy
+                            DatetimeCreated = sourceRecording.DatetimeCreated,
+                            DatetimeLastSaved = sourceRecording.DatetimeLastSaved,
+                            AutostopBarCount = sourceRecording.AutostopBarCount,
+                            Notes = sourceRecording.Notes,
+                            Comments = sourceRecording.Comments,
+                            RecordingType = sourceRecording.RecordingType,
+                            DeviceID = sourceRecording.DeviceID,
+                            AutostopCircumference = sourceRecording.AutostopCircumference,
+                            DatetimeStart = sourceRecording.DatetimeStart,
+                            DatetimeEnd = sourceRecording.DatetimeEnd,
+                            FKMachineID = sourceRecording.FKMachineID,
+                            RecordedOneRevolution = sourceRecording.RecordedOneRevolution,
+                            UserCreatedBy = sourceRecording.UserCreatedBy
                         };
 
                     // With a null machine ID the copy stays on the same machine as the source, as
@@ -1044,12 +1044,12 @@ namespace Ralnotec.Desktop.DAL.Compact
                     _LINQRalnotecCompactDataContext.SubmitChanges();
                     // Copy all the sample data for this recording
 
-                    var dbQuery1 =
+                    var dbSampleQuery =
                         from recordingdata in _LINQRalnotecCompactDataContext.RecordingData
-                        where recordingdata.FKRecordingID == prevRecording.RecordingID
+                        where recordingdata.FKRecordingID == sourceRecording.RecordingID
                         select recordingdata;
 
-                    foreach (RecordingData rData in dbQuery1)
+                    foreach (RecordingData rData in dbSampleQuery)
                     {
                         RecordingData copy = new RecordingData()
                         {
@@ -1063,11 +1063,11 @@ namespace Ralnotec.Desktop.DAL.Compact
 
                     _LINQRalnotecCompactDataContext.SubmitChanges();
 
-                    var dbQuery2 =
+                    var dbBarQuery =
                         from bardata in _LINQRalnotecCompactDataContext.BarData
-                        where bardata.FKRecordingID == prevRecording.RecordingID
+                        where bardata.FKRecordingID == sourceRecording.RecordingID
                         select bardata;
-                    foreach (BarData bData in dbQuery2)
+                    foreach (BarData bData in dbBarQuery)
                     {
                         BarData copy = new BarData()
                         {
@@ -1089,9 +1089,9 @@ namespace Ralnotec.Desktop.DAL.Compact
             }
             catch (Exception e)
             {
-                // Reached also for a null source, where prevRecording.RecordingID itself throws a
+                // Reached also for a null source, where sourceRecording.RecordingID itself throws a
                 // NullReferenceException out of this handler.
-                throw new ApplicationException("Internal error when copying Recording " + prevRecording.RecordingID + "\r\n" + e.Message);
+                throw new ApplicationException("Internal error when copying Recording " + sourceRecording.RecordingID + "\r\n" + e.Message);
             }
 
 
@@ -1115,17 +1115,17 @@ namespace Ralnotec.Desktop.DAL.Compact
         }
 
         // Deletes the specified recording and all detail data for it
-        public void DeleteRecording(Recordings tRecording)
+        public void DeleteRecording(Recordings recording)
         {
             // Delete the recording data and the bar data
-            DeleteRecordingAndBarData(tRecording);
+            DeleteRecordingAndBarData(recording);
 
 
             // Find out if there was a recording group for this recording
-            foreach (RecordingGroupItems recordingGroup in GetRecordingGroupItems(tRecording))
+            foreach (RecordingGroupItems recordingGroupItem in GetRecordingGroupItems(recording))
             {
-                // Get all the previousRecordingGroup members
-                List<RecordingGroupItems> groupMembers = GetRecordingGroupItems(recordingGroup.FKGroupID);
+                // Get all the members of that group
+                List<RecordingGroupItems> groupMembers = GetRecordingGroupItems(recordingGroupItem.FKGroupID);
 
                 // If there were 2 group members, then deleting this one means the existing member would no longer belong to a group
                 // We therefore must delete all group members
@@ -1136,7 +1136,7 @@ namespace Ralnotec.Desktop.DAL.Compact
                         _LINQRalnotecCompactDataContext.RecordingGroupItems.DeleteOnSubmit(groupMember);
                     }
 
-                    RecordingGroups group = GetRecordingGroup(recordingGroup.FKGroupID);
+                    RecordingGroups group = GetRecordingGroup(recordingGroupItem.FKGroupID);
                     if (group != null)
                     {
                         _LINQRalnotecCompactDataContext.RecordingGroups.DeleteOnSubmit(group);
@@ -1144,18 +1144,18 @@ namespace Ralnotec.Desktop.DAL.Compact
                 }
                 else
                 {
-                    _LINQRalnotecCompactDataContext.RecordingGroupItems.DeleteOnSubmit(recordingGroup);
+                    _LINQRalnotecCompactDataContext.RecordingGroupItems.DeleteOnSubmit(recordingGroupItem);
                 }
             }
 
             // All deletions here are only queued; nothing reaches the database until the caller
             // calls SubmitChanges.
-            _LINQRalnotecCompactDataContext.Recordings.DeleteOnSubmit(tRecording);
+            _LINQRalnotecCompactDataContext.Recordings.DeleteOnSubmit(recording);
 
         }
 
         // Deletes the sample data and bar data of a Recording
-        private void DeleteRecordingAndBarData(Recordings tRecording)
+        private void DeleteRecordingAndBarData(Recordings recording)
         {
 
             // Delete all detail data for this recording
@@ -1163,7 +1163,7 @@ namespace Ralnotec.Desktop.DAL.Compact
 
             var data =
                 from recordingDetail in _LINQRalnotecCompactDataContext.RecordingData
-                where (recordingDetail.FKRecordingID == tRecording.RecordingID)
+                where (recordingDetail.FKRecordingID == recording.RecordingID)
                 select recordingDetail;
 
             foreach (RecordingData detail in data)
@@ -1174,7 +1174,7 @@ namespace Ralnotec.Desktop.DAL.Compact
 
             var bData =
                 from barDetail in _LINQRalnotecCompactDataContext.BarData
-                where (barDetail.FKRecordingID == tRecording.RecordingID)
+                where (barDetail.FKRecordingID == recording.RecordingID)
                 select barDetail;
 
             foreach (BarData bDetail in bData)
@@ -1186,14 +1186,14 @@ namespace Ralnotec.Desktop.DAL.Compact
         }
 
         // Returns the sample that follows the specified one in its recording, or null if there is none
-        private RecordingData GetNextPosition(RecordingData tRecordingData)
+        private RecordingData GetNextSample(RecordingData sample)
         {
             RecordingData sampleData = null;
-            if (tRecordingData is RecordingData)
+            if (sample is RecordingData)
             {
                 var allQuery =
                     from recordingData in _LINQRalnotecCompactDataContext.RecordingData
-                    where (recordingData.FKRecordingID == tRecordingData.FKRecordingID && recordingData.Position > tRecordingData.Position)
+                    where (recordingData.FKRecordingID == sample.FKRecordingID && recordingData.Position > sample.Position)
                     orderby recordingData.Position ascending
                     select recordingData;
 
@@ -1209,14 +1209,14 @@ namespace Ralnotec.Desktop.DAL.Compact
         }
 
         // Returns the sample that precedes the specified one in its recording, or null if there is none
-        private RecordingData GetPreviousPosition(RecordingData tRecordingData)
+        private RecordingData GetPreviousSample(RecordingData sample)
         {
             RecordingData sampleData = null;
-            if (tRecordingData is RecordingData)
+            if (sample is RecordingData)
             {
                 var allQuery =
                     from recordingData in _LINQRalnotecCompactDataContext.RecordingData
-                    where (recordingData.FKRecordingID == tRecordingData.FKRecordingID && recordingData.Position < tRecordingData.Position)
+                    where (recordingData.FKRecordingID == sample.FKRecordingID && recordingData.Position < sample.Position)
                     orderby recordingData.Position descending 
                     select recordingData;
 
@@ -1237,30 +1237,30 @@ namespace Ralnotec.Desktop.DAL.Compact
             foreach (RecordingData recordingData in recordingDataList)
             {
                 // Deleting the first item in a recording is a special case
-                double PositionDiff;
+                double positionGap;
 
-                RecordingData PositionData;
+                RecordingData neighbourSample;
                 // Position 0 has no predecessor, so the gap is measured to the following sample
                 // instead. Deleting 0 from 0, 2, 4 gives gap 2 and leaves 0, 2.
                 if (recordingData.Position == 0.0D)
                 {
-                    PositionData = GetNextPosition(recordingData);
+                    neighbourSample = GetNextSample(recordingData);
 
                 }
                 else
                 {
-                    PositionData = GetPreviousPosition(recordingData);
+                    neighbourSample = GetPreviousSample(recordingData);
                 }
 
 
-                if (PositionData == null)
+                if (neighbourSample == null)
                 {
                     // With no neighbour (a lone sample) the gap is zero and nothing is shifted.
-                    PositionDiff = 0D;
+                    positionGap = 0D;
                 }
                 else
                 {
-                    PositionDiff = Math.Abs(recordingData.Position - PositionData.Position);
+                    positionGap = Math.Abs(recordingData.Position - neighbourSample.Position);
 
                 }
 
@@ -1276,7 +1276,7 @@ namespace Ralnotec.Desktop.DAL.Compact
                     // Every later sample in the same recording is shifted down by the gap to its
                     // neighbour, so positions stay contiguous. Example: samples at 0, 2, 4, 6;
                     // deleting 2 gives gap 2 (from previous 0), leaving 0, 2, 4.
-                    detail.Position = detail.Position - PositionDiff;
+                    detail.Position = detail.Position - positionGap;
                 }
 
 
@@ -1459,7 +1459,7 @@ namespace Ralnotec.Desktop.DAL.Compact
 
 
         // Imports a device recording file into the database and returns the new DatabaseID
-        public int ImportRecordingFileToDatabase(FileInfo tempFile)
+        public int ImportRecordingFileToDatabase(FileInfo recordingFile)
         {
             int stage = 0;
 
@@ -1468,17 +1468,17 @@ namespace Ralnotec.Desktop.DAL.Compact
                 DeviceRecording dRecording = null;
 
                 // The extension test is case-sensitive, so ".XML" is rejected.
-                if (tempFile.Extension == ".xml")
+                if (recordingFile.Extension == ".xml")
                 {
-                    dRecording = LoadDeviceRecordingFromXMLFile(tempFile);
+                    dRecording = LoadDeviceRecordingFromXMLFile(recordingFile);
                 }
-                else if (tempFile.Extension == DatabaseHelpers.Properties.Resources.DeviceRecordingFileExtension)
+                else if (recordingFile.Extension == DatabaseHelpers.Properties.Resources.DeviceRecordingFileExtension)
                 {
-                    dRecording = LoadDeviceRecordingFromPTRFile(tempFile);
+                    dRecording = LoadDeviceRecordingFromPTRFile(recordingFile);
                 }
                 else
                 {
-                    throw new ApplicationException("Unable to read files of type '" + tempFile.Extension + "'");
+                    throw new ApplicationException("Unable to read files of type '" + recordingFile.Extension + "'");
                 }
 
                 // The stage number is written to the error log so a failure can be placed within
@@ -1658,17 +1658,17 @@ namespace Ralnotec.Desktop.DAL.Compact
 
         }
 
-        public DeviceRecording LoadDeviceRecordingFromXMLFile(FileInfo tempFile)
+        public DeviceRecording LoadDeviceRecordingFromXMLFile(FileInfo recordingFile)
         {
-            XmlSerializer x = new XmlSerializer(typeof(DeviceRecording));
-            FileStream fs = new FileStream(tempFile.FullName, FileMode.Open);
+            XmlSerializer serializer = new XmlSerializer(typeof(DeviceRecording));
+            FileStream fs = new FileStream(recordingFile.FullName, FileMode.Open);
             // DTDs are prohibited and no resolver is set, so the XML cannot pull in external
             // entities. The reader closes the stream when disposed, also if deserialization throws.
             XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null, CloseInput = true };
             DeviceRecording dRecording;
             using (XmlReader reader = XmlReader.Create(fs, settings))
             {
-                dRecording = (DeviceRecording)x.Deserialize(reader);
+                dRecording = (DeviceRecording)serializer.Deserialize(reader);
             }
             fs.Close();
 
@@ -1701,18 +1701,18 @@ namespace Ralnotec.Desktop.DAL.Compact
                                                  Bars = new List<Ralnotec.Profiler.DAL.Bar>()
                                              };
 
-            var recData =
+            var dbSampleQuery =
                 from recordingData in _LINQRalnotecCompactDataContext.RecordingData
                 where recordingData.FKRecordingID == recording.RecordingID
                 orderby recordingData.Position ascending
                 select recordingData;
 
-            foreach (RecordingData recData2 in recData)
+            foreach (RecordingData rData in dbSampleQuery)
             {
                 Sample sample = new Sample
                                     {
-                                        Position = recData2.Position,
-                                        Displacement = recData2.MaxDisplacement
+                                        Position = rData.Position,
+                                        Displacement = rData.MaxDisplacement
                                     };
 
                 dRecording.RecordingSamples.Add(sample);
@@ -1728,12 +1728,12 @@ namespace Ralnotec.Desktop.DAL.Compact
 
         }
 
-        public DeviceRecording LoadDeviceRecordingFromPTRFile(FileInfo tempFile)
+        public DeviceRecording LoadDeviceRecordingFromPTRFile(FileInfo recordingFile)
         {
             DeviceRecordingSerializer drSerializer = new DeviceRecordingSerializer(ErrorLogger.Instance);
 
             DeviceRecording dRecording;
-            using (FileStream fs = new FileStream(tempFile.FullName, FileMode.Open))
+            using (FileStream fs = new FileStream(recordingFile.FullName, FileMode.Open))
             {
                 dRecording = drSerializer.DeserializeFromFile(fs);
             }
@@ -1745,10 +1745,10 @@ namespace Ralnotec.Desktop.DAL.Compact
         // Returns a list of the Bars in the specified recording sorted by sequence
         public List<BarData> GetBarsInSequence(Recordings recording)
         {
-            List<BarData> l = new List<BarData>(recording.BarData);
+            List<BarData> bars = new List<BarData>(recording.BarData);
             // Sorts in ascending Sequence; equal sequences keep no guaranteed order.
-            l.Sort(delegate(BarData x, BarData y) { if (x.Sequence < y.Sequence) return -1; else if (x.Sequence == y.Sequence) return 0; else return 1; });
-            return l;
+            bars.Sort(delegate(BarData x, BarData y) { if (x.Sequence < y.Sequence) return -1; else if (x.Sequence == y.Sequence) return 0; else return 1; });
+            return bars;
         }
 
         public void RedetectBars(Recordings recording)
