@@ -182,7 +182,6 @@ namespace Ralnotec.Desktop.DatabaseHelpers
                         }
                     }
 
-                    DatabaseConnectionHelpers DbHelpers = new DatabaseConnectionHelpers();
                     string TestConnectionString = "";
 
                     try
