@@ -87,7 +87,7 @@ namespace Ralnotec.Desktop.DatabaseHelpers
             this.rdoNew.TabIndex = 7;
             this.rdoNew.Text = "Create a &New Database";
             this.rdoNew.UseVisualStyleBackColor = true;
-            this.rdoNew.CheckedChanged += new System.EventHandler(this.rdnNew_CheckedChanged);
+            this.rdoNew.CheckedChanged += new System.EventHandler(this.rdoNew_CheckedChanged);
             // 
             // chkPopulateWithSampleData
             // 

@@ -499,13 +499,13 @@ namespace Ralnotec.Desktop.DatabaseHelpers
         /// <summary>
         /// Checks for characters that are not allowed in a path
         /// </summary>
-        public bool IsValidFileName(string expression)
+        public bool IsValidFileName(string filePath)
         {
             // Regex.Escape keeps characters from the invalid set from acting as regex syntax
             // inside the brackets.
             var pattern = "[" + Regex.Escape(new string(Path.GetInvalidPathChars())) + "]";
             Regex containsABadCharacter = new Regex(pattern);
-            if (containsABadCharacter.IsMatch(expression)) { return false; }
+            if (containsABadCharacter.IsMatch(filePath)) { return false; }
 
             return true;
         }
@@ -538,7 +538,7 @@ namespace Ralnotec.Desktop.DatabaseHelpers
             SetFieldState();
         }
 
-        private void rdnNew_CheckedChanged(System.Object sender, System.EventArgs e)
+        private void rdoNew_CheckedChanged(System.Object sender, System.EventArgs e)
         {
             SetFieldState();
         }
@@ -577,15 +577,15 @@ namespace Ralnotec.Desktop.DatabaseHelpers
             rdoExisting.Checked = true;
             SetFieldState();
 
-            OpenFileDialog fbd = new OpenFileDialog();
-            fbd.AddExtension = true;
-            fbd.DefaultExt = "sdf";
-            fbd.Filter = "EVOsoft Database files (*.sdf)|*.sdf|All files (*.*)|*.*";
-            fbd.Multiselect = false;
-            fbd.Title = "Select an EVOsoft Database file to open";
-            if ((fbd.ShowDialog() == DialogResult.OK))
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.AddExtension = true;
+            openFileDialog.DefaultExt = "sdf";
+            openFileDialog.Filter = "EVOsoft Database files (*.sdf)|*.sdf|All files (*.*)|*.*";
+            openFileDialog.Multiselect = false;
+            openFileDialog.Title = "Select an EVOsoft Database file to open";
+            if ((openFileDialog.ShowDialog() == DialogResult.OK))
             {
-                txtOpenDatabaseName.Text = fbd.FileName;
+                txtOpenDatabaseName.Text = openFileDialog.FileName;
             }
         }
 
