@@ -9,7 +9,6 @@ using Ralnotec.Profiler.ErrorLogger;
 
 using Ralnotec.Desktop;
 using Ralnotec.Desktop.DAL.Compact;
-using Ralnotec.Desktop.DAL.Compact.Entities;
 using Ralnotec.Desktop.MASDBConverter;
 
 namespace Ralnotec.Desktop

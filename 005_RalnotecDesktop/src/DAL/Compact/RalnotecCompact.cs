@@ -93,8 +93,3 @@ namespace Ralnotec.Desktop.DAL.Compact
         }
     }
 }
-
-// Imported by frmImportMASRecordings; nothing is used from it.
-namespace Ralnotec.Desktop.DAL.Compact.Entities
-{
-}
