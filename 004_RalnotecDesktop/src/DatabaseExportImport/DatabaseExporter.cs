@@ -43,7 +43,6 @@ namespace Ralnotec.Desktop.DatabaseExportImport
             exportResult.Result = RecordExportResult.Failed;
             try
             {
-                var dbSource = new DatabaseHelper(_LINQContextSource);
                 var dbTarget = new DatabaseHelper(_LINQContextTarget);
                 Folders sourceFolder = recording.GetFolder(_LINQContextSource); // gets source folder, by relationship in recording
                 // Folders are matched by name only, so an existing target folder with the same
