@@ -79,20 +79,20 @@ namespace Ralnotec.Desktop.DatabaseExportImport
                 // Encoding.Default is the system's ANSI code page.
                 using (StreamWriter outputfile = new StreamWriter(ptrFilename, false, Encoding.Default))
                 {
-                    DeviceRecording recording2 = _dbHelperSource.LoadDeviceRecordingFromDatabase(recording);
+                    DeviceRecording deviceRecording = _dbHelperSource.LoadDeviceRecordingFromDatabase(recording);
 
-                    _deviceRecordingSerializer.SerializeToFile(outputfile, recording2);
+                    _deviceRecordingSerializer.SerializeToFile(outputfile, deviceRecording);
 
                     outputfile.Flush();
                 }
 
                 result.Result = RecordExportResult.OK;
             }
-            catch (Exception e)
+            catch (Exception exception)
             {
                 result.Result = RecordExportResult.Failed;
                 // Only the exception message is kept for the caller's report.
-                result.Message = e.Message;
+                result.Message = exception.Message;
             }
             return result;
         }
