@@ -37,10 +37,10 @@ namespace Ralnotec.Desktop.DatabaseExportImport
                 folderCount++;
                 var folderNode = new TreeNode(folder.FolderName);
                 folderNode.Tag = folder;
-                int recordingCountInFolder = folder.GetRecordingCount(_LINQContextSource);
+                int nodeRecordingCount = folder.GetRecordingCount(_LINQContextSource);
                 // Folders and machines that hold recordings are shown in bold so that empty ones
                 // stand out.
-                folderNode.NodeFont = new Font("Microsoft Sans Serif", 12, recordingCountInFolder > 0 ? FontStyle.Bold : FontStyle.Regular);
+                folderNode.NodeFont = new Font("Microsoft Sans Serif", 12, nodeRecordingCount > 0 ? FontStyle.Bold : FontStyle.Regular);
                 int folderIndex = _treeview.Nodes.Add(folderNode);
                 _treeview.Nodes[folderIndex].Text += string.Empty;
 
@@ -49,8 +49,8 @@ namespace Ralnotec.Desktop.DatabaseExportImport
                     machineCount++;
                     var machineNode = new TreeNode(machine.MachineName);
                     // The variable is reused to hold the machine's own count, not the folder's.
-                    recordingCountInFolder = machine.GetRecordingCount(_LINQContextSource);
-                    machineNode.NodeFont = new Font("Microsoft Sans Serif", 12, recordingCountInFolder > 0 ? FontStyle.Bold : FontStyle.Regular);
+                    nodeRecordingCount = machine.GetRecordingCount(_LINQContextSource);
+                    machineNode.NodeFont = new Font("Microsoft Sans Serif", 12, nodeRecordingCount > 0 ? FontStyle.Bold : FontStyle.Regular);
                     machineNode.Tag = machine;
                     int machineIndex = folderNode.Nodes.Add(machineNode);
                     folderNode.Nodes[machineIndex].Text += string.Empty;
@@ -63,7 +63,7 @@ namespace Ralnotec.Desktop.DatabaseExportImport
                         var recordingNode = new TreeNode(recording.DatetimeCreated + " (" + (recording.RecordingType == (int)RecordingTypeValue.BarMode ? "Bars)" : "Continuous)"));
                         recordingNode.NodeFont = new Font("Microsoft Sans Serif", 10);
                         recordingNode.Tag = recording;
-                        machineIndex = machineNode.Nodes.Add(recordingNode);
+                        machineNode.Nodes.Add(recordingNode);
                     }
                 }
             }
@@ -82,9 +82,9 @@ namespace Ralnotec.Desktop.DatabaseExportImport
 
             // Check if other nodes at this level are different
             bool allNodesInLevelAreSameState = true;
-            foreach (TreeNode parentNode in e.Node.Parent.Nodes)
+            foreach (TreeNode siblingNode in e.Node.Parent.Nodes)
             {
-                if (parentNode.Checked != e.Node.Checked)
+                if (siblingNode.Checked != e.Node.Checked)
                 {
                     allNodesInLevelAreSameState = false;
                     break;
