@@ -71,7 +71,7 @@ namespace Ralnotec.Desktop
         /// The mode is applied here rather than in the constructor, so the title and label change
         /// only when the form loads. Any mode other than Importing shows the export wording.
         /// </summary>
-        private void frmImportRecordings_Load(object sender, EventArgs e)
+        private void frmExportImportProgress_Load(object sender, EventArgs e)
         {
             prgProgressBar.Maximum = _maxCount;
             prgProgressBar.Minimum = 0;
@@ -186,7 +186,7 @@ namespace Ralnotec.Desktop
             this.StartPosition = FormStartPosition.CenterParent;
             this.Text = "Importing...";
             this.TopMost = true;
-            this.Load += new EventHandler(this.frmImportRecordings_Load);
+            this.Load += new EventHandler(this.frmExportImportProgress_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
