@@ -221,7 +221,7 @@ namespace Ralnotec.Desktop
             exporterResultList = new List<DatabaseExporterResult>();
 
             DatabaseExporterResult exportResult;
-            PTRFileExporter DefaultExportImportInstance = new PTRFileExporter(_LINQContextSource, args.ExportFolderPath);
+            PTRFileExporter exporter = new PTRFileExporter(_LINQContextSource, args.ExportFolderPath);
 
             int count = 0;
             while (count < args.Recordings.Count && !worker.CancellationPending)
@@ -233,8 +233,8 @@ namespace Ralnotec.Desktop
                 // The percentage is reported before the recording is exported and already counts
                 // it as done. With 3 recordings this gives 33, 66, 100, because the int cast
                 // truncates. The values stay within the progress bar's default range of 0 to 100.
-                worker.ReportProgress((int)(((double)(count + 1) / (double)args.Recordings.Count) * 100), progress);
-                exportResult = DefaultExportImportInstance.ExportRecording(recording);
+                worker.ReportProgress((int)(((double)(count + 1) / args.Recordings.Count) * 100), progress);
+                exportResult = exporter.ExportRecording(recording);
                 // Holds one result per attempted recording, in selection order; ExportCompleted
                 // tallies these.
                 exporterResultList.Add(exportResult);
@@ -270,15 +270,15 @@ namespace Ralnotec.Desktop
             // per-recording totals are shown.
             if (e.Error == null)
             {
-                List<DatabaseExporterResult> exporterResult = (List<DatabaseExporterResult>)e.Result;
+                List<DatabaseExporterResult> results = (List<DatabaseExporterResult>)e.Result;
                 int RecordingsDone = 0;
                 int RecordingsFailed = 0;
                 int RecordingsDuplicate = 0;
                 // Every result must be OK, Failed or Duplicate; any other value throws here on the
                 // UI thread.
-                foreach (DatabaseExporterResult r in exporterResult)
+                foreach (DatabaseExporterResult result in results)
                 {
-                    switch (r.Result)
+                    switch (result.Result)
                     {
                         case RecordExportResult.OK:
                             RecordingsDone++;
@@ -290,7 +290,7 @@ namespace Ralnotec.Desktop
                             RecordingsDuplicate++;
                             break;
                         default:
-                            throw new RalnotecApplicationException("Unexpected Export Result " + r.Result);
+                            throw new RalnotecApplicationException("Unexpected Export Result " + result.Result);
                     }
                 }
                 MessageBox.Show("Export completed:\r\n"
@@ -309,16 +309,16 @@ namespace Ralnotec.Desktop
 
         private void btnBrowseFolder_Click(object sender, EventArgs e)
         {
-            FolderBrowserDialog pickSourceFolderDialog = new FolderBrowserDialog();
+            FolderBrowserDialog pickExportFolderDialog = new FolderBrowserDialog();
             // The dialog starts at the saved folder only if that folder still exists. The picked
             // path is saved only when Export is clicked.
             if (DatabaseExportImport.Properties.Settings.Default.ExportRecordingsDefaultFolder != "" && Directory.Exists(DatabaseExportImport.Properties.Settings.Default.ExportRecordingsDefaultFolder))
             {
-                pickSourceFolderDialog.SelectedPath = DatabaseExportImport.Properties.Settings.Default.ExportRecordingsDefaultFolder;
+                pickExportFolderDialog.SelectedPath = DatabaseExportImport.Properties.Settings.Default.ExportRecordingsDefaultFolder;
             }
-            if (pickSourceFolderDialog.ShowDialog() == DialogResult.OK)
+            if (pickExportFolderDialog.ShowDialog() == DialogResult.OK)
             {
-                txtExportFolder.Text = pickSourceFolderDialog.SelectedPath;
+                txtExportFolder.Text = pickExportFolderDialog.SelectedPath;
                 trvRecordings.Enabled = true;
                 // Every confirmed pick reloads the recording list, even when the tree was already
                 // filled.
