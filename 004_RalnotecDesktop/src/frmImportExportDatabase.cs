@@ -126,9 +126,9 @@ namespace Ralnotec.Desktop
                                          select recording)
                     {
                         recordingCount++;
-                        // RecordingType 1 is labelled Bars; every other value is labelled
+                        // RecordingType BarMode is labelled Bars; every other value is labelled
                         // Continuous.
-                        TreeNode recordingNode = new TreeNode(recording.DatetimeCreated + " (" + (recording.RecordingType == 1 ? "Bars)" : "Continuous)"));
+                        TreeNode recordingNode = new TreeNode(recording.DatetimeCreated + " (" + (recording.RecordingType == (int)RecordingTypeValue.BarMode ? "Bars)" : "Continuous)"));
                         recordingNode.NodeFont = _recordingNodeFont;
                         recordingNode.Tag = recording;
                         newFolderNodeIndex = machineNode.Nodes.Add(recordingNode);
