@@ -100,10 +100,10 @@ namespace Ralnotec.Desktop
                 folderCount++;
                 TreeNode folderNode = new TreeNode(folder.FolderName);
                 folderNode.Tag = folder;
-                var parentRecCount = folder.GetRecordingCount(_LINQContextSource);
+                var folderRecordingCount = folder.GetRecordingCount(_LINQContextSource);
                 // Bold marks a folder that has recordings. Folders and machines with none still
                 // appear and still add to the counts.
-                folderNode.NodeFont = parentRecCount > 0 ? _nodeFontBold : _nodeFontRegular;
+                folderNode.NodeFont = folderRecordingCount > 0 ? _nodeFontBold : _nodeFontRegular;
                 int newFolderNodeIndex = trvRecordings.Nodes.Add(folderNode);
                 trvRecordings.Nodes[newFolderNodeIndex].Text += string.Empty;
 
@@ -114,8 +114,8 @@ namespace Ralnotec.Desktop
                 {
                     machineCount++;
                     TreeNode machineNode = new TreeNode(machine.MachineName);
-                    var childRecCount = machine.GetRecordingCount(_LINQContextSource);
-                    machineNode.NodeFont = childRecCount > 0 ? _nodeFontBold : _nodeFontRegular;
+                    var machineRecordingCount = machine.GetRecordingCount(_LINQContextSource);
+                    machineNode.NodeFont = machineRecordingCount > 0 ? _nodeFontBold : _nodeFontRegular;
                     machineNode.Tag = machine;
                     int newMachineNodeIndex = folderNode.Nodes.Add(machineNode);
                     folderNode.Nodes[newMachineNodeIndex].Text += string.Empty;
@@ -154,16 +154,16 @@ namespace Ralnotec.Desktop
 
             if (e.Node.Parent != null)
             {
-                var checkState = true;
-                foreach (TreeNode checkNode in e.Node.Parent.Nodes)
+                var allNodesInLevelAreSameState = true;
+                foreach (TreeNode siblingNode in e.Node.Parent.Nodes)
                 {
-                    if (checkNode.Checked != e.Node.Checked)
+                    if (siblingNode.Checked != e.Node.Checked)
                     {
-                        checkState = false;
+                        allNodesInLevelAreSameState = false;
                         break;
                     }
                 }
-                if (checkState)
+                if (allNodesInLevelAreSameState)
                     e.Node.Parent.Checked = e.Node.Checked;
             }
             DisplaySelectedRecordingCount();
@@ -208,8 +208,8 @@ namespace Ralnotec.Desktop
         {
             // Only the top-level folder nodes are set here. Machines and recordings follow through
             // the AfterCheck cascade.
-            for (int x = 0; x < trvRecordings.Nodes.Count; x++)
-                trvRecordings.Nodes[x].Checked = checkState;
+            for (int folderIndex = 0; folderIndex < trvRecordings.Nodes.Count; folderIndex++)
+                trvRecordings.Nodes[folderIndex].Checked = checkState;
         }
 
         private void DisplaySelectedRecordingCount()
@@ -356,9 +356,9 @@ namespace Ralnotec.Desktop
         /// </summary>
         private void ExportProgressUpdate(object sender, ProgressChangedEventArgs e)
         {
-            var cur = (ExportProgressStatus)e.UserState;
+            var progress = (ExportProgressStatus)e.UserState;
             progressBar.Value = e.ProgressPercentage;
-            statusLabel.Text = (_OperatingMode == OperatingMode.Export ? "Exporting " : "Importing ") + cur.RecordName;
+            statusLabel.Text = (_OperatingMode == OperatingMode.Export ? "Exporting " : "Importing ") + progress.RecordName;
         }
 
         /// <summary>
