@@ -131,7 +131,7 @@ namespace Ralnotec.Desktop
                         TreeNode recordingNode = new TreeNode(recording.DatetimeCreated + " (" + (recording.RecordingType == (int)RecordingTypeValue.BarMode ? "Bars)" : "Continuous)"));
                         recordingNode.NodeFont = _recordingNodeFont;
                         recordingNode.Tag = recording;
-                        newFolderNodeIndex = machineNode.Nodes.Add(recordingNode);
+                        machineNode.Nodes.Add(recordingNode);
                     }
                 }
             }
@@ -244,8 +244,7 @@ namespace Ralnotec.Desktop
             List<Recordings> selectedRecordings = new List<Recordings>();
             foreach (TreeNode node in trvRecordings.Nodes)
             {
-                var recordings = GetSelectRecordingRecursive(node);
-                selectedRecordings.AddRange(recordings);
+                selectedRecordings.AddRange(GetSelectRecordingRecursive(node));
             }
             return selectedRecordings;
         }
@@ -261,8 +260,7 @@ namespace Ralnotec.Desktop
                 selectedRecordings.Add((Recordings)treeNode.Tag);
             foreach (TreeNode childNode in treeNode.Nodes)
             {
-                var recordings = GetSelectRecordingRecursive(childNode);
-                selectedRecordings.AddRange(recordings);
+                selectedRecordings.AddRange(GetSelectRecordingRecursive(childNode));
             }
             return selectedRecordings;
         }
@@ -309,7 +307,6 @@ namespace Ralnotec.Desktop
 
         private void DoExport(List<Recordings> recordings)
         {
-            var exporter = new DatabaseExporter(_LINQContextSource, _LINQContextTarget);
             exporterResultList = new List<DatabaseExporterResult>();
             var args = new ExporterArgs();
             args.Recordings = recordings;
