@@ -98,8 +98,7 @@ namespace Ralnotec.Profiler
         {
             get
             {
-                var width = EndPosition - StartPosition;
-                return width;
+                return EndPosition - StartPosition;
             }
         }
 
@@ -292,8 +291,7 @@ namespace Ralnotec.Profiler
             {
                 if (!SamplesFinalised || !_barFaceDisplacementStandardDeviation.HasValue)
                 {
-                    var standardDeviation = StatisticsHelpers.StandardDeviation(GetBarFaceDisplacementsList());
-                    _barFaceDisplacementStandardDeviation = standardDeviation;
+                    _barFaceDisplacementStandardDeviation = StatisticsHelpers.StandardDeviation(GetBarFaceDisplacementsList());
                 }
                 return _barFaceDisplacementStandardDeviation.Value;
             }
@@ -304,8 +302,7 @@ namespace Ralnotec.Profiler
         /// </summary>
         public double GetPointSlope(DAL.Sample startingSample)
         {
-            var sampleAfterStartingSample = GetNextSample(startingSample);
-            return DAL.Sample.CalculateSlope(startingSample, sampleAfterStartingSample);
+            return DAL.Sample.CalculateSlope(startingSample, GetNextSample(startingSample));
         }
 
         /// <summary>
@@ -336,10 +333,7 @@ namespace Ralnotec.Profiler
         public double BarFaceStarPosition
         {
             get {
-                var barFaceSampleList = GetBarFaceSampleList();
-                var firstSample = barFaceSampleList.First();
-                var barFaceStartPosition = firstSample.Position;
-                return barFaceStartPosition;
+                return GetBarFaceSampleList().First().Position;
             }
         }
 
@@ -351,8 +345,7 @@ namespace Ralnotec.Profiler
                 {
                     // Face mean minus the last sample's height: a face mean of 5.0 ending on a
                     // reading of 3.5 gives a drop of 1.5.
-                    var endingGapDrop = StatisticsHelpers.Mean(GetBarFaceDisplacementsList()) - SampleList.Last().Displacement;
-                    _endingGapDropDisplacement = endingGapDrop;
+                    _endingGapDropDisplacement = StatisticsHelpers.Mean(GetBarFaceDisplacementsList()) - SampleList.Last().Displacement;
                 }
                 return _endingGapDropDisplacement.Value;
             }
@@ -452,8 +445,7 @@ namespace Ralnotec.Profiler
         {
             if (!SamplesFinalised || _getBarFaceDisplacementsList == null)
             {
-                var barSamplesList = GetBarFaceSampleList();
-                _getBarFaceDisplacementsList =  GetListOfDisplacementValues(barSamplesList);
+                _getBarFaceDisplacementsList =  GetListOfDisplacementValues(GetBarFaceSampleList());
             }
             return _getBarFaceDisplacementsList;
 
@@ -463,8 +455,7 @@ namespace Ralnotec.Profiler
         {
             if (!SamplesFinalised || _getBarDisplacementsValues == null)
             {
-                var barSamplesList = GetBarDisplacementsSampleList();
-                _getBarDisplacementsValues =  GetListOfDisplacementValues(barSamplesList);
+                _getBarDisplacementsValues =  GetListOfDisplacementValues(GetBarDisplacementsSampleList());
             }
             return _getBarDisplacementsValues;
 
