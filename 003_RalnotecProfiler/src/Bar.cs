@@ -41,8 +41,8 @@ namespace Ralnotec.Profiler
         private double? _barFaceDisplacementStandardDeviation;
         private double? _endingGapDropDisplacement;
         private List<DAL.Sample> _barFaceSampleList;
-        private List<double> _getBarFaceDisplacementsList;
-        private List<double> _getBarDisplacementsValues;
+        private List<double> _barFaceDisplacementsList;
+        private List<double> _barDisplacementsValues;
 
         /// <summary>
         /// Must reset every cached field; a field left out here would survive a reopen of the bar
@@ -56,8 +56,8 @@ namespace Ralnotec.Profiler
             _medianDisplacement = null;
             _barFaceDisplacementStandardDeviation = null;
             _barFaceSampleList = null;
-            _getBarFaceDisplacementsList = null;
-            _getBarDisplacementsValues = null;
+            _barFaceDisplacementsList = null;
+            _barDisplacementsValues = null;
             _endingGapDropDisplacement = null;
         }
 
@@ -330,7 +330,7 @@ namespace Ralnotec.Profiler
         /// <summary>
         /// Throws when the face list is empty, since First has nothing to return.
         /// </summary>
-        public double BarFaceStarPosition
+        public double BarFaceStartPosition
         {
             get {
                 return GetBarFaceSampleList().First().Position;
@@ -361,7 +361,7 @@ namespace Ralnotec.Profiler
             {
                 // Works on clones so the sorting and trimming below never touch SampleList.
                 var outputSampleList = GetBarDisplacementsSampleList();
-                var offset = 0.0;
+                var cutOffDisplacement = 0.0;
                 double midpointPosition = 0.0;
                 var cuttingOffCount = 0;
                 var foundSampleIndex = 0;
@@ -374,8 +374,8 @@ namespace Ralnotec.Profiler
                         outputSampleList = (from sample in outputSampleList orderby sample.Displacement select sample).ToList();
                         // Height near the 10th percentile: with 30 samples the index is 3 + 1 = 4
                         // in height order. With few samples the +1 can run past the end, which
-                        // lands in the catch with offset still 0.
-                        offset = outputSampleList[((int)(outputSampleList.Count * 0.1)) + 1].Displacement;
+                        // lands in the catch with the cut-off still 0.
+                        cutOffDisplacement = outputSampleList[((int)(outputSampleList.Count * 0.1)) + 1].Displacement;
                         // Back to position order, which the index walks below depend on.
                         outputSampleList = (from sample in outputSampleList orderby sample.Position select sample).ToList();
                         midpointPosition = outputSampleList[outputSampleList.Count / 2].Position;
@@ -389,10 +389,10 @@ namespace Ralnotec.Profiler
                     {
                         try
                         {
-                            // Walks left from the middle to the last sample at or below the offset
+                            // Walks left from the middle to the last sample at or below the cut-off
                             // and drops it with everything before it.
                             foundSampleIndex = outputSampleList.FindIndex(s => s.Position == midpointPosition);
-                            while (foundSampleIndex >= 0 && outputSampleList[foundSampleIndex].Displacement > offset)
+                            while (foundSampleIndex >= 0 && outputSampleList[foundSampleIndex].Displacement > cutOffDisplacement)
                             {
                                 foundSampleIndex--;
                             }
@@ -415,14 +415,14 @@ namespace Ralnotec.Profiler
                     try
                     {
                         foundSampleIndex = outputSampleList.FindIndex(s => s.Position == midpointPosition);
-                        // Walks right from the middle to the first sample at or below the offset
+                        // Walks right from the middle to the first sample at or below the cut-off
                         // and drops it with everything after it; if every sample to the right
                         // stays above, none is dropped.
-                        while (foundSampleIndex >= 0 && foundSampleIndex < outputSampleList.Count - 1 && outputSampleList[foundSampleIndex].Displacement > offset)
+                        while (foundSampleIndex >= 0 && foundSampleIndex < outputSampleList.Count - 1 && outputSampleList[foundSampleIndex].Displacement > cutOffDisplacement)
                         {
                             foundSampleIndex++;
                         }
-                        if (foundSampleIndex >= 0 && foundSampleIndex < outputSampleList.Count && outputSampleList[foundSampleIndex].Displacement <= offset)
+                        if (foundSampleIndex >= 0 && foundSampleIndex < outputSampleList.Count && outputSampleList[foundSampleIndex].Displacement <= cutOffDisplacement)
                         {
                             cuttingOffCount = outputSampleList.Count - foundSampleIndex;
                             for (var j = 0; j < cuttingOffCount; j++)
@@ -443,21 +443,21 @@ namespace Ralnotec.Profiler
 
         public List<double> GetBarFaceDisplacementsList()
         {
-            if (!SamplesFinalised || _getBarFaceDisplacementsList == null)
+            if (!SamplesFinalised || _barFaceDisplacementsList == null)
             {
-                _getBarFaceDisplacementsList =  GetListOfDisplacementValues(GetBarFaceSampleList());
+                _barFaceDisplacementsList =  GetListOfDisplacementValues(GetBarFaceSampleList());
             }
-            return _getBarFaceDisplacementsList;
+            return _barFaceDisplacementsList;
 
         }
 
         public List<double> GetBarDisplacementsValues()
         {
-            if (!SamplesFinalised || _getBarDisplacementsValues == null)
+            if (!SamplesFinalised || _barDisplacementsValues == null)
             {
-                _getBarDisplacementsValues =  GetListOfDisplacementValues(GetBarDisplacementsSampleList());
+                _barDisplacementsValues =  GetListOfDisplacementValues(GetBarDisplacementsSampleList());
             }
-            return _getBarDisplacementsValues;
+            return _barDisplacementsValues;
 
         }
 

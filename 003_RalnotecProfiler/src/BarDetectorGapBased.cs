@@ -151,7 +151,7 @@ namespace Ralnotec.Profiler
                                 // dip here can only move the start back.
                                 if (CurrentBar.Width <= averageBarWidth * 0.2) 
                                 {
-                                    if (CurrentBar.ID >= 1 && prevSample.Sample.Position >= CurrentBar.BarFaceStarPosition && prevSample.Sample.Displacement < CurrentBar.SampleList[0].Displacement)
+                                    if (CurrentBar.ID >= 1 && prevSample.Sample.Position >= CurrentBar.BarFaceStartPosition && prevSample.Sample.Displacement < CurrentBar.SampleList[0].Displacement)
                                     {
                                         MoveCurrentBarStart(prevSample.Sample);
                                         newSample.Explanation = "Deep drop early in bar, reset bar start (prev sample = " + prevSample.Sample.Displacement + ", Bar Start = " + CurrentBar.SampleList[0].Displacement;
