@@ -13,7 +13,7 @@ namespace Ralnotec.Profiler
         /// Capacity hint for the sample list, sized from the largest drum's circumference at the
         /// sensor resolution.
         /// </summary>
-        protected const int KNumberOfDistinctPositionValues = 12566;// MAX_ROTAR_DIAMETER / KPositionResolutionInMillimetres * PI; // to calculate total points 
+        protected const int KNumberOfDistinctPositionValues = 12566;// KMaxRotorDiamterInMillmetres / KSensorPositionResolutionInMillimetres * PI; // to calculate total points 
 
 
         protected List<BarDetectorSampleState> _sampleStateList;
@@ -98,15 +98,13 @@ namespace Ralnotec.Profiler
 
         public double GetMinimumBarHeight()
         {
-            var minValue = (from i in BarList select i.Displacement).Min();
-            return minValue;
+            return (from bar in BarList select bar.Displacement).Min();
         }
 
 
         public double GetMaximumBarHeight()
         {
-            var maxValue = (from i in BarList select i.Displacement).Max();
-            return maxValue;
+            return (from bar in BarList select bar.Displacement).Max();
         }
 
         public virtual int BarCount
@@ -160,7 +158,7 @@ namespace Ralnotec.Profiler
                 }
                 if (barCount > 0)
                 {
-                    return width / (double)barCount;
+                    return width / barCount;
                 }
                 return 0.0;
             }
