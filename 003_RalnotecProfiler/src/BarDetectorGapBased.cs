@@ -13,7 +13,7 @@ namespace Ralnotec.Profiler
     /// </summary>
     public class BarDetectorGapBased : BarDetectorBase, IBarDetector
     {
-        private IErrorLogger _iErrorLogger;
+        private IErrorLogger _errorLogger;
 
         /// <summary>
         /// Returns a value in millemetres.
@@ -74,9 +74,9 @@ namespace Ralnotec.Profiler
 
         public void FinaliseRecording() { }
 
-        public BarDetectorGapBased(IErrorLogger iErrorLogger)
+        public BarDetectorGapBased(IErrorLogger errorLogger)
         {
-            _iErrorLogger = iErrorLogger;
+            _errorLogger = errorLogger;
             Reset();
         }
 
@@ -272,7 +272,7 @@ namespace Ralnotec.Profiler
             }
             catch (Exception e)
             {
-                _iErrorLogger.WriteLogEntry("BarDetectorSlopeBasedExperimental.AddSample", e);
+                _errorLogger.WriteLogEntry("BarDetectorSlopeBasedExperimental.AddSample", e);
 
                 throw new ApplicationException("An internal error occurred when processing the recording.\r\n" + e.Message 
                     + "\r\nSample Count = " + _sampleStateList.Count     

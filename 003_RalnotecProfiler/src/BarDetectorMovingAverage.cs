@@ -15,7 +15,7 @@ namespace Ralnotec.Profiler
     /// </summary>
     public class BarDetectorMovingAverage : BarDetectorBase, IBarDetector
     {
-        IErrorLogger _iErrorLogger;
+        IErrorLogger _errorLogger;
         /// <summary>
         /// Both of the next two fields can be replaced by the second constructor. The sample window
         /// also sets the decision delay and the search span of GetClosestPeakPosition.
@@ -92,7 +92,7 @@ namespace Ralnotec.Profiler
                 }
                 catch (Exception ex)
                 {
-                    _iErrorLogger.WriteLogEntry("BarDetectorMovingAverage.BarList.Get", ex);
+                    _errorLogger.WriteLogEntry("BarDetectorMovingAverage.BarList.Get", ex);
                     throw new ApplicationException($"An internal error occurred when processing the recording." +
             $"\r\n{ex.Message}\r\nSample Count = {_sampleStateList.Count}, Bar List Count = {newBarList.Count}");
                 }
@@ -113,13 +113,13 @@ namespace Ralnotec.Profiler
 
         public void FinaliseRecording() { }
 
-        public BarDetectorMovingAverage(IErrorLogger iErrorLogger)
+        public BarDetectorMovingAverage(IErrorLogger errorLogger)
         {
-            _iErrorLogger = iErrorLogger;
+            _errorLogger = errorLogger;
         }
 
-        public BarDetectorMovingAverage(IErrorLogger iErrorLogger, int sampleWindow, double defaultPeakStdDevThresholdFactor)
-            : this(iErrorLogger)
+        public BarDetectorMovingAverage(IErrorLogger errorLogger, int sampleWindow, double defaultPeakStdDevThresholdFactor)
+            : this(errorLogger)
         {
             // These assignments are allowed here because readonly fields may be set in a
             // constructor. They override the field initialisers after the chained constructor
@@ -145,7 +145,7 @@ namespace Ralnotec.Profiler
             }
             catch (Exception ex)
             {
-                _iErrorLogger.WriteLogEntry("BarDetectorMovingAverage.AddSample", ex);
+                _errorLogger.WriteLogEntry("BarDetectorMovingAverage.AddSample", ex);
                 // Building this message reads BarList, which runs the full grouping again.
                 throw new ApplicationException($"An internal error occurred when processing the recording." +
                     $"\r\n{ex.Message}\r\nSample Count = {_sampleStateList.Count}, new position = {sample.Position}, " +
@@ -303,7 +303,7 @@ namespace Ralnotec.Profiler
             }
             catch (Exception ex)
             {
-                _iErrorLogger.WriteLogEntry("BarDetectorMovingAverage.FindGap", ex);
+                _errorLogger.WriteLogEntry("BarDetectorMovingAverage.FindGap", ex);
                 throw new ApplicationException($"An internal error occurred when processing the recording." +
                     $"\r\n{ex.Message}\r\nSample Count = {_sampleStateList.Count}, new position = {_sampleStateList.Last().Sample.Position}, " +
                     $"new displacement = {_sampleStateList.Last().Sample.Displacement}, Curr Bar Count = {BarList.Count}");
@@ -452,7 +452,7 @@ namespace Ralnotec.Profiler
             }
             // A target beyond the last sample is only logged. The search then centres on the end
             // of the list.
-            if (closestSampleIndex >= _sampleStateList.Count) { _iErrorLogger.WriteLogEntry($"BarDetectorMovingAverage.GetClosestPeakPosition(): Target Position = {position} but last sample is position {_sampleStateList[_sampleStateList.Count - 1].Sample.Position}"); }
+            if (closestSampleIndex >= _sampleStateList.Count) { _errorLogger.WriteLogEntry($"BarDetectorMovingAverage.GetClosestPeakPosition(): Target Position = {position} but last sample is position {_sampleStateList[_sampleStateList.Count - 1].Sample.Position}"); }
             // we want to find the minimum point of displacement near to the position
             var closestPositionIndex = -1;
             double minDisplacement = double.MaxValue;
@@ -550,7 +550,7 @@ namespace Ralnotec.Profiler
             }
             catch (Exception ex)
             {
-                _iErrorLogger.WriteLogEntry("BarDetectorMovingAverage.FindGap", ex);
+                _errorLogger.WriteLogEntry("BarDetectorMovingAverage.FindGap", ex);
                 throw new ApplicationException($"An internal error occurred when processing the recording." +
                     $"\r\n{ex.Message}\r\nSample Count = {_sampleStateList.Count}, new position = {_sampleStateList.Last().Sample.Position}, " +
                     $"new displacement = {_sampleStateList.Last().Sample.Displacement}, Curr Bar Count = {BarList.Count}");

@@ -32,17 +32,17 @@ namespace Ralnotec.Profiler
 
         private int _startIndex;
 
-        private IErrorLogger _iErrorLogger;
+        private IErrorLogger _errorLogger;
 
 
 
         /// <summary>
         /// Constructior
         /// </summary>
-        /// <param name="iErrorLogger"></param>
-        public BarDetectorMovingAverageDrop(IErrorLogger iErrorLogger)
+        /// <param name="errorLogger"></param>
+        public BarDetectorMovingAverageDrop(IErrorLogger errorLogger)
         {
-            _iErrorLogger = iErrorLogger;
+            _errorLogger = errorLogger;
         }
 
         /// <summary>
@@ -58,11 +58,11 @@ namespace Ralnotec.Profiler
         // So sample window size is critical to success in the algorithm for doing this calculation on a bar-by-bar basis
         /// - startingBarMinGapDepth
         /// </summary>
-        /// <param name="iErrorLogger"></param>
+        /// <param name="errorLogger"></param>
         /// <param name="sampleWindow"></param>
         /// <param name="startingBarMinGapDepth"></param>
-        public BarDetectorMovingAverageDrop(IErrorLogger iErrorLogger, int sampleWindow, double startingBarMinGapDepth)
-            : this(iErrorLogger)
+        public BarDetectorMovingAverageDrop(IErrorLogger errorLogger, int sampleWindow, double startingBarMinGapDepth)
+            : this(errorLogger)
         {
             _sampleWindow = sampleWindow;
             _startingBarMinGapDepth = startingBarMinGapDepth;
@@ -108,7 +108,7 @@ namespace Ralnotec.Profiler
                 }
                 catch (Exception e)
                 {
-                    _iErrorLogger.WriteLogEntry("BarDetectorMovingAverage.BarList.Get",e); 
+                    _errorLogger.WriteLogEntry("BarDetectorMovingAverage.BarList.Get",e); 
                     throw new ApplicationException("An internal error occurred when processing the recording.\r\n" + e.Message + "\r\nSample Count = " + _sampleStateList.Count);
                 }
             }
@@ -123,7 +123,7 @@ namespace Ralnotec.Profiler
                 }
                 catch (Exception e)
                 {
-                    _iErrorLogger.WriteLogEntry("BarDetectorMovingAverage.BarList.Get", e);
+                    _errorLogger.WriteLogEntry("BarDetectorMovingAverage.BarList.Get", e);
                     throw new ApplicationException("An internal error occurred when processing the recording.\r\n" + e.Message + "\r\nSample Count = " + _sampleStateList.Count);
                 }
             }
@@ -219,7 +219,7 @@ namespace Ralnotec.Profiler
             {
                 // startingIndex records how far the loop got, so the log shows which step failed.
                 var description = "An internal error occurred when finalising the recording.\r\n" + e.Message + "\r\nStart Index = " + _startIndex + ", Target Index = " + _targetIndex + ", End Index = " + _endIndex + ", Sample Count = " + _sampleStateList.Count + ", Location = " + startingIndex;
-                _iErrorLogger.WriteLogEntry("BarDetectorMovingAverage.FinaliseRecording: " + description, e);
+                _errorLogger.WriteLogEntry("BarDetectorMovingAverage.FinaliseRecording: " + description, e);
                 throw new ApplicationException(description);
             }
         }
@@ -268,7 +268,7 @@ namespace Ralnotec.Profiler
             {
                 var description = "An internal error occurred when processing the recording.\r\n" + e.Message + "\r\nSample Count = " + _sampleStateList.Count
                     + ", new position = " + sample.Position + ", new displacement = " + sample.Displacement + ", Curr Bar Count = " + BarList.Count + ", Location = " + failingLocation;
-                _iErrorLogger.WriteLogEntry(
+                _errorLogger.WriteLogEntry(
                     "BarDetectorMovingAverage.AddSample: " + description,
                 e);
                 throw new ApplicationException(description);
@@ -428,7 +428,7 @@ namespace Ralnotec.Profiler
             }
             catch (Exception exo)
             {
-                _iErrorLogger.WriteLogEntry("BarDetectorMovingAverage.FindGap", exo);
+                _errorLogger.WriteLogEntry("BarDetectorMovingAverage.FindGap", exo);
                 throw new ApplicationException("An internal error occurred when processing the recording.\r\n" + exo.Message + "\r\nSample Count = " + _sampleStateList.Count
                     + ", new position = " + _sampleStateList.Last().Sample.Position + ", new displacement = "
                     + _sampleStateList.Last().Sample.Displacement + ", Curr Bar Count = " + BarList.Count);
@@ -613,7 +613,7 @@ namespace Ralnotec.Profiler
 
             if (estimateFromBegining >= _sampleStateList.Count)
             {
-                _iErrorLogger.WriteLogEntry("BarDetectorMovingAverage.GetClosestPeakPosition(): Target Position = " + position.ToString() + " but last sample is position " + _sampleStateList[_sampleStateList.Count - 1].Sample.Position);
+                _errorLogger.WriteLogEntry("BarDetectorMovingAverage.GetClosestPeakPosition(): Target Position = " + position.ToString() + " but last sample is position " + _sampleStateList[_sampleStateList.Count - 1].Sample.Position);
             }
 
             int returnClosestPeakIndex = -1;

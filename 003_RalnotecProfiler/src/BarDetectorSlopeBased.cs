@@ -13,10 +13,10 @@ namespace Ralnotec.Profiler
     public class BarDetectorSlopeBased : BarDetectorBase, IBarDetector
     {
         private const double KMaxBarSlope = 0.02;
-        private IErrorLogger _iErrorLogger;
-        public BarDetectorSlopeBased(IErrorLogger iErrorLogger)
+        private IErrorLogger _errorLogger;
+        public BarDetectorSlopeBased(IErrorLogger errorLogger)
         {
-            _iErrorLogger = iErrorLogger;
+            _errorLogger = errorLogger;
             Reset();
         }
         public void FinaliseRecording()
@@ -103,7 +103,7 @@ namespace Ralnotec.Profiler
             }
             catch (Exception e)
             {
-                _iErrorLogger.WriteLogEntry("BarDetectorSlopeBased.AddSample", e);
+                _errorLogger.WriteLogEntry("BarDetectorSlopeBased.AddSample", e);
                 throw new ApplicationException("An internal error occurred when processing the recording.\r\n" + e.Message 
                     + "\r\nSample Position = " + newSample.Position + ", new displacement = " + newSample.Displacement + ", Curr Bar Count = " + BarList.Count);
             }

@@ -10,13 +10,13 @@ namespace Ralnotec.Profiler.BarDetector
         /// <summary>
         /// Create an IBarDetector object with default parameters.
         /// </summary>
-        /// <param name="iErrorLogger"></param>
+        /// <param name="errorLogger"></param>
         /// <returns></returns>
-        public static IBarDetector CreateBarDetector(IErrorLogger iErrorLogger)
+        public static IBarDetector CreateBarDetector(IErrorLogger errorLogger)
         {
             // Always returns the moving-average detector, since the slope-based one cannot
             // finalise a recording.
-            return new BarDetectorMovingAverageDrop(iErrorLogger);
+            return new BarDetectorMovingAverageDrop(errorLogger);
         }
     }
 }
