@@ -67,8 +67,8 @@ namespace Ralnotec.Profiler
         {
             get
             {
-                var barFaceDisplacmentStandardDeviationAverages = (from bar in BarList select bar.BarFaceDisplacementStandardDeviation).ToList();
-                return StatisticsHelpers.Mean(barFaceDisplacmentStandardDeviationAverages);
+                var barFaceDisplacementStandardDeviations = (from bar in BarList select bar.BarFaceDisplacementStandardDeviation).ToList();
+                return StatisticsHelpers.Mean(barFaceDisplacementStandardDeviations);
             }
         }
 
@@ -129,17 +129,17 @@ namespace Ralnotec.Profiler
                             double mean, stdDev;
                             // Ordered by slope ascending, so First is the steepest fall in the
                             // bar; a bar with fewer than two samples throws here.
-                            var stepestFallingSlopeSegments = (from s in CurrentBar.GetSlopeSegmentList(CurrentBar.SampleList, out mean, out stdDev) orderby s.Slope select s).ToList().First();
+                            var steepestFallingSlopeSegment = (from s in CurrentBar.GetSlopeSegmentList(CurrentBar.SampleList, out mean, out stdDev) orderby s.Slope select s).ToList().First();
 
 
-                            if (prevSample.Slope < KBarEndDownSlopeThreshold || stepestFallingSlopeSegments.Slope < KBarEndDownSlopeThreshold)
+                            if (prevSample.Slope < KBarEndDownSlopeThreshold || steepestFallingSlopeSegment.Slope < KBarEndDownSlopeThreshold)
                             {
                                 StartNewBar(prevSample.Sample);
-                                newSample.Explanation = "Start of first full Bar (prev sample = " + prevSample.Sample.Displacement + ", Slope = " + prevSample.Slope + ", Steepest Falling Slope = " + stepestFallingSlopeSegments.Slope + ", start " + stepestFallingSlopeSegments.Start + ", end " + stepestFallingSlopeSegments.End + ", Slope Trigger point = " + KBarEndDownSlopeThreshold;
+                                newSample.Explanation = "Start of first full Bar (prev sample = " + prevSample.Sample.Displacement + ", Slope = " + prevSample.Slope + ", Steepest Falling Slope = " + steepestFallingSlopeSegment.Slope + ", start " + steepestFallingSlopeSegment.Start + ", end " + steepestFallingSlopeSegment.End + ", Slope Trigger point = " + KBarEndDownSlopeThreshold;
                             }
                             else
                             {
-                                newSample.Explanation = "Slope not steep enough to be a gap (prev sample = " + prevSample.Sample.Displacement + ", Slope = " + prevSample.Slope + ", Steepest Falling Slope = " + stepestFallingSlopeSegments.Slope + ", start " + stepestFallingSlopeSegments.Start + ", end " + stepestFallingSlopeSegments.End + ", Slope Trigger point = " + KBarEndDownSlopeThreshold;
+                                newSample.Explanation = "Slope not steep enough to be a gap (prev sample = " + prevSample.Sample.Displacement + ", Slope = " + prevSample.Slope + ", Steepest Falling Slope = " + steepestFallingSlopeSegment.Slope + ", start " + steepestFallingSlopeSegment.Start + ", end " + steepestFallingSlopeSegment.End + ", Slope Trigger point = " + KBarEndDownSlopeThreshold;
                             }
                         }
                         else
@@ -237,7 +237,7 @@ namespace Ralnotec.Profiler
                                 }
                             }
 
-                            var thisBarsNextSampleSegment = CurrentBar;
+                            var barToSplit = CurrentBar;
                             // Add a new bar with the lowestDisplacementSample as its first sample
                             _barList.Add(new Bar() { ID = _barList.Count });
                             // Shared between the two bars: it is the last sample of neither list
@@ -245,10 +245,10 @@ namespace Ralnotec.Profiler
                             CurrentBar.SampleList.Add(lowestDisplacementSample);
 
                             // move the samples after this sample into the next bar
-                            while (thisBarsNextSampleSegment.SampleList.Last().Position > lowestDisplacementSample.Position)
+                            while (barToSplit.SampleList.Last().Position > lowestDisplacementSample.Position)
                             {
-                                CurrentBar.SampleList.Add(thisBarsNextSampleSegment.SampleList.Last());
-                                thisBarsNextSampleSegment.SampleList.RemoveAt(thisBarsNextSampleSegment.SampleList.Count - 1);
+                                CurrentBar.SampleList.Add(barToSplit.SampleList.Last());
+                                barToSplit.SampleList.RemoveAt(barToSplit.SampleList.Count - 1);
                             }
 
                             CurrentBar.SampleList.Sort((s1, s2) => s1.Position.CompareTo(s2.Position));
