@@ -37,7 +37,7 @@ namespace Ralnotec.Profiler
                 double Slope = 0.0f;
                 if (_sampleStateList.Count > 0)
                 {
-                    Slope = (double)(thisSample.Sample.Displacement - lastSample.Sample.Displacement) / (double)(thisSample.Sample.Position - lastSample.Sample.Position);
+                    Slope = (thisSample.Sample.Displacement - lastSample.Sample.Displacement) / (thisSample.Sample.Position - lastSample.Sample.Position);
                 }
                 thisSample.Slope = Slope;
 
