@@ -160,8 +160,8 @@ namespace Ralnotec.Profiler
             if (_sampleStateList.Count < (_sampleWindow / 2.0) + 2) { return; }
             var leadingSamplesMin = 0.0;
             var trailingSamplesMin = 0.0;
-            var prevPeakPosition = double.NaN;
-            var nextPeakPosition = double.NaN;
+            var leadingSamplesThreshold = double.NaN;
+            var trailingSamplesThreshold = double.NaN;
             var leadingSamplesStdDev = 0.0;
             var leadingSamplesAvg = 0.0;
             var trailingSamplesAvg = 0.0;
@@ -250,18 +250,18 @@ namespace Ralnotec.Profiler
                                     trailingSamplesMin *= multiplierFactor;
                                 }
 
-                                // These are thresholds, not positions. The candidate must lie
-                                // below each side's mean by at least the required depth.
-                                prevPeakPosition = leadingSamplesCount > 0 ? leadingSamplesAvg - leadingSamplesMin : double.NaN;
-                                nextPeakPosition = trailingSamplesCount > 0 ? trailingSamplesAvg - trailingSamplesMin : double.NaN;
+                                // The candidate must lie below each side's mean by at least the
+                                // required depth.
+                                leadingSamplesThreshold = leadingSamplesCount > 0 ? leadingSamplesAvg - leadingSamplesMin : double.NaN;
+                                trailingSamplesThreshold = trailingSamplesCount > 0 ? trailingSamplesAvg - trailingSamplesMin : double.NaN;
 
 
 
-                                if ((double.IsNaN(prevPeakPosition) || (_sampleStateList[testSampleIndex].Sample.Displacement < prevPeakPosition)) &&
-                                    (double.IsNaN(nextPeakPosition) || (_sampleStateList[testSampleIndex].Sample.Displacement < nextPeakPosition)))
+                                if ((double.IsNaN(leadingSamplesThreshold) || (_sampleStateList[testSampleIndex].Sample.Displacement < leadingSamplesThreshold)) &&
+                                    (double.IsNaN(trailingSamplesThreshold) || (_sampleStateList[testSampleIndex].Sample.Displacement < trailingSamplesThreshold)))
                                 {
                                     _sampleStateList[testSampleIndex].IsPeak = true;
-                                    _sampleStateList[testSampleIndex].Explanation = $"Gap Found: Leading Samples {prevPeakPosition}, Trailing Samples {nextPeakPosition}";
+                                    _sampleStateList[testSampleIndex].Explanation = $"Gap Found: Leading Samples {leadingSamplesThreshold}, Trailing Samples {trailingSamplesThreshold}";
                                 }
                                 else
                                 {
@@ -334,7 +334,7 @@ namespace Ralnotec.Profiler
                         _sampleStateList[thisSampleIndex].Explanation = $"Missed previous peak at ";
                         for (int step = 1; step < intermediatePeakCount; step++)
                         {
-                            var targetPosition = startOfIntervalPosition + ((double)step / (double)intermediatePeakCount) * distanceToOldMeasurePoint;
+                            var targetPosition = startOfIntervalPosition + ((double)step / intermediatePeakCount) * distanceToOldMeasurePoint;
                             // Each estimated gap is snapped to the lowest displacement within half
                             // a window of the target position.
                             var barGapPositionClosestToTarget = GetClosestPeakPosition(targetPosition);
@@ -352,12 +352,12 @@ namespace Ralnotec.Profiler
                     // candidate is cleared.
                     var previousPeakPosition = GetPreviousGapPosition(thisSampleIndex);
                     averageBarWidth = GetAverageBarWidth(out standardDeviation);
-                    var closestBarGapPosition = previousPeakPosition + averageBarWidth;
-                    var ClosestPeakPosition = GetClosestPeakPosition(closestBarGapPosition);
-                    var indexOfClosestPositionSample = GetPositionIndex(ClosestPeakPosition);
+                    var targetPosition = previousPeakPosition + averageBarWidth;
+                    var closestPeakPosition = GetClosestPeakPosition(targetPosition);
+                    var indexOfClosestPositionSample = GetPositionIndex(closestPeakPosition);
                     _sampleStateList[indexOfClosestPositionSample].IsPeak = true;
                     _sampleStateList[thisSampleIndex].IsPeak = false;
-                    _sampleStateList[thisSampleIndex].Explanation = $"Missed previous peak at {ClosestPeakPosition}";
+                    _sampleStateList[thisSampleIndex].Explanation = $"Missed previous peak at {closestPeakPosition}";
                 }
             }
             catch (Exception ex)
@@ -383,27 +383,27 @@ namespace Ralnotec.Profiler
         /// The range runs from startIndex up to, but not including, endIndex. For an empty range,
         /// all three outputs are NaN and the return value is 0.
         /// </summary>
-        private int GetSampleRangeStats(int startIndex, int endIndex, out double leadingSampleAverage, out double leadingSampleStdDev, out double leadingSampleMin)
+        private int GetSampleRangeStats(int startIndex, int endIndex, out double rangeAverage, out double rangeStdDev, out double rangeMin)
         {
-            var leadingDisplacementList = new List<double>();
+            var displacementList = new List<double>();
             for (int i = startIndex; i < endIndex; i++)
             {
-                leadingDisplacementList.Add(_sampleStateList[i].Sample.Displacement);
+                displacementList.Add(_sampleStateList[i].Sample.Displacement);
             }
-            if (leadingDisplacementList.Count > 0)
+            if (displacementList.Count > 0)
             {
-                leadingSampleAverage = StatisticsHelpers.Mean(leadingDisplacementList);
-                leadingSampleStdDev = StatisticsHelpers.StandardDeviation(leadingDisplacementList);
-                leadingSampleMin = leadingDisplacementList.Min();
+                rangeAverage = StatisticsHelpers.Mean(displacementList);
+                rangeStdDev = StatisticsHelpers.StandardDeviation(displacementList);
+                rangeMin = displacementList.Min();
             }
             else
             {
-                leadingSampleAverage = double.NaN;
-                leadingSampleStdDev = double.NaN;
-                leadingSampleMin = double.NaN;
+                rangeAverage = double.NaN;
+                rangeStdDev = double.NaN;
+                rangeMin = double.NaN;
             }
 
-            return leadingDisplacementList.Count;
+            return displacementList.Count;
         }
 
         /// <summary>
@@ -533,12 +533,12 @@ namespace Ralnotec.Profiler
                     var stdDev = StatisticsHelpers.StandardDeviation(displacementList);
                     foreach (var index in localPeakIndexes)
                     {
-                        var x = 0.0;
+                        var threshold = 0.0;
                         try
                         {
 
-                            x = ave - (_defaultPeakStdDevThresholdFactor * stdDev);
-                            if (_sampleStateList[index].Sample.Displacement < x) { _sampleStateList[index].IsPeak = true; }
+                            threshold = ave - (_defaultPeakStdDevThresholdFactor * stdDev);
+                            if (_sampleStateList[index].Sample.Displacement < threshold) { _sampleStateList[index].IsPeak = true; }
                             else { _sampleStateList[index].IsPeak = false; }
                         }
                         catch (Exception)
