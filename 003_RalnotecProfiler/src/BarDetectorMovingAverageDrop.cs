@@ -141,15 +141,15 @@ namespace Ralnotec.Profiler
 
 
             double lastPeakStartPosition = 0;
-            List<BarDetectorSampleState> _sampleStateBarList = new List<BarDetectorSampleState>(_sampleStateList.Where(s => s.IsPeak));
-            int numBars = _sampleStateBarList.Count();
+            List<BarDetectorSampleState> peakSampleStateList = new List<BarDetectorSampleState>(_sampleStateList.Where(s => s.IsPeak));
+            int numBars = peakSampleStateList.Count();
             List<BarDetectorSampleState> sampleStateListWithinBarLimits;
 
 
 
             Bar returnBar;
             int barID = 1;
-            foreach (BarDetectorSampleState barPeakPoint in _sampleStateBarList)
+            foreach (BarDetectorSampleState barPeakPoint in peakSampleStateList)
             {
                 double endPosition = barPeakPoint.Sample.Position;
                 double startPosition = lastPeakStartPosition;
@@ -191,7 +191,7 @@ namespace Ralnotec.Profiler
         /// </summary>
         public void FinaliseRecording()
         {
-            int startingIndex = 0;
+            int failingLocation = 0;
             try
             {
                 _endIndex = _sampleStateList.Count - 1;
@@ -199,26 +199,26 @@ namespace Ralnotec.Profiler
                 // one past the last target it examined and then narrows the trailing window as it
                 // reaches the end.
                 _targetIndex = _endIndex - (_sampleWindow / 2) + 1;
-                startingIndex = 1;
+                failingLocation = 1;
                 // The final sample is never a target, because it has no following neighbour to
                 // confirm a dip.
                 while (_targetIndex < _endIndex)
                 {
-                    startingIndex = 2;
+                    failingLocation = 2;
                     _startIndex = _targetIndex - (_sampleWindow / 2);
                     if (_startIndex < 0)
                     {
                         _startIndex = 0;
                     }
-                    startingIndex = 3;
+                    failingLocation = 3;
                     FindGap(_startIndex, _targetIndex, _endIndex);
                     _targetIndex++;
                 }
             }
             catch (Exception e)
             {
-                // startingIndex records how far the loop got, so the log shows which step failed.
-                var description = "An internal error occurred when finalising the recording.\r\n" + e.Message + "\r\nStart Index = " + _startIndex + ", Target Index = " + _targetIndex + ", End Index = " + _endIndex + ", Sample Count = " + _sampleStateList.Count + ", Location = " + startingIndex;
+                // failingLocation records how far the loop got, so the log shows which step failed.
+                var description = "An internal error occurred when finalising the recording.\r\n" + e.Message + "\r\nStart Index = " + _startIndex + ", Target Index = " + _targetIndex + ", End Index = " + _endIndex + ", Sample Count = " + _sampleStateList.Count + ", Location = " + failingLocation;
                 _errorLogger.WriteLogEntry("BarDetectorMovingAverage.FinaliseRecording: " + description, e);
                 throw new ApplicationException(description);
             }
@@ -291,8 +291,8 @@ namespace Ralnotec.Profiler
             double leadingSampleExclusionRangeWidth = 0;
             double trailingSampleExclusionRangeWidth = 0;
             double trailingSampleMin = 0;
-            double leadSampleMinPlusTolerance = Double.NaN;
-            double trailSampleMinPlusTolerance = 0;
+            double leadSampleMinLessTolerance = Double.NaN;
+            double trailSampleMinLessTolerance = 0;
             double leadingSampleStdDev;
             double trailingSampleStdDev;
             double leadingSampleMin = 0;
@@ -321,7 +321,7 @@ namespace Ralnotec.Profiler
                         if (((leadingSampleCount == 0) || (leadingSampleMin >= _sampleStateList[targetIndex].Sample.Displacement))
                      &&     ((trailingSampleCount == 0) || (trailingSampleMin >= _sampleStateList[targetIndex].Sample.Displacement)))
                         {
-                            double GapMinPlusTolerance = _startingBarMinGapDepth;
+                            double minGapDepth = _startingBarMinGapDepth;
                             int currBarCount = BarCount;
                             bool thisIsPotentiallyMissingBar = false;
                             double proportionAverageBarWidth = 0;
@@ -329,8 +329,8 @@ namespace Ralnotec.Profiler
                             if (currBarCount < _minBarsRequiredToUseAverageWidths)
                             {
                                 // Do not have enough previous bar points to use average stats, so just define a tolerance
-                                leadingSampleExclusionRangeWidth = GapMinPlusTolerance;
-                                trailingSampleExclusionRangeWidth = GapMinPlusTolerance;
+                                leadingSampleExclusionRangeWidth = minGapDepth;
+                                trailingSampleExclusionRangeWidth = minGapDepth;
                             }
                             else
                             {
@@ -373,21 +373,21 @@ namespace Ralnotec.Profiler
                                     boostFactor = 1.5f;
                                 }
 
-                                leadingSampleExclusionRangeWidth = GapMinPlusTolerance * boostFactor;
-                                trailingSampleExclusionRangeWidth = GapMinPlusTolerance * boostFactor;
+                                leadingSampleExclusionRangeWidth = minGapDepth * boostFactor;
+                                trailingSampleExclusionRangeWidth = minGapDepth * boostFactor;
                             }
 
                             // NaN stands for an empty range, and it is treated as passing in the
                             // checks below.
-                            leadSampleMinPlusTolerance = leadingSampleCount > 0 ? (leadingSampleMin - leadingSampleExclusionRangeWidth) : Double.NaN;
-                            trailSampleMinPlusTolerance = trailingSampleCount > 0 ? (trailingSampleMin - trailingSampleExclusionRangeWidth) : Double.NaN;
+                            leadSampleMinLessTolerance = leadingSampleCount > 0 ? (leadingSampleMin - leadingSampleExclusionRangeWidth) : Double.NaN;
+                            trailSampleMinLessTolerance = trailingSampleCount > 0 ? (trailingSampleMin - trailingSampleExclusionRangeWidth) : Double.NaN;
 
-                            if ((Double.IsNaN(leadSampleMinPlusTolerance)) || (_sampleStateList[targetIndex].Sample.Displacement < leadSampleMinPlusTolerance))
+                            if ((Double.IsNaN(leadSampleMinLessTolerance)) || (_sampleStateList[targetIndex].Sample.Displacement < leadSampleMinLessTolerance))
                             {
-                                if ((Double.IsNaN(trailSampleMinPlusTolerance)) || (_sampleStateList[targetIndex].Sample.Displacement < trailSampleMinPlusTolerance))
+                                if ((Double.IsNaN(trailSampleMinLessTolerance)) || (_sampleStateList[targetIndex].Sample.Displacement < trailSampleMinLessTolerance))
                                 {
                                     _sampleStateList[targetIndex].IsPeak = true;
-                                    _sampleStateList[targetIndex].Explanation = "Gap Found: Leading Samples " + leadSampleMinPlusTolerance + ", Trailing Samples " + trailSampleMinPlusTolerance;
+                                    _sampleStateList[targetIndex].Explanation = "Gap Found: Leading Samples " + leadSampleMinLessTolerance + ", Trailing Samples " + trailSampleMinLessTolerance;
                                 }
                                 else
                                 {
@@ -426,10 +426,10 @@ namespace Ralnotec.Profiler
                     _sampleStateList[targetIndex].Explanation = "Not a Peak at Index: " + targetIndex + ", Position: " + _sampleStateList[targetIndex].Sample.Position;
                 }
             }
-            catch (Exception exo)
+            catch (Exception e)
             {
-                _errorLogger.WriteLogEntry("BarDetectorMovingAverage.FindGap", exo);
-                throw new ApplicationException("An internal error occurred when processing the recording.\r\n" + exo.Message + "\r\nSample Count = " + _sampleStateList.Count
+                _errorLogger.WriteLogEntry("BarDetectorMovingAverage.FindGap", e);
+                throw new ApplicationException("An internal error occurred when processing the recording.\r\n" + e.Message + "\r\nSample Count = " + _sampleStateList.Count
                     + ", new position = " + _sampleStateList.Last().Sample.Position + ", new displacement = "
                     + _sampleStateList.Last().Sample.Displacement + ", Curr Bar Count = " + BarList.Count);
             }
@@ -442,7 +442,7 @@ namespace Ralnotec.Profiler
         /// </summary>
         private void FindMissingBarGap(int thisSampleIndex)
         {
-            double prevBarLastSampleIndex;
+            double standardDeviation;
             try
             {
                 // The additional bar assumes the bar width was double for the bar that was missed.
@@ -451,11 +451,11 @@ namespace Ralnotec.Profiler
                 if (_sampleStateList[thisSampleIndex].IsPeak == true)
                 {
                     // add a missed previous peak (i.e. locate preceeding peak and fill in the points for a gap
-                    double averageBarWidth = GetAverageBarWidth(out prevBarLastSampleIndex, true);
-                    double currBarFirstSampleIndex = GetPreviousGapPosition(thisSampleIndex);
+                    double averageBarWidth = GetAverageBarWidth(out standardDeviation, true);
+                    double previousGapPosition = GetPreviousGapPosition(thisSampleIndex);
 
                     // Numbers of gaps is determined from number of bar widths between samples (strictly position of samples)
-                    double currentBarWidth = _sampleStateList[thisSampleIndex].Sample.Position - currBarFirstSampleIndex;
+                    double currentBarWidth = _sampleStateList[thisSampleIndex].Sample.Position - previousGapPosition;
                     double numGaps = currentBarWidth / averageBarWidth;
                     double numGapsFraction = numGaps - Math.Floor(numGaps);
                     // Markers are inserted only when the span is close to a whole number of
@@ -463,15 +463,15 @@ namespace Ralnotec.Profiler
                     // halfway point, while 2.5 adds none.
                     if ((numGapsFraction < 0.15) || (numGapsFraction > 0.85))
                     {
-                        double interpolateOnPosition = currBarFirstSampleIndex;
+                        double interpolateOnPosition = previousGapPosition;
                         int roundedNumGaps = (int)Math.Floor(numGaps + 0.5);
                         _sampleStateList[thisSampleIndex].Explanation = "Missed previous peak at ";
                         for (int thisGap = 1; thisGap < roundedNumGaps; thisGap++)
                         {
                             // Evenly spaced estimates are snapped to the lowest sample nearby, so
                             // markers land in real dips.
-                            double latestSamplePosition = interpolateOnPosition + ((double)thisGap / (double)roundedNumGaps) * currentBarWidth;
-                            double closestPeakPosition = GetClosestPeakPosition(latestSamplePosition);
+                            double targetPosition = interpolateOnPosition + ((double)thisGap / roundedNumGaps) * currentBarWidth;
+                            double closestPeakPosition = GetClosestPeakPosition(targetPosition);
                             int positionIndex = GetPositionIndex(closestPeakPosition);
                             _sampleStateList[positionIndex].IsPeak = true;
                             _sampleStateList[thisSampleIndex].Explanation += closestPeakPosition +" ";
@@ -481,10 +481,10 @@ namespace Ralnotec.Profiler
                 else
                 {
                     // replace this non peak with the closest peak
-                    double previousPeakIndex = GetPreviousGapPosition(thisSampleIndex);
-                    double averageBarWidth = GetAverageBarWidth(out prevBarLastSampleIndex);
-                    double latestSamplePosition = previousPeakIndex + averageBarWidth;
-                    double closestPeakPosition = GetClosestPeakPosition(latestSamplePosition);
+                    double previousPeakPosition = GetPreviousGapPosition(thisSampleIndex);
+                    double averageBarWidth = GetAverageBarWidth(out standardDeviation);
+                    double targetPosition = previousPeakPosition + averageBarWidth;
+                    double closestPeakPosition = GetClosestPeakPosition(targetPosition);
                     int positionIndex = GetPositionIndex(closestPeakPosition);
                     _sampleStateList[positionIndex].IsPeak = true;
                     _sampleStateList[thisSampleIndex].IsPeak = false;
@@ -507,10 +507,9 @@ namespace Ralnotec.Profiler
             double standardDeviation = 0;
             double averageBarWidth = GetAverageBarWidth(out standardDeviation);
 
-            double previousPeakIndex = GetPreviousGapPosition(thisSampleIndex);
-            double thisBarWidth = _sampleStateList[thisSampleIndex].Sample.Position - previousPeakIndex;
-            double ratio = thisBarWidth / averageBarWidth;
-            return ratio;
+            double previousPeakPosition = GetPreviousGapPosition(thisSampleIndex);
+            double thisBarWidth = _sampleStateList[thisSampleIndex].Sample.Position - previousPeakPosition;
+            return thisBarWidth / averageBarWidth;
         }
 
         /// <summary>
@@ -518,30 +517,30 @@ namespace Ralnotec.Profiler
         /// </summary>
         /// <param name="startIndex"></param>
         /// <param name="endIndex"></param>
-        /// <param name="leadingSampleAverage"></param>
-        /// <param name="leadingSampleStdDev"></param>
-        /// <param name="leadingSampleMin"></param>
+        /// <param name="rangeAverage"></param>
+        /// <param name="rangeStdDev"></param>
+        /// <param name="rangeMin"></param>
         /// <returns></returns>
-        private int GetSampleRangeStats(int startIndex, int endIndex, out double leadingSampleAverage, out double leadingSampleStdDev, out double leadingSampleMin)
+        private int GetSampleRangeStats(int startIndex, int endIndex, out double rangeAverage, out double rangeStdDev, out double rangeMin)
         {
             List<double> sampleDisplacementList = new List<double>();
             // The end index is exclusive, so a range where start >= end returns a count of 0 and
             // NaN stats.
-            for (int leadingSampleCounter = startIndex; leadingSampleCounter < endIndex; leadingSampleCounter++)
+            for (int sampleIndex = startIndex; sampleIndex < endIndex; sampleIndex++)
             {
-                sampleDisplacementList.Add(_sampleStateList[leadingSampleCounter].Sample.Displacement);
+                sampleDisplacementList.Add(_sampleStateList[sampleIndex].Sample.Displacement);
             }
             if (sampleDisplacementList.Count > 0)
             {
-                leadingSampleAverage = StatisticsHelpers.Mean(sampleDisplacementList);
-                leadingSampleStdDev = StatisticsHelpers.StandardDeviation(sampleDisplacementList);
-                leadingSampleMin = sampleDisplacementList.Min();
+                rangeAverage = StatisticsHelpers.Mean(sampleDisplacementList);
+                rangeStdDev = StatisticsHelpers.StandardDeviation(sampleDisplacementList);
+                rangeMin = sampleDisplacementList.Min();
             }
             else
             {
-                leadingSampleAverage = Double.NaN;
-                leadingSampleStdDev = Double.NaN;
-                leadingSampleMin = Double.NaN;
+                rangeAverage = Double.NaN;
+                rangeStdDev = Double.NaN;
+                rangeMin = Double.NaN;
             }
 
             return sampleDisplacementList.Count;
