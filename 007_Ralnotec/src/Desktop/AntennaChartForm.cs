@@ -22,37 +22,35 @@ namespace Ralnotec.Desktop
             ChartView chartView = this.chartViewPolar;
             // This clears objects from any earlier load so the layers are not added twice.
             chartView.ResetChartObjectList();
-            new Font("Microsoft Sans Serif", 12f, FontStyle.Bold);
             SimpleDataset simpleDataset = new SimpleDataset();
-            double num1 = 5.0;
+            double radius = 5.0;
             // Angles run from 0 to 355 in 5-degree steps, giving 72 points at radius 5. Stopping
             // before 360 keeps the 0-degree point from being repeated.
-            for (int index = 0; index < 360; index += 5)
+            for (int angle = 0; angle < 360; angle += 5)
             {
-                double num2 = (double)index;
-                simpleDataset.AddDataPoint(num1, num2);
+                simpleDataset.AddDataPoint(radius, angle);
             }
             AntennaCoordinates antennaCoordinates = new AntennaCoordinates();
-            ((WorkingCoordinates)antennaCoordinates).SetGraphBorderDiagonal(0.25, 0.15, 0.75, 0.85);
-            Background background = new Background((PhysicalCoordinates)antennaCoordinates, 0, SystemColors.Window);
-            chartView.AddChartObject((GraphObj)background);
+            antennaCoordinates.SetGraphBorderDiagonal(0.25, 0.15, 0.75, 0.85);
+            Background background = new Background(antennaCoordinates, 0, SystemColors.Window);
+            chartView.AddChartObject(background);
             // The axes get their own coordinate system with a fixed 0 to 10 radius range, separate
             // from the autoscaled one the plot uses.
-            AntennaAxes graphObj1 = new AntennaAxes(new AntennaCoordinates(0.0, 10.0));
-            graphObj1.LineColor = Color.Black;
-            graphObj1.SetAntennaAxesTicks(1.0, 5, 5.0, 6, 5.0, 10.0, 1);
-            chartView.AddChartObject((GraphObj)graphObj1);
+            AntennaAxes antennaAxes = new AntennaAxes(new AntennaCoordinates(0.0, 10.0));
+            antennaAxes.LineColor = Color.Black;
+            antennaAxes.SetAntennaAxesTicks(1.0, 5, 5.0, 6, 5.0, 10.0, 1);
+            chartView.AddChartObject(antennaAxes);
             // The grid is built from the axes, so their ticks must be set first.
-            AntennaGrid graphObj2 = new AntennaGrid(graphObj1, 2);
-            graphObj2.ChartObjAttributes = new ChartAttribute(Color.LightBlue, 1.0, DashStyle.Solid);
-            chartView.AddChartObject((GraphObj)graphObj2);
-            AntennaAxesLabels graphObj3 = (AntennaAxesLabels)graphObj1.GetCompatibleAxesLabels();
-            chartView.AddChartObject((GraphObj)graphObj3);
-            ChartAttribute chartObjAttributes = new ChartAttribute(Color.Blue, 1.0, DashStyle.Dash, Color.Blue);
-            AntennaLineMarkerPlot graphObj4 = new AntennaLineMarkerPlot(antennaCoordinates, (ChartDataset)simpleDataset, chartObjAttributes);
-            chartView.AddChartObject((GraphObj)graphObj4);
+            AntennaGrid antennaGrid = new AntennaGrid(antennaAxes, 2);
+            antennaGrid.ChartObjAttributes = new ChartAttribute(Color.LightBlue, 1.0, DashStyle.Solid);
+            chartView.AddChartObject(antennaGrid);
+            AntennaAxesLabels axesLabels = (AntennaAxesLabels)antennaAxes.GetCompatibleAxesLabels();
+            chartView.AddChartObject(axesLabels);
+            ChartAttribute lineAttributes = new ChartAttribute(Color.Blue, 1.0, DashStyle.Dash, Color.Blue);
+            AntennaLineMarkerPlot linePlot = new AntennaLineMarkerPlot(antennaCoordinates, simpleDataset, lineAttributes);
+            chartView.AddChartObject(linePlot);
             // Scaling happens before UpdateDraw, so the first draw already uses the data range.
-            antennaCoordinates.AutoScale((ChartDataset)simpleDataset);
+            antennaCoordinates.AutoScale(simpleDataset);
             chartView.UpdateDraw();
         }
 
@@ -75,7 +73,7 @@ namespace Ralnotec.Desktop
             this.AutoScaleDimensions = new SizeF(6f, 13f);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.ClientSize = new Size(635, 352);
-            this.Controls.Add((Control)this.chartViewPolar);
+            this.Controls.Add(this.chartViewPolar);
             this.Name = "AntennaChartForm";
             this.Text = "AntennaChartForm";
             this.Load += new EventHandler(this.AntennaChartForm_Load);
