@@ -23,10 +23,9 @@ namespace Ralnotec.Desktop
 
         void CopyToClipboard();
         /// <summary>
-        /// Takes a percentage, like ChangeYAxisScale in IPlotZoomAndPan, though the parameter names
-        /// differ.
+        /// Takes a percentage, like ChangeYAxisScale in IPlotZoomAndPan.
         /// </summary>
-        void ChangeYAxisScale(int percentReduction);
+        void ChangeYAxisScale(int percentChange);
         void ResetCurrentChart();
         void ZoomOut();
         eRecordingType CurrentRecordingType { get; }

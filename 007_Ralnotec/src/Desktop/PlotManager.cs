@@ -179,11 +179,11 @@ namespace Ralnotec.Desktop
             }
         }
 
-        public void ChangeYAxisScale(int percentReduction)
+        public void ChangeYAxisScale(int percentChange)
         {
             if (CurrentPlot != null)
             {
-                CurrentPlot.ChangeYAxisScale(percentReduction);
+                CurrentPlot.ChangeYAxisScale(percentChange);
                 RedrawCurrent();
             }
         }
