@@ -176,10 +176,8 @@ namespace Ralnotec.Desktop
 
         public virtual Image GetChartImage()
         {
-            ImageFormat format = ChartImageFormat;
-
             // The current _chartView is rendered into an image in the requested format.
-            BufferedImage bufferedImage = new BufferedImage(_chartView, format);
+            BufferedImage bufferedImage = new BufferedImage(_chartView, ChartImageFormat);
             return bufferedImage.GetBufferedImage();
         }
 
@@ -214,10 +212,8 @@ namespace Ralnotec.Desktop
         /// <param name="dashstyle">dashstyle of line graphic. 'Solid' gives you a normal solid line</param>
         protected void DrawVLine(CartesianCoordinates coords, double XPos, Color color, DashStyle dashstyle)
         {
-            var xpos = XPos;
-            double ypos = 0;
             // The Marker is placed at the given X with a y of 0.
-            Marker vlineMarker = new Marker(coords, 1, xpos, ypos, 0, 1);
+            Marker vlineMarker = new Marker(coords, 1, XPos, 0, 0, 1);
             vlineMarker.SetColor(color);
             vlineMarker.SetLineWidth(2);
             vlineMarker.SetLineStyle(dashstyle);
@@ -276,8 +272,7 @@ namespace Ralnotec.Desktop
                     {
                         for (int i = 0; i < position.Length; i++)
                         {
-                            double valueDegrees = (position[i] / maxValue) * 360;
-                            position[i] = valueDegrees;
+                            position[i] = (position[i] / maxValue) * 360;
                         }
                     }
 
@@ -360,10 +355,10 @@ namespace Ralnotec.Desktop
         /// <summary>
         /// Sets the scaling of the YAxis to perhaps be zoomed in or out past what limits the data specifies
         /// </summary>
-        /// <param name="pTransform1">Coordinates to scale</param>
+        /// <param name="coords">Coordinates to scale</param>
         /// <param name="dataMin">the data's min</param>
         /// <param name="dataMax">the data's max</param>
-        protected void ScaleYAxis(CartesianCoordinates pTransform1, double dataMin, double dataMax)
+        protected void ScaleYAxis(CartesianCoordinates coords, double dataMin, double dataMax)
         {
             double origRange;
             double middle;
@@ -376,12 +371,12 @@ namespace Ralnotec.Desktop
             // whatever the percent.
             middle = (dataMax + dataMin) / 2.0;
             origRange = dataMax - dataMin;
-            double scaledRange = origRange * ((double) YAxisScaleRangePercent / 100.0);
+            double scaledRange = origRange * (YAxisScaleRangePercent / 100.0);
             scaledMin = middle - scaledRange / 2.0;
             scaledMax = middle + scaledRange / 2.0;
 
-            pTransform1.SetScaleStartY(scaledMin);
-            pTransform1.SetScaleStopY(scaledMax);
+            coords.SetScaleStartY(scaledMin);
+            coords.SetScaleStopY(scaledMax);
         }
 
         /// <summary>
@@ -400,7 +395,7 @@ namespace Ralnotec.Desktop
             // a negative offset moves the tail to the head. An empty array with a non-zero offset
             // throws on the first step. An offset larger than the length wraps around the array
             // fully.
-            List<double> modDisplacementList = new List<double>(rawDisplacements);;
+            List<double> modDisplacementList = new List<double>(rawDisplacements);
             if (xAxisOffset > 0)
             {
                 // Positive offset.
