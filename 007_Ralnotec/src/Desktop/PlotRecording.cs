@@ -129,9 +129,9 @@ namespace Ralnotec.Desktop
                         {
                             BarData lastBar = _barDataList.Last();
                             _barDataList.Remove(lastBar);
-                            foreach (BarData BarData in _barDataList)
+                            foreach (BarData barData in _barDataList)
                             {
-                                BarData.Sequence++;
+                                barData.Sequence++;
                             }
                             lastBar.Sequence = 0;
                             _barDataList.Insert(0, lastBar);
@@ -140,18 +140,18 @@ namespace Ralnotec.Desktop
                         {
                             BarData firstBar = _barDataList[0];
                             _barDataList.Remove(firstBar);
-                            foreach (BarData BarData in _barDataList)
+                            foreach (BarData barData in _barDataList)
                             {
-                                BarData.Sequence--;
+                                barData.Sequence--;
                             }
                             firstBar.Sequence = (_barDataList.Last()).Sequence + 1;
                             _barDataList.Add(firstBar);
                         }
                     }
 
-                    for (int BarDataCount = 0; BarDataCount < _barDataList.Count; BarDataCount++)
+                    for (int barIndex = 0; barIndex < _barDataList.Count; barIndex++)
                     {
-                        originalBarDataList[BarDataCount].Sequence = BarDataCount;
+                        originalBarDataList[barIndex].Sequence = barIndex;
                     }
 
                     //Flip back to the original BarData list now that we have done a shift
@@ -222,10 +222,10 @@ namespace Ralnotec.Desktop
                 if (Recording.RecordingType == (byte)eRecordingType.Bars)
                 {
                     // Continuous shift
-                    foreach (BarData BarData in _barDataList)
+                    foreach (BarData barData in _barDataList)
                     {
-                        BarData.MinDisplacement = BarData.MinDisplacement + yAxisOffsetChange;
-                        BarData.MaxDisplacement = BarData.MaxDisplacement + yAxisOffsetChange;
+                        barData.MinDisplacement = barData.MinDisplacement + yAxisOffsetChange;
+                        barData.MaxDisplacement = barData.MaxDisplacement + yAxisOffsetChange;
                     }
                 }
                 else
@@ -313,11 +313,11 @@ namespace Ralnotec.Desktop
             {
                 BarData minimumBar = null;
 
-                foreach (BarData BarData in _barDataList)
+                foreach (BarData barData in _barDataList)
                 {
-                    if (minimumBar == null || BarData.NominalDisplacement < minimumBar.NominalDisplacement)
+                    if (minimumBar == null || barData.NominalDisplacement < minimumBar.NominalDisplacement)
                     {
-                        minimumBar = BarData;
+                        minimumBar = barData;
                     }
                 }
                 return minimumBar;
@@ -330,11 +330,11 @@ namespace Ralnotec.Desktop
             {
                 BarData maximumBar = null;
 
-                foreach (BarData BarData in _barDataList)
+                foreach (BarData barData in _barDataList)
                 {
-                    if (maximumBar == null || BarData.NominalDisplacement > maximumBar.NominalDisplacement)
+                    if (maximumBar == null || barData.NominalDisplacement > maximumBar.NominalDisplacement)
                     {
-                        maximumBar = BarData;
+                        maximumBar = barData;
                     }
                 }
                 return maximumBar;
@@ -376,11 +376,11 @@ namespace Ralnotec.Desktop
                 // With no bars this returns double.MaxValue.
                 double minimumDisplacement = double.MaxValue;
 
-                foreach (BarData BarData in _barDataList)
+                foreach (BarData barData in _barDataList)
                 {
-                    if (BarData.MinDisplacement < minimumDisplacement)
+                    if (barData.MinDisplacement < minimumDisplacement)
                     {
-                        minimumDisplacement = BarData.MinDisplacement;
+                        minimumDisplacement = barData.MinDisplacement;
                     }
                 }
                 return minimumDisplacement;
@@ -394,11 +394,11 @@ namespace Ralnotec.Desktop
                 // With no bars this returns double.MinValue.
                 double maximumDisplacement = double.MinValue;
 
-                foreach (BarData BarData in _barDataList)
+                foreach (BarData barData in _barDataList)
                 {
-                    if (BarData.MaxDisplacement > maximumDisplacement)
+                    if (barData.MaxDisplacement > maximumDisplacement)
                     {
-                        maximumDisplacement = BarData.MaxDisplacement;
+                        maximumDisplacement = barData.MaxDisplacement;
                     }
                 }
                 return maximumDisplacement;
@@ -838,22 +838,22 @@ namespace Ralnotec.Desktop
         {
             get
             {
-                List<double> BarDataList = new List<double>();
+                List<double> barToBarDisplacements = new List<double>();
 
                 // For every (complete) bar, work out the difference to the next bar (wrapped)
                 int barCountMinusOne = this.BarCount - 1;
                 // This gives BarCount - 1 neighbour differences. The single entry added below
                 // keeps the array length equal to BarCount.
-                for (int BarDataCount = 0; BarDataCount < barCountMinusOne; BarDataCount++)
+                for (int barIndex = 0; barIndex < barCountMinusOne; barIndex++)
                 {
-                    BarDataList.Add(_barDataList[(BarDataCount + 1) % this.BarCount].NominalDisplacement -
-                                    _barDataList[BarDataCount].NominalDisplacement);
+                    barToBarDisplacements.Add(_barDataList[(barIndex + 1) % this.BarCount].NominalDisplacement -
+                                    _barDataList[barIndex].NominalDisplacement);
                 }
 
                 //Need to check if we actually did a revolution
                 if (Recording.RecordedOneRevolution && this.BarCount > 0)
                 {
-                    BarDataList.Add(_barDataList[0].NominalDisplacement -
+                    barToBarDisplacements.Add(_barDataList[0].NominalDisplacement -
                                     _barDataList[this.BarCount - 1].NominalDisplacement);
                 }
                 else
@@ -861,11 +861,11 @@ namespace Ralnotec.Desktop
                     // Without a full revolution (or without bars) the last and first bars are not
                     // neighbours, so 0 stands in for the wrapped difference to keep the array
                     // aligned with the bars.
-                    BarDataList.Add(0);
+                    barToBarDisplacements.Add(0);
                 }
 
 
-                return BarDataList.ToArray<double>();
+                return barToBarDisplacements.ToArray<double>();
             }
         }
 
@@ -979,9 +979,9 @@ namespace Ralnotec.Desktop
                 int count = 0;
                 if (_recording.RecordingType == (byte)eRecordingType.Bars)
                 {
-                    foreach (BarData BarData in this.BarDataList)
+                    foreach (BarData barData in this.BarDataList)
                     {
-                        average += BarData.NominalDisplacement;
+                        average += barData.NominalDisplacement;
                         count++;
                     }
                 }
@@ -1124,14 +1124,14 @@ namespace Ralnotec.Desktop
 
                 if (_recording.RecordingType == (byte)eRecordingType.Bars)
                 {
-                    // This is the full bar count, not count minus one, so the wrapped
-                    // last-to-first pair is also checked.
-                    int barCountMinusOne = this.BarCount;
+                    // Every bar starts a pair, so the wrapped last-to-first pair is also
+                    // checked.
+                    int pairCount = this.BarCount;
                     if (this.BarCount > 1)
                     {
-                        for (int BarDataCount = 0; BarDataCount < barCountMinusOne; BarDataCount++)
+                        for (int barIndex = 0; barIndex < pairCount; barIndex++)
                         {
-                            int nextBarIndex = (BarDataCount + 1) % this.BarCount;
+                            int nextBarIndex = (barIndex + 1) % this.BarCount;
                             // Unless a full revolution was recorded, the pair that wraps from the
                             // last bar onto the bar first loaded is skipped, because those two
                             // bars were not measured next to each other.
@@ -1139,12 +1139,12 @@ namespace Ralnotec.Desktop
                                 BarDataList[nextBarIndex] != originalStartBar)
                             {
                                 {
-                                    double btb = Math.Abs(_barDataList[BarDataCount].NominalDisplacement -
+                                    double btb = Math.Abs(_barDataList[barIndex].NominalDisplacement -
                                                           _barDataList[nextBarIndex].NominalDisplacement);
                                     if (btb > maxBTB)
                                     {
                                         maxBTB = btb;
-                                        startBar = _barDataList[BarDataCount];
+                                        startBar = _barDataList[barIndex];
                                         endBar = _barDataList[nextBarIndex];
                                     }
                                 }
@@ -1170,19 +1170,19 @@ namespace Ralnotec.Desktop
                 {
                     double totalBTB = 0;
                     int barCount = this.BarDataList.Count();
-                    int BarDataCount = 0;
+                    int barIndex = 0;
                     // There are barCount pairs for a full revolution and barCount - 1 otherwise.
                     // The sum is divided by the number of pairs.
-                    while (BarDataCount < (this.Recording.RecordedOneRevolution ? barCount : barCount - 1))
+                    while (barIndex < (this.Recording.RecordedOneRevolution ? barCount : barCount - 1))
                     {
-                        double position1 = BarDataList[BarDataCount].NominalDisplacement;
-                        double position2 = BarDataList[(BarDataCount + 1) % this.BarCount].NominalDisplacement;
-                        double btb = Math.Abs(position1 - position2);
+                        double displacement1 = BarDataList[barIndex].NominalDisplacement;
+                        double displacement2 = BarDataList[(barIndex + 1) % this.BarCount].NominalDisplacement;
+                        double btb = Math.Abs(displacement1 - displacement2);
                         totalBTB += btb;
-                        BarDataCount++;
+                        barIndex++;
                     }
                     // With no pairs the mean is 0 rather than a division by zero.
-                    meanBTB = BarDataCount > 0 ? (totalBTB / BarDataCount) : 0;
+                    meanBTB = barIndex > 0 ? (totalBTB / barIndex) : 0;
                 }
                 return meanBTB;
             }
