@@ -48,8 +48,8 @@ namespace Ralnotec.Desktop
 
         #region Public Constructor
 
-        public ShapePlot(RalnotecCompact LINQcontext, ChartView _chartView, StatusMessageDisplayerDelegate statusMessageDisplayerDelegateDisplay) :
-            base(LINQcontext, _chartView, statusMessageDisplayerDelegateDisplay)
+        public ShapePlot(RalnotecCompact LINQcontext, ChartView chartView, StatusMessageDisplayerDelegate statusMessageDisplayerDelegateDisplay) :
+            base(LINQcontext, chartView, statusMessageDisplayerDelegateDisplay)
         {
         }
 
@@ -210,25 +210,25 @@ namespace Ralnotec.Desktop
             displacement_axis.SetColor(Color.Black);
             _chartView.AddChartObject(displacement_axis);
 
-            AxisTitle topTitle;
+            AxisTitle yAxisTitle;
 
             switch (DisplayDisplacementUnits)
             {
                 case EDisplacementUnits.Millimetres:
-                    topTitle = new AxisTitle(displacement_axis, AxisFont, "Displacement (mm)");
+                    yAxisTitle = new AxisTitle(displacement_axis, AxisFont, "Displacement (mm)");
                     break;
 
                 case EDisplacementUnits.Microns:
-                    topTitle = new AxisTitle(displacement_axis, AxisFont, "Displacement (microns)");
+                    yAxisTitle = new AxisTitle(displacement_axis, AxisFont, "Displacement (microns)");
                     break;
 
                 default:
-                    topTitle = new AxisTitle(displacement_axis, AxisFont, "Displacement (mils)");
+                    yAxisTitle = new AxisTitle(displacement_axis, AxisFont, "Displacement (mils)");
                     break;
             }
 
-            topTitle.SetColor(Color.Black);
-            _chartView.AddChartObject(topTitle);
+            yAxisTitle.SetColor(Color.Black);
+            _chartView.AddChartObject(yAxisTitle);
 
             NumericAxisLabels displacement_axis_label = new NumericAxisLabels(displacement_axis);
             displacement_axis_label.SetColor(Color.Black);
@@ -252,15 +252,15 @@ namespace Ralnotec.Desktop
             _chartView.SetResizeMode((int)ChartConstants.Chart_Resize.RESIZE_NONE);
 
             // line color between legend entries
-            ChartAttribute lineChart_attr = new ChartAttribute(Color.Black, 1.0,
+            ChartAttribute legendAttributes = new ChartAttribute(Color.Black, 1.0,
                                                                DashStyle.Solid);
-            lineChart_attr.SetLineFlag(true);
-            lineChart_attr.SetFillColor(SystemColors.Window);
-            lineChart_attr.SetFillFlag(true);
+            legendAttributes.SetLineFlag(true);
+            legendAttributes.SetFillColor(SystemColors.Window);
+            legendAttributes.SetFillFlag(true);
 
             // Add Legend
             StandardLegend legend =
-                new StandardLegend(0.0, .025, .55, .3, lineChart_attr,
+                new StandardLegend(0.0, .025, .55, .3, legendAttributes,
                                    (int)ChartConstants.Legend_Anchor.ANCHOR_NORTHEAST);
 
             // Add Plot line and average line for each record
@@ -273,13 +273,13 @@ namespace Ralnotec.Desktop
                     DashStyle dashStyle = plotRecording.DashStyle;
                     int penWidthPixels = plotRecording.PenWidthPixels;
 
-                    ChartAttribute lineChart_attr1 = new ChartAttribute(plotColor,
+                    ChartAttribute plotAttributes = new ChartAttribute(plotColor,
                                                                         penWidthPixels, dashStyle);
                     
                     // simpleDatasetArray[i] relies on the dataset list having the same order and
                     // length as plotRecordingList. Every recording is added above, so this holds
                     // here.
-                    SimpleLinePlot displacement_plot = new SimpleLinePlot(tf, simpleDatasetArray[i], lineChart_attr1);
+                    SimpleLinePlot displacement_plot = new SimpleLinePlot(tf, simpleDatasetArray[i], plotAttributes);
                     _chartView.AddChartObject(displacement_plot);
 
                     // Add Legend Item
@@ -461,13 +461,13 @@ namespace Ralnotec.Desktop
                 DashStyle dashStyle = plotRecording.DashStyle;
                 int penWidthPixels = plotRecording.PenWidthPixels;
 
-                ChartAttribute lineChart_attr1 = new ChartAttribute(plotColor,
+                ChartAttribute plotAttributes = new ChartAttribute(plotColor,
                                                                     penWidthPixels, dashStyle, plotColor);
 
-                lineChart_attr1.SetFillFlag(false);
+                plotAttributes.SetFillFlag(false);
                 
 
-                SimpleLinePlot displacement_plot = new SimpleLinePlot(pTransform, simpleDatasetArray[i], lineChart_attr1);
+                SimpleLinePlot displacement_plot = new SimpleLinePlot(pTransform, simpleDatasetArray[i], plotAttributes);
                 _chartView.AddChartObject(displacement_plot);
             }
 
@@ -554,24 +554,24 @@ namespace Ralnotec.Desktop
             displacement_axis.SetColor(Color.Black);
             _chartView.AddChartObject(displacement_axis);
 
-            AxisTitle topTitle;
+            AxisTitle yAxisTitle;
 
             switch (DisplayDisplacementUnits)
             {
                 case EDisplacementUnits.Millimetres:
-                    topTitle = new AxisTitle(displacement_axis, AxisFont, "Displacement (mm)");
+                    yAxisTitle = new AxisTitle(displacement_axis, AxisFont, "Displacement (mm)");
                     break;
 
                 case EDisplacementUnits.Microns:
-                    topTitle = new AxisTitle(displacement_axis, AxisFont, "Displacement (microns)");
+                    yAxisTitle = new AxisTitle(displacement_axis, AxisFont, "Displacement (microns)");
                     break;
 
                 default:
-                    topTitle = new AxisTitle(displacement_axis, AxisFont, "Displacement (mils)");
+                    yAxisTitle = new AxisTitle(displacement_axis, AxisFont, "Displacement (mils)");
                     break;
             }
-            topTitle.SetColor(Color.Black);
-            _chartView.AddChartObject(topTitle);
+            yAxisTitle.SetColor(Color.Black);
+            _chartView.AddChartObject(yAxisTitle);
             NumericAxisLabels displacement_axis_label = new NumericAxisLabels(displacement_axis);
             displacement_axis_label.SetColor(Color.Black);
             _chartView.AddChartObject(displacement_axis_label);
@@ -582,13 +582,13 @@ namespace Ralnotec.Desktop
             _chartView.AddChartObject(grid);
 
             // line color between legend entries
-            ChartAttribute lineChart_attr = new ChartAttribute(Color.Black, 1.0,
+            ChartAttribute legendAttributes = new ChartAttribute(Color.Black, 1.0,
                 DashStyle.Solid, SystemColors.Window);
-            lineChart_attr.SetLineFlag(true);
-            lineChart_attr.SetFillFlag(true);
+            legendAttributes.SetLineFlag(true);
+            legendAttributes.SetFillFlag(true);
 
             // Add Legend
-            StandardLegend legend = new StandardLegend(0.0, .025, .55, .3, lineChart_attr,
+            StandardLegend legend = new StandardLegend(0.0, .025, .55, .3, legendAttributes,
                 (int)ChartConstants.Legend_Anchor.ANCHOR_NORTHEAST);
 
             // Add Plot
@@ -600,16 +600,16 @@ namespace Ralnotec.Desktop
                 DashStyle dashStyle = plotRecording.DashStyle;
                 int penWidthPixels = plotRecording.PenWidthPixels;
                 
-                ChartAttribute lineChart_attr1 = new ChartAttribute(plotColor,
+                ChartAttribute plotAttributes = new ChartAttribute(plotColor,
                                                                     penWidthPixels, dashStyle, plotColor);
 
-                lineChart_attr1.SetFillFlag(false);
+                plotAttributes.SetFillFlag(false);
 
                 // FloatingBarPlot draws each bar between its two group values, row 0 being the top
                 // and row 1 the bottom.
                 FloatingBarPlot displacement_plot = new FloatingBarPlot(cc, groupDatasetArray[i],
                                         kbarwidth,
-                                        lineChart_attr1,
+                                        plotAttributes,
                                         (int)ChartConstants.Vert_Bar_Baseline.FROM_BOTTOM);
                 displacement_plot.SetBarOrient((int)ChartConstants.Simple_Bar_Orientation.BAR_VERTICAL);
                 _chartView.AddChartObject(displacement_plot);
@@ -746,9 +746,9 @@ namespace Ralnotec.Desktop
             NumericAxisLabels array_axis_label = new NumericAxisLabels(array_axis);
             array_axis_label.SetColor(Color.Black);
             _chartView.AddChartObject(array_axis_label);
-            AxisTitle topTitle = new AxisTitle(array_axis, AxisFont, "Bars");
-            topTitle.SetColor(Color.Black);
-            _chartView.AddChartObject(topTitle);
+            AxisTitle xAxisTitle = new AxisTitle(array_axis, AxisFont, "Bars");
+            xAxisTitle.SetColor(Color.Black);
+            _chartView.AddChartObject(xAxisTitle);
 
             LinearAxis displacement_axis = new LinearAxis(cc, (int)ChartConstants.Axis_Pos.Y_AXIS_LEFT);
             displacement_axis.SetColor(Color.Black);
@@ -771,9 +771,9 @@ namespace Ralnotec.Desktop
                     break;
             }
 
-            AxisTitle topTitle2 = new AxisTitle(displacement_axis, AxisFont, title);
-            topTitle2.SetColor(Color.Black);
-            _chartView.AddChartObject(topTitle2);
+            AxisTitle yAxisTitle = new AxisTitle(displacement_axis, AxisFont, title);
+            yAxisTitle.SetColor(Color.Black);
+            _chartView.AddChartObject(yAxisTitle);
 
             NumericAxisLabels displacement_axis_label = new NumericAxisLabels(displacement_axis);
             displacement_axis_label.SetColor(Color.Black);
@@ -794,16 +794,16 @@ namespace Ralnotec.Desktop
                 DashStyle dashStyle = plotRecording.DashStyle;
                 int penWidthPixels = plotRecording.PenWidthPixels;
 
-                ChartAttribute lineChart_attr1 = new ChartAttribute(plotColor,
+                ChartAttribute plotAttributes = new ChartAttribute(plotColor,
                                                                     penWidthPixels, dashStyle, plotColor);
 
-                lineChart_attr1.SetFillFlag(false);
+                plotAttributes.SetFillFlag(false);
 
                 // Change bars are drawn as outlines half a bar wide, starting from 0. Their X
                 // offset of 0.25 from the bar numbers places each one between a pair of bars.
                 SimpleBarPlot displacement_plot = new SimpleBarPlot(cc, simpleDatasetArray[i],
                                         0.5, 0.0,
-                                        lineChart_attr1,
+                                        plotAttributes,
                                         (int)ChartConstants.PlotBar_Style.OUTLINE);
                 displacement_plot.SetBarOrient((int)ChartConstants.Simple_Bar_Orientation.BAR_VERTICAL);
                 _chartView.AddChartObject(displacement_plot);
@@ -839,12 +839,12 @@ namespace Ralnotec.Desktop
 
         #region DrawMBTBLine
 
-        private void DrawMBTBLine(CartesianCoordinates pTransform1, PlotRecording plotRecording)
+        private void DrawMBTBLine(CartesianCoordinates coords, PlotRecording plotRecording)
         {
             int barIndex;
-            int iRev;
+            int endBarIndex;
 
-            if (plotRecording.GetMaxBarToBarDisplacement(out barIndex, out iRev).HasValue)
+            if (plotRecording.GetMaxBarToBarDisplacement(out barIndex, out endBarIndex).HasValue)
             {
                 // Determine bar index shift for Rotations
                 barIndex = AdjustBarIndexForXAxisOffset(plotRecording, barIndex);
@@ -853,7 +853,7 @@ namespace Ralnotec.Desktop
                 // X 3.5, between bars 3 and 4.
                 double indexVal = barIndex + 0.5 + 1;
 
-                DrawVLine(pTransform1, indexVal, plotRecording.PlotColor, DashStyle.Dash);
+                DrawVLine(coords, indexVal, plotRecording.PlotColor, DashStyle.Dash);
             }
         }
 
@@ -959,11 +959,9 @@ namespace Ralnotec.Desktop
                 indexArray[j] = j + 1;
             }
 
-            GroupDataset displacement1 = new GroupDataset(plotRecording.ToString(),
+            return new GroupDataset(plotRecording.ToString(),
                 indexArray,
                 barArray);
-
-            return displacement1;
         }
 
         #endregion
@@ -1002,11 +1000,9 @@ namespace Ralnotec.Desktop
                 indexArray[j] = j + 1.25;
             }
 
-            SimpleDataset differenceDataset = new SimpleDataset(plotRecording.ToString(),
+            return new SimpleDataset(plotRecording.ToString(),
                 indexArray,
                 displArray);
-
-            return differenceDataset;
         }
 
         #endregion
