@@ -111,7 +111,7 @@ namespace Ralnotec.Desktop
             CartesianCoordinates cc = new CartesianCoordinates();
             // X scaling comes from the raw shapes only; the Y range is recomputed below so the bar
             // outlines always fall inside the plot.
-            cc.AutoScale(rawShapeArray, 0, 2);
+            cc.AutoScale(rawShapeArray, 0, (int)ChartConstants.Working_Coord_Fit.FIT_DATA);
             cc.SetGraphBorderInsets(0.1, 0.1, .05, .05);
             // Seeded with opposite extremes so the first real value replaces both bounds.
             double YPointsScaledMin = Double.MaxValue;
@@ -127,7 +127,7 @@ namespace Ralnotec.Desktop
             _chartView.AddChartObject(backgr);
 
 
-            LinearAxis xAxis = new LinearAxis(cc, 0);
+            LinearAxis xAxis = new LinearAxis(cc, (int)ChartConstants.Axis_Pos.X_AXIS_BOTTOM);
             xAxis.SetColor(Color.Black);
             _chartView.AddChartObject(xAxis);
 
@@ -155,7 +155,7 @@ namespace Ralnotec.Desktop
             naLabels1.SetColor(Color.Black);
             _chartView.AddChartObject(naLabels1);
 
-            LinearAxis yAxis = new LinearAxis(cc, 1);
+            LinearAxis yAxis = new LinearAxis(cc, (int)ChartConstants.Axis_Pos.Y_AXIS_LEFT);
             yAxis.SetColor(Color.Black);
             _chartView.AddChartObject(yAxis);
 
@@ -180,17 +180,17 @@ namespace Ralnotec.Desktop
             naLabels2.SetColor(Color.Black);
             _chartView.AddChartObject(naLabels2);
 
-            Grid grid = new Grid(xAxis, yAxis, 1, 2);
+            Grid grid = new Grid(xAxis, yAxis, (int)ChartConstants.Grid_Style.GRID_SOLID_LINE, 2);
             grid.SetColor(Color.Black);
             _chartView.AddChartObject(grid);
 
             ChartTitle ctitle = new ChartTitle(cc, TitleFont, "Shape Plot");
-            ctitle.SetTitleType(0);
-            ctitle.SetTitlePosition(0);
+            ctitle.SetTitleType((int)ChartConstants.Title_Type.TT_MAIN_TITLE);
+            ctitle.SetTitlePosition((int)ChartConstants.Title_Position.TP_TOP);
             ctitle.SetColor(Color.Black);
             _chartView.AddChartObject(ctitle);
 
-            _chartView.SetResizeMode(1);
+            _chartView.SetResizeMode((int)ChartConstants.Chart_Resize.RESIZE_NONE);
             
             // The ChartAttribute class object line and fill stuff is used by the legend
             // to create the appropriate background and line objects for this legend.
@@ -199,7 +199,7 @@ namespace Ralnotec.Desktop
             ci.SetFillColor(SystemColors.Window);
             ci.SetFillFlag(true);
 
-            StandardLegend legend = new StandardLegend(0, 0, .55, .3, ci, 1);
+            StandardLegend legend = new StandardLegend(0, 0, .55, .3, ci, (int)ChartConstants.Legend_Anchor.ANCHOR_NORTHEAST);
 
             var count = 0;
 
@@ -267,8 +267,8 @@ namespace Ralnotec.Desktop
             _zoomObj.SetButtonMask(MouseButtons.Left);
             _zoomObj.SetZoomYEnable(true);
             _zoomObj.SetZoomXEnable(true);
-            _zoomObj.SetZoomXRoundMode(2);
-            _zoomObj.SetZoomYRoundMode(2);           
+            _zoomObj.SetZoomXRoundMode((int)ChartConstants.Coordinate_RoundModes.ROUND_DEFAULT_DIGITS);
+            _zoomObj.SetZoomYRoundMode((int)ChartConstants.Coordinate_RoundModes.ROUND_DEFAULT_DIGITS);           
 
             _zoomObj.InternalZoomStackProcesssing = true;  // this ensure the class adds to the zoom stack
             _zoomObj.ZoomStackButtonMask = MouseButtons.Middle;  // this button does a zoom back with each mouse click
