@@ -151,9 +151,9 @@ namespace Ralnotec.Desktop
             axisTitle.SetColor(Color.Black);
             _chartView.AddChartObject(axisTitle);
 
-            NumericAxisLabels naLabels1 = new NumericAxisLabels(xAxis);
-            naLabels1.SetColor(Color.Black);
-            _chartView.AddChartObject(naLabels1);
+            NumericAxisLabels xAxisLabels = new NumericAxisLabels(xAxis);
+            xAxisLabels.SetColor(Color.Black);
+            _chartView.AddChartObject(xAxisLabels);
 
             LinearAxis yAxis = new LinearAxis(cc, (int)ChartConstants.Axis_Pos.Y_AXIS_LEFT);
             yAxis.SetColor(Color.Black);
@@ -176,9 +176,9 @@ namespace Ralnotec.Desktop
             axisTitle.SetColor(Color.Black);
             _chartView.AddChartObject(axisTitle);
 
-            NumericAxisLabels naLabels2 = new NumericAxisLabels(yAxis);
-            naLabels2.SetColor(Color.Black);
-            _chartView.AddChartObject(naLabels2);
+            NumericAxisLabels yAxisLabels = new NumericAxisLabels(yAxis);
+            yAxisLabels.SetColor(Color.Black);
+            _chartView.AddChartObject(yAxisLabels);
 
             Grid grid = new Grid(xAxis, yAxis, (int)ChartConstants.Grid_Style.GRID_SOLID_LINE, 2);
             grid.SetColor(Color.Black);
@@ -194,12 +194,12 @@ namespace Ralnotec.Desktop
             
             // The ChartAttribute class object line and fill stuff is used by the legend
             // to create the appropriate background and line objects for this legend.
-            ChartAttribute ci = new ChartAttribute(Color.Black, 1, DashStyle.Solid);
-            ci.SetLineFlag(true);
-            ci.SetFillColor(SystemColors.Window);
-            ci.SetFillFlag(true);
+            ChartAttribute legendAttributes = new ChartAttribute(Color.Black, 1, DashStyle.Solid);
+            legendAttributes.SetLineFlag(true);
+            legendAttributes.SetFillColor(SystemColors.Window);
+            legendAttributes.SetFillFlag(true);
 
-            StandardLegend legend = new StandardLegend(0, 0, .55, .3, ci, (int)ChartConstants.Legend_Anchor.ANCHOR_NORTHEAST);
+            StandardLegend legend = new StandardLegend(0, 0, .55, .3, legendAttributes, (int)ChartConstants.Legend_Anchor.ANCHOR_NORTHEAST);
 
             var count = 0;
 
@@ -216,26 +216,26 @@ namespace Ralnotec.Desktop
                     var plotPenWidth = plotRecording.PenWidthPixels;
 
                     // first shape
-                    ChartAttribute plotAttributesRawShape = new ChartAttribute(plotColor,
+                    ChartAttribute plotAttributes = new ChartAttribute(plotColor,
                                                 (int)(plotPenWidth / 2 + .5),
                                                 DashStyle.Dot);
-                    SimpleLinePlot slpplot1 = new SimpleLinePlot(cc, rawShapeArray[count], plotAttributesRawShape);
-                    slpplot1.SetSegmentAttributesMode(true);
-                    _chartView.AddChartObject(slpplot1);
+                    SimpleLinePlot linePlot = new SimpleLinePlot(cc, rawShapeArray[count], plotAttributes);
+                    linePlot.SetSegmentAttributesMode(true);
+                    _chartView.AddChartObject(linePlot);
 
                     // first segments
-                    plotAttributesRawShape = new ChartAttribute(plotColor,
+                    plotAttributes = new ChartAttribute(plotColor,
                                                 plotPenWidth,
                                                 DashStyle.Solid);
-                    slpplot1 = new SimpleLinePlot(cc, barDetections[count], plotAttributesRawShape);
-                    slpplot1.SetSegmentAttributesMode(true);
-                    _chartView.AddChartObject(slpplot1);
+                    linePlot = new SimpleLinePlot(cc, barDetections[count], plotAttributes);
+                    linePlot.SetSegmentAttributesMode(true);
+                    _chartView.AddChartObject(linePlot);
 
 
                     // now add it to the legend
 
                     legend.AddLegendItem(plotRecording.ToString(false,false,true,true,false), 8,
-                                         slpplot1, LegendFont);
+                                         linePlot, LegendFont);
 
                     ++count;
                 }
@@ -315,21 +315,21 @@ namespace Ralnotec.Desktop
 
                 List<BarDetectorSampleState> sampleStates = BarDetector.SampleStateList;
 
-                double[] x1 = new double[BarDetector.SampleStateList.Count];
-                double[] y1 = new double[BarDetector.SampleStateList.Count];
+                double[] rawPositions = new double[BarDetector.SampleStateList.Count];
+                double[] rawDisplacements = new double[BarDetector.SampleStateList.Count];
 
                 
 
                 int i = 0;
                 foreach (BarDetectorSampleState sampleState in sampleStates)
                 {
-                    y1[i] = ScaleDisplacementFromMmToDisplayUnits(sampleState.Sample.Displacement);
-                    x1[i] = sampleState.Sample.Position;
+                    rawDisplacements[i] = ScaleDisplacementFromMmToDisplayUnits(sampleState.Sample.Displacement);
+                    rawPositions[i] = sampleState.Sample.Position;
                     ++i;
                 }
-                ScalePositionDisplayUnits(plotRecording, x1);
+                ScalePositionDisplayUnits(plotRecording, rawPositions);
 
-                rawShape = new SimpleDataset(plotRecording.ToString(), x1, y1);
+                rawShape = new SimpleDataset(plotRecording.ToString(), rawPositions, rawDisplacements);
 
                 List<Profiler.Bar> barList = BarDetector.BarListCompletedOnly;
                 List<Sample> normalizedSampleList = new List<Sample>();
@@ -356,9 +356,9 @@ namespace Ralnotec.Desktop
                     yList.Add(ScaleDisplacementFromMmToDisplayUnits(sample.Displacement));
                 }
                 
-                double[] x2 = xList.ToArray();
-                ScalePositionDisplayUnits(plotRecording, x2);
-                detectedBars = new SimpleDataset(plotRecording.ToString(), x2, yList.ToArray());
+                double[] barPositions = xList.ToArray();
+                ScalePositionDisplayUnits(plotRecording, barPositions);
+                detectedBars = new SimpleDataset(plotRecording.ToString(), barPositions, yList.ToArray());
             }
 
             catch (Exception e)
@@ -412,8 +412,7 @@ namespace Ralnotec.Desktop
                     {
                         for (int i = 0; i <= position.GetUpperBound(0); i++)
                         {
-                            double newPos = position[i] / maxPos * 360.0;
-                            position[i] = newPos;
+                            position[i] = position[i] / maxPos * 360.0;
                         }
                     }
                     break;
