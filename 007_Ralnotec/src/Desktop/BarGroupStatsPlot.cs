@@ -19,8 +19,8 @@ namespace Ralnotec.Desktop
     /// </summary>
     public class BarGroupStatsPlot : PlotBase
     {
-        public BarGroupStatsPlot(RalnotecCompact LINQcontext, ChartView _chartView, StatusMessageDisplayerDelegate statusMessageDisplayerDelegateDisplay) :
-            base(LINQcontext, _chartView, statusMessageDisplayerDelegateDisplay)
+        public BarGroupStatsPlot(RalnotecCompact LINQcontext, ChartView chartView, StatusMessageDisplayerDelegate statusMessageDisplayerDelegateDisplay) :
+            base(LINQcontext, chartView, statusMessageDisplayerDelegateDisplay)
         {
         }
 

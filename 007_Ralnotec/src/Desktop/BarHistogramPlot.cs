@@ -18,8 +18,8 @@ namespace Ralnotec.Desktop
     {
         private const int kBinCount = 10;
 
-        public BarHistogramPlot(RalnotecCompact LINQcontext, ChartView _chartView, StatusMessageDisplayerDelegate statusMessageDisplayerDelegateDisplay) :
-            base(LINQcontext, _chartView, statusMessageDisplayerDelegateDisplay)
+        public BarHistogramPlot(RalnotecCompact LINQcontext, ChartView chartView, StatusMessageDisplayerDelegate statusMessageDisplayerDelegateDisplay) :
+            base(LINQcontext, chartView, statusMessageDisplayerDelegateDisplay)
         {
         }
 

@@ -16,8 +16,8 @@ namespace Ralnotec.Desktop
     /// </summary>
     public class RadialPlotMAS : PlotBase
     {
-        public RadialPlotMAS(RalnotecCompact LINQcontext, ChartView _chartView, StatusMessageDisplayerDelegate statusMessageDisplayerDelegateDisplay) :
-            base(LINQcontext, _chartView, statusMessageDisplayerDelegateDisplay)
+        public RadialPlotMAS(RalnotecCompact LINQcontext, ChartView chartView, StatusMessageDisplayerDelegate statusMessageDisplayerDelegateDisplay) :
+            base(LINQcontext, chartView, statusMessageDisplayerDelegateDisplay)
         {
         }
 
@@ -97,7 +97,7 @@ namespace Ralnotec.Desktop
             AntennaGrid grid = new AntennaGrid(axes, 2);
             grid.ChartObjAttributes = new ChartAttribute(Color.LightBlue, 1.0, DashStyle.Solid);
             chartView.AddChartObject(grid);
-            chartView.AddChartObject((AntennaAxesLabels)axes.GetCompatibleAxesLabels());
+            chartView.AddChartObject(axes.GetCompatibleAxesLabels());
             return coordinates;
         }
 
