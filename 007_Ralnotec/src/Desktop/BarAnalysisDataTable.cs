@@ -70,7 +70,7 @@ namespace Ralnotec.Desktop
             {
                 return;
             }
-            List<arrayEntry> array = new List<arrayEntry>();
+            List<arrayEntry> entries = new List<arrayEntry>();
         
             // Samples are fed in the recording's stored order, and the table reflects whatever the
             // detector made of that sequence.
@@ -90,36 +90,36 @@ namespace Ralnotec.Desktop
                 entry.slope = sampleState.Slope;
                 Profiler.Bar bar = barList.FirstOrDefault(b => b.SampleList.Contains(sampleState.Sample));
                 entry.barNumber = bar == null ? null : bar.ID.ToString();
-                array.Add(entry);
+                entries.Add(entry);
             }
-            if (array.Count > 0)
+            if (entries.Count > 0)
             {
                 
                 // The detector's output order is not relied on; rows are sorted by position so the
                 // grid reads from start to end.
-                array.Sort((p1, p2) => p1.position.CompareTo(p2.position));
-                foreach(arrayEntry e in array)
+                entries.Sort((p1, p2) => p1.position.CompareTo(p2.position));
+                foreach(arrayEntry entry in entries)
                 {
                     DataGridViewRow row = new DataGridViewRow();
                     DataGridViewCell cell = new DataGridViewTextBoxCell();
-                    cell.Value = e.position;
+                    cell.Value = entry.position;
                     row.Cells.Add(cell);
                     cell = new DataGridViewTextBoxCell();
-                    cell.Value = e.displacement;
+                    cell.Value = entry.displacement;
                     row.Cells.Add(cell);
                     cell = new DataGridViewTextBoxCell();
                     // With the "##.0000" format a value of 0.5 shows as ".5000" and 12.34567 as
                     // "12.3457", because the integer digits are optional.
-                    cell.Value = e.displacementChange.ToString("##.0000");
+                    cell.Value = entry.displacementChange.ToString("##.0000");
                     row.Cells.Add(cell);
                     cell = new DataGridViewTextBoxCell();
-                    cell.Value = e.slope.ToString("##.0000");
+                    cell.Value = entry.slope.ToString("##.0000");
                     row.Cells.Add(cell);
                     cell = new DataGridViewTextBoxCell();
-                    cell.Value = e.Explanation;
+                    cell.Value = entry.Explanation;
                     row.Cells.Add(cell);
                     cell = new DataGridViewTextBoxCell();
-                    cell.Value = e.barNumber;
+                    cell.Value = entry.barNumber;
                     row.Cells.Add(cell);
 
                     _dgv.Rows.Add(row);
@@ -162,10 +162,8 @@ namespace Ralnotec.Desktop
 
         protected void GetRecordingDatasets(PlotRecording plotRecording, out double[] Magnitude, out double[] Position)
         {
-            double[] mag = plotRecording.Recording.GetDisplacementArray(_LINQcontext);
-            double[] pos = plotRecording.Recording.GetPositionArray(_LINQcontext);
-            Position = pos;
-            Magnitude = mag;
+            Magnitude = plotRecording.Recording.GetDisplacementArray(_LINQcontext);
+            Position = plotRecording.Recording.GetPositionArray(_LINQcontext);
         }
     }
 }
