@@ -91,14 +91,14 @@ namespace Ralnotec.Desktop
                             ae.position = recordingData.Position;
                             break;
                         case EPositionUnits.Inches:
-                            ae.position = recordingData.Position * (double)millimetresToInches;
+                            ae.position = recordingData.Position * millimetresToInches;
                             break;
                         default:
                             // Angle is the position's share of the maximum times 360; a position
                             // of 50 with a maximum of 200 gives 90 degrees. Values outside 0 to
                             // 360 are shifted by one turn only, so -30 becomes 330 and 370 becomes
                             // 10.
-                            double angle = recordingData.Position/recordingMaxPositionValue * (double)360.0;
+                            double angle = recordingData.Position/recordingMaxPositionValue * 360.0;
                             if (angle < 0.0)
                             {
                                 angle = 360.0 + angle;
@@ -217,10 +217,8 @@ namespace Ralnotec.Desktop
         /// <param name="Position"></param>
         protected void GetRecordingDatasets(PlotRecording plotRecording, out double[] Magnitude, out double[] Position)
         {
-            double[] magnitude = plotRecording.Recording.GetDisplacementArray(_LINQcontext);
-            double[] position = plotRecording.Recording.GetPositionArray(_LINQcontext);
-            Position = position;
-            Magnitude = magnitude;
+            Magnitude = plotRecording.Recording.GetDisplacementArray(_LINQcontext);
+            Position = plotRecording.Recording.GetPositionArray(_LINQcontext);
         }
 
         public List<RecordingData> SelectedSamples
@@ -235,10 +233,10 @@ namespace Ralnotec.Desktop
                 {
                     if (cell.Tag != null)
                     {
-                        arrayEntry recordingData;
+                        arrayEntry entry;
                         try
                         {
-                            recordingData = (arrayEntry)cell.Tag;
+                            entry = (arrayEntry)cell.Tag;
                         }
                         catch (Exception ex)
                         {
@@ -247,7 +245,7 @@ namespace Ralnotec.Desktop
                         }
                         // Each selected cell causes a separate database lookup.
                         DatabaseHelper dbh = new DatabaseHelper(_LINQcontext);
-                        selectedSamples.Add(dbh.GetRecordingData(recordingData.recordingDataID));
+                        selectedSamples.Add(dbh.GetRecordingData(entry.recordingDataID));
                     }
                 }
                 return selectedSamples;
