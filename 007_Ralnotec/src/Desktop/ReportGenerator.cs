@@ -275,39 +275,39 @@ namespace Ralnotec.Desktop
             Image image = document.AddImage(parameters.PagesToInclude[ReportPages.ShapePlot].ToStream());
             // A borderless one-cell table fitted to the window holds the picture so it can be
             // centred across the page width.
-            Table t1 = document.InsertTable(1, 1);
-            t1.Design = TableDesign.None;
-            t1.AutoFit = AutoFit.Window;
-            Paragraph p1 = t1.Rows[0].Cells[0].Paragraphs.First();
+            Table table = document.InsertTable(1, 1);
+            table.Design = TableDesign.None;
+            table.AutoFit = AutoFit.Window;
+            Paragraph paragraph = table.Rows[0].Cells[0].Paragraphs.First();
 
             Picture picture = image.CreatePicture();
-            p1.AppendPicture(picture).Alignment = Alignment.center;
+            paragraph.AppendPicture(picture).Alignment = Alignment.center;
         }
 
         private static void InsertBarHistogramPlotSection(DocX document, List<PlotRecording> recordingList, ReportParameters parameters)
         {
             InsertTitleBlock(document, "Bar-to-Bar Histogram", parameters);
             Image image = document.AddImage(parameters.PagesToInclude[ReportPages.BarHistogramPlot].ToStream());
-            Table t1 = document.InsertTable(1, 1);
-            t1.Design = TableDesign.None;
-            t1.AutoFit = AutoFit.Window;
-            Paragraph p1 = t1.Rows[0].Cells[0].Paragraphs.First();
+            Table table = document.InsertTable(1, 1);
+            table.Design = TableDesign.None;
+            table.AutoFit = AutoFit.Window;
+            Paragraph paragraph = table.Rows[0].Cells[0].Paragraphs.First();
 
             Picture picture = image.CreatePicture();
-            p1.AppendPicture(picture).Alignment = Alignment.center;
+            paragraph.AppendPicture(picture).Alignment = Alignment.center;
         }
 
          private static void InsertRadialPlotSection(DocX document, List<PlotRecording> recordingList, ReportParameters parameters)
         {
             InsertTitleBlock(document, "Radial Plot", parameters);
             Image image = document.AddImage(parameters.PagesToInclude[ReportPages.RadialPlot].ToStream());
-            Table t1 = document.InsertTable(1, 1);
-            t1.Design = TableDesign.None;
-            t1.AutoFit = AutoFit.Window;
-            Paragraph p1 = t1.Rows[0].Cells[0].Paragraphs.First();
+            Table table = document.InsertTable(1, 1);
+            table.Design = TableDesign.None;
+            table.AutoFit = AutoFit.Window;
+            Paragraph paragraph = table.Rows[0].Cells[0].Paragraphs.First();
 
             Picture picture = image.CreatePicture();
-            p1.AppendPicture(picture).Alignment = Alignment.center;
+            paragraph.AppendPicture(picture).Alignment = Alignment.center;
         }
 
         private static void InsertBarGroupStatsPlotSection(DocX document, List<PlotRecording> recordingList, ReportParameters parameters)
@@ -318,13 +318,13 @@ namespace Ralnotec.Desktop
             string heading = string.Format("Bar Group Statistics Over {0} Bars", barGroupSize);
             InsertTitleBlock(document, heading, parameters);
             Image image = document.AddImage(parameters.PagesToInclude[ReportPages.BarGroupStatsPlot].ToStream());
-            Table t1 = document.InsertTable(1, 1);
-            t1.Design = TableDesign.None;
-            t1.AutoFit = AutoFit.Window;
-            Paragraph p1 = t1.Rows[0].Cells[0].Paragraphs.First();
+            Table table = document.InsertTable(1, 1);
+            table.Design = TableDesign.None;
+            table.AutoFit = AutoFit.Window;
+            Paragraph paragraph = table.Rows[0].Cells[0].Paragraphs.First();
 
             Picture picture = image.CreatePicture();
-            p1.AppendPicture(picture).Alignment = Alignment.center;
+            paragraph.AppendPicture(picture).Alignment = Alignment.center;
         }
     }
 }
