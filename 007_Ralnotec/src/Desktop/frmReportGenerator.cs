@@ -194,7 +194,7 @@ namespace Ralnotec.Desktop
       // The ratio is read after the plot has set the window state and redrawn, so the image keeps
       // the chart's on-screen shape. For example, a 1600 x 900 view with a height setting of 600
       // gives a width of 1066.67, which the int cast truncates to 1066.
-      double ratio = (double)chartForm.ChartView.Width / (double)chartForm.ChartView.Height;
+      double ratio = (double)chartForm.ChartView.Width / chartForm.ChartView.Height;
 
       Bitmap image;
       double height = Properties.Settings.Default.ReportChartImageHeight;
