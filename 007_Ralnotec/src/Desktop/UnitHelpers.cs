@@ -128,7 +128,7 @@ namespace Ralnotec.Desktop
         /// </summary>
         public static double MillimetresToPosition(double millimetres, double maxPositionMillimetres, EPositionUnits positionDisplayUnits)
         {
-            var position = (double)0;
+            var position = 0.0;
 
             // This switch has no default, so an unknown unit returns 0 without an error.
             switch (positionDisplayUnits)
