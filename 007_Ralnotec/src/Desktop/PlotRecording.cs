@@ -469,10 +469,10 @@ namespace Ralnotec.Desktop
             RecordingDataList.Clear();
 
             IQueryable<RecordingData> recordingDataListFromDB =
-                (from _recordingData in _LINQDataContext.RecordingData
-                 where _recordingData.FKRecordingID == _recording.RecordingID
-                 orderby _recordingData.Position
-                 select _recordingData);
+                (from recordingData in _LINQDataContext.RecordingData
+                 where recordingData.FKRecordingID == _recording.RecordingID
+                 orderby recordingData.Position
+                 select recordingData);
             foreach (RecordingData recordingData in recordingDataListFromDB)
             {
                 RecordingDataList.Add(recordingData);
