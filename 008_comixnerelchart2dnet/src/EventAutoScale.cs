@@ -15,14 +15,13 @@ private const int AXIS_Y = 1;
 private const int DATE_ROUND_NONE = 0;
 private const int DATE_ROUND_LOWER = 1;
 private const int DATE_ROUND_UPPER = 2;
-private const int CALENDAR_FIELD_YEAR = 6;
 
 internal double tickInterval = 1.0;
 internal int nthTickMajor = 1;
 internal int nthTickMinor = 15;
-internal int majorTickCrossoverEventSecondLine = 1;
-internal int majorTickCrossoverEvent = 5;
-internal int minorTickCrossoverEvent = 6;
+internal int majorTickCrossoverEventSecondLine = ChartObj.DAY_OF_MONTH;
+internal int majorTickCrossoverEvent = ChartObj.HOUR_OF_DAY;
+internal int minorTickCrossoverEvent = ChartObj.MINUTE;
 internal int eventMode = EVENT_MODE_TIME;
 private ChartCalendar dateStart = new ChartCalendar();
 private ChartCalendar dateStop = new ChartCalendar();
@@ -251,8 +250,8 @@ public void CalcTimeBaseValues(ChartCalendar dmin, ChartCalendar dmax)
 
 /// <summary>
 /// naxisrange is in seconds. Each band has an exclusive upper bound; the first match wins, so bands
-/// must stay in ascending order. For 90 s the band below 2 minutes gives major crossover 7,
-/// nthTickMajor 15, minor crossover 7, nthTickMinor 1.
+/// must stay in ascending order. For 90 s the band below 2 minutes gives major crossover SECOND,
+/// nthTickMajor 15, minor crossover SECOND, nthTickMinor 1.
 /// </summary>
 public void CalcTimeBaseValues(double naxisrange)
 {
@@ -261,73 +260,73 @@ public void CalcTimeBaseValues(double naxisrange)
     double DAY = 86400.0;
     double YEAR = (365.0 * DAY);
     if (naxisrange < 0.1)
-        SetTickValues(8, 10, 8, 1);
+        SetTickValues(ChartObj.MILLISECOND, 10, ChartObj.MILLISECOND, 1);
     else if (naxisrange < 1)
-        SetTickValues(8, 100, 8, 10);
+        SetTickValues(ChartObj.MILLISECOND, 100, ChartObj.MILLISECOND, 10);
     else if (naxisrange < 5)
-        SetTickValues(8, 500, 8, 10);
+        SetTickValues(ChartObj.MILLISECOND, 500, ChartObj.MILLISECOND, 10);
     else if (naxisrange < (10.0))
-        SetTickValues(7, 1, 8, 20);
+        SetTickValues(ChartObj.SECOND, 1, ChartObj.MILLISECOND, 20);
     else if (naxisrange < (15.0))
-        SetTickValues(7, 1, 8, 50);
+        SetTickValues(ChartObj.SECOND, 1, ChartObj.MILLISECOND, 50);
     else if (naxisrange < (30.0))
-        SetTickValues(7, 2, 8, 100);
-    else if (naxisrange < (60.0))
-        SetTickValues(7, 5, 8, 200);
+        SetTickValues(ChartObj.SECOND, 2, ChartObj.MILLISECOND, 100);
+    else if (naxisrange < (MINUTE))
+        SetTickValues(ChartObj.SECOND, 5, ChartObj.MILLISECOND, 200);
     else if (naxisrange < (2.0 * MINUTE))
-        SetTickValues(7, 15, 7, 1);
+        SetTickValues(ChartObj.SECOND, 15, ChartObj.SECOND, 1);
     else if (naxisrange < (4.0 * MINUTE))
-        SetTickValues(7, 30, 7, 2);
+        SetTickValues(ChartObj.SECOND, 30, ChartObj.SECOND, 2);
     else if (naxisrange < (7.0 * MINUTE))
-        SetTickValues(6, 1, 7, 5);
+        SetTickValues(ChartObj.MINUTE, 1, ChartObj.SECOND, 5);
     else if (naxisrange < (10.0 * MINUTE))
-        SetTickValues(6, 1, 7, 10);
+        SetTickValues(ChartObj.MINUTE, 1, ChartObj.SECOND, 10);
     else if (naxisrange < (15.0 * MINUTE))
-        SetTickValues(6, 2, 7, 15);
+        SetTickValues(ChartObj.MINUTE, 2, ChartObj.SECOND, 15);
     else if (naxisrange < (30.0 * MINUTE))
-        SetTickValues(6, 2, 7, 15);
+        SetTickValues(ChartObj.MINUTE, 2, ChartObj.SECOND, 15);
     else if (naxisrange < (HOUR))
-        SetTickValues(6, 2, 7, 10);
+        SetTickValues(ChartObj.MINUTE, 2, ChartObj.SECOND, 10);
     else if (naxisrange < (2.0 * HOUR))
-        SetTickValues(6, 5, 6, 1);
+        SetTickValues(ChartObj.MINUTE, 5, ChartObj.MINUTE, 1);
     else if (naxisrange < (4.0 * HOUR))
-        SetTickValues(6, 10, 6, 2);
+        SetTickValues(ChartObj.MINUTE, 10, ChartObj.MINUTE, 2);
     else if (naxisrange < (7.0 * HOUR))
-        SetTickValues(5, 1, 6, 5);
+        SetTickValues(ChartObj.HOUR_OF_DAY, 1, ChartObj.MINUTE, 5);
     else if (naxisrange < (10.0 * HOUR))
-        SetTickValues(5, 1, 6, 10);
+        SetTickValues(ChartObj.HOUR_OF_DAY, 1, ChartObj.MINUTE, 10);
     else if (naxisrange < (15.0 * HOUR))
-        SetTickValues(5, 2, 6, 15);
+        SetTickValues(ChartObj.HOUR_OF_DAY, 2, ChartObj.MINUTE, 15);
     else if (naxisrange < (30.0 * HOUR))
-        SetTickValues(5, 2, 6, 15);
+        SetTickValues(ChartObj.HOUR_OF_DAY, 2, ChartObj.MINUTE, 15);
     else if (naxisrange < (2.0 * DAY))
-        SetTickValues(5, 4, 6, 30);
+        SetTickValues(ChartObj.HOUR_OF_DAY, 4, ChartObj.MINUTE, 30);
     else if (naxisrange < (5 * DAY))
-        SetTickValues(5, 8, 5, 1);
+        SetTickValues(ChartObj.HOUR_OF_DAY, 8, ChartObj.HOUR_OF_DAY, 1);
     else if (naxisrange < (10.0 * DAY))
-        SetTickValues(1, 1, 5, 2);
+        SetTickValues(ChartObj.DAY_OF_MONTH, 1, ChartObj.HOUR_OF_DAY, 2);
     else if (naxisrange < (50.0 * DAY))
-        SetTickValues(2, 1, 1, 1, 0);
+        SetTickValues(ChartObj.WEEK_OF_MONTH, 1, ChartObj.DAY_OF_MONTH, 1, 0);
     else if (naxisrange < (60.0 * DAY))
-        SetTickValues(2, 1, 1, 1, 0);
+        SetTickValues(ChartObj.WEEK_OF_MONTH, 1, ChartObj.DAY_OF_MONTH, 1, 0);
     else if (naxisrange < (180.0 * DAY))
-        SetTickValues(2, 1, 1, 1, 0);
+        SetTickValues(ChartObj.WEEK_OF_MONTH, 1, ChartObj.DAY_OF_MONTH, 1, 0);
     else if (naxisrange < (YEAR))
-        SetTickValues(2, 1, 1, 2, 0);
+        SetTickValues(ChartObj.WEEK_OF_MONTH, 1, ChartObj.DAY_OF_MONTH, 2, 0);
     else if (naxisrange < (2.0 * YEAR))
-        SetTickValues(3, 1, 3, 1, 0);
+        SetTickValues(ChartObj.MONTH, 1, ChartObj.MONTH, 1, 0);
     else if (naxisrange < (5.0 * YEAR))
-        SetTickValues(3, 1, 3, 1, 0);
+        SetTickValues(ChartObj.MONTH, 1, ChartObj.MONTH, 1, 0);
     else if (naxisrange < (10.0 * YEAR))
-        SetTickValues(3, 3, 3, 3, 0);
+        SetTickValues(ChartObj.MONTH, 3, ChartObj.MONTH, 3, 0);
     else if (naxisrange < (30.0 * YEAR))
-        SetTickValues(4, 2, 4, 1, 0);
+        SetTickValues(ChartObj.YEAR, 2, ChartObj.YEAR, 1, 0);
     else if (naxisrange < (50.0 * YEAR))
-        SetTickValues(4, 5, 4, 1, 0);
+        SetTickValues(ChartObj.YEAR, 5, ChartObj.YEAR, 1, 0);
     else if (naxisrange < (100 * YEAR))
-        SetTickValues(4, 10, 4, 5, 0);
+        SetTickValues(ChartObj.YEAR, 10, ChartObj.YEAR, 5, 0);
     else
-        SetTickValues(4, 50, 4, 10, 0);
+        SetTickValues(ChartObj.YEAR, 50, ChartObj.YEAR, 10, 0);
 }
 
 /// <summary>
@@ -628,7 +627,7 @@ private void GetStartAndEndingDates()
         edataset = ((EventCoordinates)theChartCoordinates).megaDataset;
         dateStart = edataset.ConvertScaleToDate(0.0, DATE_ROUND_NONE);
         dateStop = (ChartCalendar)dateStart.Clone();
-        dateStop.Add(CALENDAR_FIELD_YEAR, 1);
+        dateStop.Add(ChartCalendar.YEAR, 1);
         return;
     }
     // The start is clamped to 0 and the stop to the last point index. Fractional scale positions
