@@ -1,5 +1,4 @@
 using System;
-using System.Data.SqlTypes;
 
 namespace com.ixnerel.chart2dnet
 {
@@ -54,39 +53,30 @@ private int GetDatasetScaleMode()
 private bool AltCalcAutoScale(ChartDataset dataset, int naxis, int nmode)
 {
     bool converted = false;
-    int mode;
-    LinearAutoScale linearas;
-    ElapsedTimeAutoScale elapsedtimeas;
     if (ChartSupport.IsKindOf(dataset, "EventSimpleDataset"))
     {
-        mode = ((EventSimpleDataset)dataset).EventMode;
-        switch (mode)
+        switch (((EventSimpleDataset)dataset).EventMode)
         {
             case EVENT_MODE_ELAPSED_TIME:
-                linearas = new LinearAutoScale(dataset, naxis, nmode);
-                Copy(linearas);
+                Copy(new LinearAutoScale(dataset, naxis, nmode));
                 converted = true;
                 break;
             case EVENT_MODE_CYCLE:
-                elapsedtimeas = new ElapsedTimeAutoScale(dataset, naxis, nmode);
-                Copy(elapsedtimeas);
+                Copy(new ElapsedTimeAutoScale(dataset, naxis, nmode));
                 converted = true;
                 break;
         }
     }
     else if (ChartSupport.IsKindOf(dataset, "EventGroupDataset"))
     {
-        int eventmode = ((EventGroupDataset)dataset).EventMode;
-        switch (eventmode)
+        switch (((EventGroupDataset)dataset).EventMode)
         {
             case EVENT_MODE_ELAPSED_TIME:
-                linearas = new LinearAutoScale(dataset, naxis, nmode);
-                Copy(linearas);
+                Copy(new LinearAutoScale(dataset, naxis, nmode));
                 converted = true;
                 break;
             case EVENT_MODE_CYCLE:
-                elapsedtimeas = new ElapsedTimeAutoScale(dataset, naxis, nmode);
-                Copy(elapsedtimeas);
+                Copy(new ElapsedTimeAutoScale(dataset, naxis, nmode));
                 converted = true;
                 break;
         }
@@ -102,39 +92,30 @@ private bool AltCalcAutoScale(ChartDataset[] datasets, int naxis, int nmode)
 {
     bool converted = false;
     if (datasets.Length == 0) return converted;
-    int mode;
-    LinearAutoScale linearas;
-    ElapsedTimeAutoScale elapsedtimeas;
     if (ChartSupport.IsKindOf(datasets[0], "EventSimpleDataset"))
     {
-        mode = ((EventSimpleDataset)datasets[0]).EventMode;
-        switch (mode)
+        switch (((EventSimpleDataset)datasets[0]).EventMode)
         {
             case EVENT_MODE_ELAPSED_TIME:
-                linearas = new LinearAutoScale(datasets, naxis, nmode);
-                Copy(linearas);
+                Copy(new LinearAutoScale(datasets, naxis, nmode));
                 converted = true;
                 break;
             case EVENT_MODE_CYCLE:
-                elapsedtimeas = new ElapsedTimeAutoScale(datasets, naxis, nmode);
-                Copy(elapsedtimeas);
+                Copy(new ElapsedTimeAutoScale(datasets, naxis, nmode));
                 converted = true;
                 break;
         }
     }
     else if (ChartSupport.IsKindOf(datasets[0], "EventGroupDataset"))
     {
-        int eventmode = ((EventGroupDataset)datasets[0]).EventMode;
-        switch (eventmode)
+        switch (((EventGroupDataset)datasets[0]).EventMode)
         {
             case EVENT_MODE_ELAPSED_TIME:
-                linearas = new LinearAutoScale(datasets, naxis, nmode);
-                Copy(linearas);
+                Copy(new LinearAutoScale(datasets, naxis, nmode));
                 converted = true;
                 break;
             case EVENT_MODE_CYCLE:
-                elapsedtimeas = new ElapsedTimeAutoScale(datasets, naxis, nmode);
-                Copy(elapsedtimeas);
+                Copy(new ElapsedTimeAutoScale(datasets, naxis, nmode));
                 converted = true;
                 break;
         }
@@ -168,7 +149,7 @@ public EventAutoScale(EventCoordinates transform)
 public EventAutoScale(EventCoordinates transform, int naxis, int nmode)
 {
     InitDefaults();
-    SetChartAutoScale((PhysicalCoordinates)transform, naxis, nmode);
+    SetChartAutoScale(transform, naxis, nmode);
     CalcChartAutoScaleTransform();
 }
 
@@ -176,7 +157,7 @@ public EventAutoScale(EventCoordinates transform, int naxis, int nmode, int even
 {
     InitDefaults();
     this.eventMode = eventmode;
-    SetChartAutoScale((PhysicalCoordinates)transform, naxis, nmode);
+    SetChartAutoScale(transform, naxis, nmode);
     CalcChartAutoScaleTransform();
 }
 
@@ -191,9 +172,7 @@ public EventAutoScale(EventCoordinates transform, double rmin, double rmax, int 
 
 public override int ErrorCheck(int nerror)
 {
-    int rc = 0;
-    rc = base.ErrorCheck(nerror);
-    return (rc);
+    return base.ErrorCheck(nerror);
 }
 
 /// <summary>
@@ -220,8 +199,7 @@ public override object Clone()
 
 private double CalcLabelStart(double rmin, double rmax, double rtickinterval, int nthtick)
 {
-    double tmp = rmin;
-    return tmp;
+    return rmin;
 }
 
 private void SetTickValues(int majortickcrossover, int nthtickmajor, int minortickcrossover, int nthtickminor)
@@ -640,7 +618,6 @@ private void GetStartAndEndingDates()
     edataset = ((EventCoordinates)theChartCoordinates).megaDataset;
     // The start is rounded down and the stop rounded up, so the dates enclose the visible points.
     dateStart = edataset.ConvertScaleToDate(startindex, DATE_ROUND_LOWER);
-    edataset = ((EventCoordinates)theChartCoordinates).megaDataset;
     dateStop = edataset.ConvertScaleToDate(stopindex, DATE_ROUND_UPPER);
 }
 
