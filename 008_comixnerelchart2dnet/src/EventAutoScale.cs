@@ -315,8 +315,8 @@ public override void CalcRoundAxisValues(double raxmin, double raxmax, int nroun
 {
     int logshift;
     double diffdist;
-    double logmin = 0;
-    double logmax = 0;
+    double maskedmin = 0;
+    double maskedmax = 0;
     double minoffset = 0;
     double maxoffset = 0;
     bool flipflag = false;
@@ -362,23 +362,23 @@ public override void CalcRoundAxisValues(double raxmin, double raxmax, int nroun
     }
     else if (diffdist < 100.0)
     {
-        logmin = MaskDigits(minValue, 2);
-        logmax = MaskDigits(maxValue, 2);
+        maskedmin = MaskDigits(minValue, 2);
+        maskedmax = MaskDigits(maxValue, 2);
         minoffset = CalcOffset(minValue, 2);
         maxoffset = CalcOffset(maxValue, 2);
         // The max's last two digits wrapped past a hundred, for example 95 and 30. Adding 100 here
-        // and removing it from the offset keeps logmax + maxoffset unchanged.
-        if (logmax <= logmin)
+        // and removing it from the offset keeps maskedmax + maxoffset unchanged.
+        if (maskedmax <= maskedmin)
         {
-            logmax += 100.0;
+            maskedmax += 100.0;
             maxoffset -= 100.0;
         }
-        newdist = logmax - logmin;
+        newdist = maskedmax - maskedmin;
         tickInterval = CalcTickInterval(newdist);
         axisMinorTicksPerMajor = CalcNthTickMajor(newdist);
         labelsOrigin = CalcLabelStart(minValue, maxValue, tickInterval, axisMinorTicksPerMajor);
-        finalMin = minoffset + CalcFinalMin(logmin, tickInterval, axisMinorTicksPerMajor, nroundmode);
-        finalMax = maxoffset + CalcFinalMax(logmax, tickInterval, axisMinorTicksPerMajor, nroundmode);
+        finalMin = minoffset + CalcFinalMin(maskedmin, tickInterval, axisMinorTicksPerMajor, nroundmode);
+        finalMax = maxoffset + CalcFinalMax(maskedmax, tickInterval, axisMinorTicksPerMajor, nroundmode);
     }
     else
     {
@@ -386,25 +386,25 @@ public override void CalcRoundAxisValues(double raxmin, double raxmax, int nroun
         logshift = (int)ChartSupport.Log10Abs(diffdist) - 1;
         minValue = ShiftDecimalRight(minValue, logshift);
         maxValue = ShiftDecimalRight(maxValue, logshift);
-        double tmpmin = MaskDigits(minValue, 2);
-        double tmpmax = MaskDigits(maxValue, 2);
+        maskedmin = MaskDigits(minValue, 2);
+        maskedmax = MaskDigits(maxValue, 2);
         minoffset = CalcOffset(minValue, 2);
         maxoffset = CalcOffset(maxValue, 2);
         // Same wrap handling as the middle branch. The -1.0 also catches windows less than one
         // unit apart.
-        if ((tmpmax - 1.0) <= tmpmin)
+        if ((maskedmax - 1.0) <= maskedmin)
         {
-            tmpmax += 100.0;
+            maskedmax += 100.0;
             maxoffset -= 100.0;
         }
-        newdist = Math.Floor(tmpmax - tmpmin);
+        newdist = Math.Floor(maskedmax - maskedmin);
         tickInterval = CalcTickInterval(newdist);
         axisMinorTicksPerMajor = CalcNthTickMajor(newdist);
         labelsOrigin = CalcLabelStart(minValue, maxValue, tickInterval, axisMinorTicksPerMajor);
         labelsOrigin = ShiftDecimalLeft(labelsOrigin, logshift);
-        finalMin = minoffset + CalcFinalMin(tmpmin, tickInterval, axisMinorTicksPerMajor, nroundmode);
+        finalMin = minoffset + CalcFinalMin(maskedmin, tickInterval, axisMinorTicksPerMajor, nroundmode);
         finalMin = ShiftDecimalLeft(finalMin, logshift);
-        finalMax = maxoffset + CalcFinalMax(tmpmax, tickInterval, axisMinorTicksPerMajor, nroundmode);
+        finalMax = maxoffset + CalcFinalMax(maskedmax, tickInterval, axisMinorTicksPerMajor, nroundmode);
         finalMax = ShiftDecimalLeft(finalMax, logshift);
         tickInterval = ShiftDecimalLeft(tickInterval, logshift);
     }
