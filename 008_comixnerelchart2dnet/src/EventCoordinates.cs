@@ -20,7 +20,7 @@ namespace com.ixnerel.chart2dnet
 		/// <summary>
 		/// This is passed to RepositionBasedOnTimeStamp whenever events are merged.
 		/// </summary>
-		internal int timeStampResolution = 13;
+		internal int timeStampResolution = ChartCalendar.SECOND;
 
 		/// <summary>
 		/// When false, megaDataset keeps append order, StartingValue is not applied, and the source
@@ -583,12 +583,12 @@ namespace com.ixnerel.chart2dnet
 			GetEventScale(eventAxis).SourceDataset = megaDataset;
 
 
-			// If start and stop resolve to the same calendar time, the stop is advanced by Add(13,
-			// 1) so the time axis is not zero-width. This needs an EventScale on eventAxis.
+			// If start and stop resolve to the same calendar time, the stop is advanced by one
+			// second so the time axis is not zero-width. This needs an EventScale on eventAxis.
 			if (GetTimeScaleStart().GetCalendarMsecs() == GetTimeScaleStop().GetCalendarMsecs())
 			{
 				ChartCalendar sd = GetTimeScaleStart();
-				sd.Add(13, 1);
+				sd.Add(ChartCalendar.SECOND, 1);
 				SetTimeScaleStop(sd);
 			}
 		}
