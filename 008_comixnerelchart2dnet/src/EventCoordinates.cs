@@ -60,10 +60,7 @@ namespace com.ixnerel.chart2dnet
 		/// <returns>Returns the (on) number of out-of-bounds errors in the object's data.</returns>
 		public override int ErrorCheck(int nerror)
 		{
-			int numErrors = 0;
-
-			numErrors = base.ErrorCheck(nerror);
-			return (numErrors);
+			return base.ErrorCheck(nerror);
 		}
 
 
@@ -73,8 +70,7 @@ namespace com.ixnerel.chart2dnet
 		{
 			if (source != null)
 			{
-				// The cast selects the base class's typed Copy overload for the inherited state.
-				base.Copy((CartesianCoordinates)source);
+				base.Copy(source);
 				eventAxis = source.eventAxis;
 				minScaleRange = source.minScaleRange;
 				autoScaleRoundUpAdjust = source.autoScaleRoundUpAdjust;
@@ -152,7 +148,7 @@ namespace com.ixnerel.chart2dnet
 			InitDefaults();
 
 			SetEventScaleMode(dataset.EventMode);
-			AutoScale((ChartDataset)dataset);
+			AutoScale(dataset);
 		}
 
 		/// <summary>Constructor for EventCoordinates object.</summary>
@@ -164,7 +160,7 @@ namespace com.ixnerel.chart2dnet
 			InitDefaults();
 
 			SetEventScaleMode(dataset.EventMode);
-			AutoScale((ChartDataset)dataset);
+			AutoScale(dataset);
 		}
 
 		/// <summary>Constructor for EventCoordinates object.</summary>
@@ -180,9 +176,7 @@ namespace com.ixnerel.chart2dnet
 			else
 				SetEventScaleMode(1);
 
-			// This array cast is a reference conversion. The elements are not copied, and storing
-			// a non-EventSimpleDataset into the array through this view would throw.
-			AutoScale((ChartDataset[])datasets);
+			AutoScale(datasets);
 
 		}
 
@@ -199,7 +193,7 @@ namespace com.ixnerel.chart2dnet
 			else
 				SetEventScaleMode(1);
 
-			AutoScale((ChartDataset[])datasets);
+			AutoScale(datasets);
 		}
 
 		/// <summary>Constructor for EventCoordinates object.</summary>
@@ -208,7 +202,7 @@ namespace com.ixnerel.chart2dnet
 		{
 			InitDefaults();
 			SetEventScaleMode(dataset.EventMode);
-			AutoScale((ChartDataset)dataset);
+			AutoScale(dataset);
 		}
 
 		/// <summary>Constructor for EventCoordinates object.</summary>
@@ -220,7 +214,7 @@ namespace com.ixnerel.chart2dnet
 			InitDefaults();
 
 			SetEventScaleMode(dataset.EventMode);
-			AutoScale((ChartDataset)dataset);
+			AutoScale(dataset);
 		}
 
 		/// <summary>Constructor for EventCoordinates object.</summary>
@@ -233,7 +227,7 @@ namespace com.ixnerel.chart2dnet
 			else
 				SetEventScaleMode(1);
 
-			AutoScale((ChartDataset[])datasets);
+			AutoScale(datasets);
 		}
 
 		/// <summary>Constructor for EventCoordinates object.</summary>
@@ -249,7 +243,7 @@ namespace com.ixnerel.chart2dnet
 			else
 				SetEventScaleMode(1);
 
-			AutoScale((ChartDataset[])datasets);
+			AutoScale(datasets);
 		}
 
 		/// <summary>Sets an X axis scale transform for this object.</summary>
@@ -603,13 +597,11 @@ namespace com.ixnerel.chart2dnet
 			{
 				if (ChartSupport.IsKindOf(datasets[i], "EventSimpleDataset"))
 				{
-					EventSimpleDataset tempdata = (EventSimpleDataset)datasets[i];
-					tempdata.UpdateDataArraysWithEventValues();
+					((EventSimpleDataset)datasets[i]).UpdateDataArraysWithEventValues();
 				}
 				else
 				{
-					EventGroupDataset tempdata = (EventGroupDataset)datasets[i];
-					tempdata.UpdateDataArraysWithEventValues();
+					((EventGroupDataset)datasets[i]).UpdateDataArraysWithEventValues();
 				}
 			}
 		}
@@ -623,13 +615,11 @@ namespace com.ixnerel.chart2dnet
 			// types throw.
 			if (ChartSupport.IsKindOf(dataset, "EventSimpleDataset"))
 			{
-				EventSimpleDataset tempdata = (EventSimpleDataset)dataset;
-				tempdata.UpdateDataArraysWithEventValues();
+				((EventSimpleDataset)dataset).UpdateDataArraysWithEventValues();
 			}
 			else
 			{
-				EventGroupDataset tempdata = (EventGroupDataset)dataset;
-				tempdata.UpdateDataArraysWithEventValues();
+				((EventGroupDataset)dataset).UpdateDataArraysWithEventValues();
 			}
 		}
 
@@ -1175,14 +1165,11 @@ namespace com.ixnerel.chart2dnet
 		/// <returns>Returns ChartCalendar corresponding to current value of scale's starting numerical value.</returns>
 		public ChartCalendar GetTimeScaleStart(int axis)
 		{
-			ChartCalendar temp;
 			EventScale tempScale = GetEventScale(axis);
 
 			// The axis must hold an EventScale, or GetEventScale returns null and this call
 			// throws.
-			temp = tempScale.GetScaleDateStart();
-
-			return (temp);
+			return tempScale.GetScaleDateStart();
 		}
 
 		/// <summary> Method gets ending Time scale value for specified axis of this object.</summary>
@@ -1190,36 +1177,27 @@ namespace com.ixnerel.chart2dnet
 		/// <returns>Returns ChartCalendar corresponding to current value of scale's ending numerical value.</returns>
 		public ChartCalendar GetTimeScaleStop(int axis)
 		{
-			ChartCalendar temp;
 			EventScale tempScale = GetEventScale(axis);
 
-			temp = tempScale.GetScaleDateStop();
-
-			return (temp);
+			return tempScale.GetScaleDateStop();
 		}
 
 		/// <summary> Method gets starting Time scale value for the event axis of this object.</summary>
 		/// <returns>Returns ChartCalendar corresponding to current value of scale's starting numerical value.</returns>
 		public ChartCalendar GetTimeScaleStart()
 		{
-			ChartCalendar temp;
 			EventScale tempScale = GetEventScale(eventAxis);
 
-			temp = tempScale.GetScaleDateStart();
-
-			return (temp);
+			return tempScale.GetScaleDateStart();
 		}
 
 		/// <summary> Method gets ending Time scale value for the event axis of this object.</summary>
 		/// <returns>Returns ChartCalendar corresponding to current value of scale's ending numerical value.</returns>
 		public ChartCalendar GetTimeScaleStop()
 		{
-			ChartCalendar temp;
 			EventScale tempScale = GetEventScale(eventAxis);
 
-			temp = tempScale.GetScaleDateStop();
-
-			return (temp);
+			return tempScale.GetScaleDateStop();
 		}
 
 		/// <summary>Gets or sets starting Time scale value for axis of this object based on the scale constraint of that axis.</summary>
