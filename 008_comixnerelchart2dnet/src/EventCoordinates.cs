@@ -754,7 +754,7 @@ namespace com.ixnerel.chart2dnet
 		/// Only events whose position lies within the current X scale range, inclusive at both
 		/// ends, are counted. If none qualify, miny and maxy keep the values the caller passed.
 		/// </summary>
-		private void GetMinYValueInView(EventGroupDataset ds, ref double miny, ref double maxy)
+		private void GetYValueRangeInView(EventGroupDataset ds, ref double miny, ref double maxy)
 		{
 			ChartEvent chartEvent = null;
 			double minValue = 0;
@@ -797,7 +797,7 @@ namespace com.ixnerel.chart2dnet
 		/// This is the same in-view scan as the EventGroupDataset overload, applied to an
 		/// EventSimpleDataset.
 		/// </summary>
-		private void GetMinYValueInView(EventSimpleDataset ds, ref double miny, ref double maxy)
+		private void GetYValueRangeInView(EventSimpleDataset ds, ref double miny, ref double maxy)
 		{
 			ChartEvent chartEvent = null;
 			double minValue = 0;
@@ -851,13 +851,13 @@ namespace com.ixnerel.chart2dnet
 				if (ChartSupport.IsKindOf(eventDatasets[i], "EventSimpleDataset"))
 				{
 					EventSimpleDataset simpleDataset = (EventSimpleDataset)eventDatasets[i];
-					GetMinYValueInView(simpleDataset, ref datasetMinY, ref datasetMaxY);
+					GetYValueRangeInView(simpleDataset, ref datasetMinY, ref datasetMaxY);
 				}
 				else
 					if (ChartSupport.IsKindOf(eventDatasets[i], "EventGroupDataset"))
 				{
 					EventGroupDataset groupDataset = (EventGroupDataset)eventDatasets[i];
-					GetMinYValueInView(groupDataset, ref datasetMinY, ref datasetMaxY);
+					GetYValueRangeInView(groupDataset, ref datasetMinY, ref datasetMaxY);
 				}
 
 				if (i == 0)
