@@ -47,11 +47,11 @@ public class EventAxis : Axis
 
 	internal ChartObj.TICK_RULE tickRule = ChartObj.TICK_RULE.MINORCROSSOVEREVENT_MAJORCROSSOVEREVENT;
 
-	internal int majorTickCrossoverEventSecondLine = 1; // secondary major event tick line
+	internal int majorTickCrossoverEventSecondLine = EventCoordinates.DAY_OF_MONTH; // secondary major event tick line
 
-	internal int majorTickCrossoverEvent = 5;
+	internal int majorTickCrossoverEvent = EventCoordinates.HOUR_OF_DAY;
 
-	internal int minorTickCrossoverEvent = 6;
+	internal int minorTickCrossoverEvent = EventCoordinates.MINUTE;
 
 	internal double axisTickSpace = 1; // in Seconds
 
@@ -546,7 +546,7 @@ public class EventAxis : Axis
 
 		// The calendar difference is in milliseconds; dividing by 1000 gives seconds, the unit
 		// axisMinRange is compared with.
-		double timeRangeSeconds = Math.Abs(autoaxis.DateStart.GetCalendarMsecs()-autoaxis.DateStop.GetCalendarMsecs())/1000;
+		double timeRangeSeconds = Math.Abs(autoaxis.DateStart.GetCalendarMsecs()-autoaxis.DateStop.GetCalendarMsecs())/EventCoordinates.MSECS_PER_SEC;
 
 		int	maxiterations = 0;
 		if (GetNumMajorTicks(axisTicksArrayList) < this.axisMinMajorTicks)
@@ -635,7 +635,7 @@ public class EventAxis : Axis
 
 		DefineEventAxisTicks();
 
-		double timeRangeSeconds = Math.Abs(autoaxis.DateStart.GetCalendarMsecs() - autoaxis.DateStop.GetCalendarMsecs()) /1000;
+		double timeRangeSeconds = Math.Abs(autoaxis.DateStart.GetCalendarMsecs() - autoaxis.DateStop.GetCalendarMsecs()) /EventCoordinates.MSECS_PER_SEC;
 
 		int	maxiterations = 0;
 
@@ -733,7 +733,7 @@ public class EventAxis : Axis
 
 		DefineEventAxisTicks();
 
-		double timeRangeSeconds = Math.Abs(autoaxis.DateStart.GetCalendarMsecs()- autoaxis.DateStop.GetCalendarMsecs())/1000;
+		double timeRangeSeconds = Math.Abs(autoaxis.DateStart.GetCalendarMsecs()- autoaxis.DateStop.GetCalendarMsecs())/EventCoordinates.MSECS_PER_SEC;
 
 		int	maxiterations = 0;
 
@@ -1061,7 +1061,7 @@ public class EventAxis : Axis
 		int	prevmajor = 0;
 
 		// This value is overwritten before use on every path that reads it.
-		int ticktype = 2;
+		int ticktype = EventTicks.MAJOR_WITHLINE;
 
 		Point2D startpt = new Point2D();
 		Point2D stoppt = new Point2D();
@@ -1549,7 +1549,7 @@ public class EventAxis : Axis
 				modval = EventCoordinates.MSECS_PER_HOUR;
 				break;
 			case EventCoordinates.MINUTE:
-				modval = EventCoordinates.SECOND_PER_MIN*1000;
+				modval = EventCoordinates.SECOND_PER_MIN*EventCoordinates.MSECS_PER_SEC;
 				break;
 			case EventCoordinates.SECOND:
 				modval = EventCoordinates.MSECS_PER_SEC;
