@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.Collections;
 using System.Drawing.Drawing2D;
-using System.Runtime.InteropServices;
-using System.Runtime.CompilerServices;
 #pragma warning disable 1591
 namespace com.ixnerel.chart2dnet
 {
@@ -118,8 +116,6 @@ public class EventAxis : Axis
 
         // nerror is the current error the object knows about.
 
-        int tnerror = 0;
-
         FixAxisValues();
 
         // Only an earlier error takes precedence; a zero tick spacing is reported before the base
@@ -129,9 +125,7 @@ public class EventAxis : Axis
             nerror = ChartException.ERR_NULLTICKSPACE;
         }
 
-        tnerror = base.ErrorCheck(nerror);
-
-        return tnerror;
+        return base.ErrorCheck(nerror);
     }
 
 	//------------------------------------------------------------
@@ -788,15 +782,12 @@ public class EventAxis : Axis
 
 	public override int CalcAxisLabelsDecimalPos()
 	{
-		int decpos = 0;
-
 		double tickspacing = GetAxisMinorTicksPerMajor()*GetAxisTickSpace();
 
 		// For example, 4 minor ticks per major times a spacing of 0.25 gives 1.0, whose log10 is
 		// 0, so 0 decimals. A spacing of 0.5 gives log10 0.301, floor 0, so 0 decimals. A product
 		// of 0.05 gives 2.
-		decpos = -(int)Math.Floor(ChartSupport.Log10Ex(tickspacing));
-		return decpos;
+		return -(int)Math.Floor(ChartSupport.Log10Ex(tickspacing));
 	}
 
 	public void DrawLinearAxis(GraphicsPath path)
@@ -1004,8 +995,6 @@ public class EventAxis : Axis
 	//------------------------------------------------------
 	private int IncrementTickCounter(int counter,int timebase,ChartCalendar thistime)
 	{
-		int retvalue = counter;
-
 		switch(timebase)
 		{
 			case EventCoordinates.DAY_OF_MONTH:
@@ -1037,9 +1026,7 @@ public class EventAxis : Axis
 				break;
 		}
 
-		retvalue = counter;
-
-		return retvalue;
+		return counter;
 	}
 
 	//----------------------------------------------------
