@@ -842,11 +842,11 @@ public class EventAxis : Axis
 	// GetCrossOverTimeBase()
 	// Returns the calendar field that corresponds to the current event type.
 	//------------------------------------------------------
-	private int GetCrossOverTimeBase(int ev)
+	private int GetCrossOverTimeBase(int crossoverevent)
 	{
 		int timebase = ChartCalendar.DAY_OF_YEAR;
 
-		switch(ev)
+		switch(crossoverevent)
 		{
 			case EventCoordinates.DAY_OF_MONTH:
 				timebase = ChartCalendar.DAY_OF_YEAR;
@@ -883,11 +883,11 @@ public class EventAxis : Axis
 	// current timebase based event.  A cross-over occurs if last time is not equals to the
 	// current time.
 	//------------------------------------------------------
-	private bool CheckCrossOverEvent(ChartCalendar curtime,ChartCalendar lasttime,int ev)
+	private bool CheckCrossOverEvent(ChartCalendar curtime,ChartCalendar lasttime,int crossoverevent)
 	{
 		bool  alarm = false;
 
-		switch(ev)
+		switch(crossoverevent)
 		{
 			case EventCoordinates.DAY_OF_MONTH:
 				if (curtime.Get(ChartCalendar.DAY_OF_YEAR) != lasttime.Get(ChartCalendar.DAY_OF_YEAR))
@@ -935,11 +935,11 @@ public class EventAxis : Axis
 		return alarm;
 	}
 
-	private bool CheckCrossOverEventx(ChartCalendar curtime,ChartCalendar lasttime,int ev)
+	private bool CheckCrossOverEventx(ChartCalendar curtime,ChartCalendar lasttime,int crossoverevent)
 	{
 		bool  alarm = false;
 
-		switch(ev)
+		switch(crossoverevent)
 		{
 			case EventCoordinates.DAY_OF_MONTH:
 				if ((curtime.Get(ChartCalendar.DAY_OF_YEAR) != lasttime.Get(ChartCalendar.DAY_OF_YEAR)) || (CheckCrossOverEvent(curtime,lasttime,EventCoordinates.WEEK_OF_MONTH)))
@@ -1043,7 +1043,7 @@ public class EventAxis : Axis
 
 		int timeValueCounter = 0;
 
-		int minorCnter = 0;
+		int prevminor = 0;
 
 		int	prevmajor = 0;
 
@@ -1058,7 +1058,7 @@ public class EventAxis : Axis
 		int firstEvent = 0;
 		int lastEvent = 1;
 
-		double lastNthMajorTick = 0;
+		double lastMinorTickPosition = 0;
 
 		// Mega Event Array
 		EventArray evarray;
@@ -1174,7 +1174,7 @@ public class EventAxis : Axis
 
 			bool majorTickCross = false;
 			bool minorTickCross = false;
-			bool	majordoubleaction = false;
+			bool	secondLineTickCross = false;
 
 			#region For each data point...
 
@@ -1223,7 +1223,7 @@ public class EventAxis : Axis
 				// the only field that counts upward.
 				majorTickCntr = IncrementTickCounter (majorTickCntr,majorTickCrossoverEvent,curEvent.TimeStamp);
 
-				minorCnter = timeValueCounter;
+				prevminor = timeValueCounter;
 
 				timeValueCounter = IncrementTickCounter (timeValueCounter,minorTickCrossoverEvent,curEvent.TimeStamp);
 
@@ -1233,11 +1233,11 @@ public class EventAxis : Axis
 				minorTickCross = this.CheckCrossOverEvent(curEvent.TimeStamp,lastEv.TimeStamp,minorTickCrossoverEvent);
 
 				// The second-line check is made only in ALLDATASCALE mode. In any other mode
-				// majordoubleaction keeps its last value, which starts as false.
+				// secondLineTickCross keeps its last value, which starts as false.
 				if (eventCoords.GetEventScaleMode() == EventCoordinates.EventScaleEnum.ALLDATASCALE)
 				{
 					// check to see if it is also a major crossover event
-					majordoubleaction = this.CheckCrossOverEvent (curEvent.TimeStamp,lastMajorEv.TimeStamp,this.majorTickCrossoverEventSecondLine);
+					secondLineTickCross = this.CheckCrossOverEvent (curEvent.TimeStamp,lastMajorEv.TimeStamp,this.majorTickCrossoverEventSecondLine);
 				}
 				#endregion Get the current and prior tick counter, and check if this point is a major crossover or a minor crossover...
 
@@ -1258,7 +1258,7 @@ public class EventAxis : Axis
 							if ((majorTickCntr % axisMajorNthTick) == 0)
 							{
 								CalcCartesianTickPoint (atickvalue,EventTicks.MAJOR,startpt,stoppt,tickstagger);
-								if (majordoubleaction == false)
+								if (secondLineTickCross == false)
 								{
 									AddAxisTick(curEvent,startpt,stoppt, atickvalue,EventTicks.MAJOR);
 								}
@@ -1278,12 +1278,12 @@ public class EventAxis : Axis
 								// skipped value is a multiple of axisMajorNthTick, one major tick
 								// is placed at the current event, so a gap in the data never hides
 								// an Nth boundary.
-								for (int temp = prevmajor+1; temp<=majorTickCntr; temp++)
+								for (int majorcounter = prevmajor+1; majorcounter<=majorTickCntr; majorcounter++)
 								{
-									if ((temp % axisMajorNthTick) == 0)
+									if ((majorcounter % axisMajorNthTick) == 0)
 									{
 										CalcCartesianTickPoint (atickvalue,EventTicks.MAJOR,startpt,stoppt,tickstagger);
-										if (majordoubleaction == false)
+										if (secondLineTickCross == false)
 										{
 											AddAxisTick(curEvent,startpt,stoppt, atickvalue,EventTicks.MAJOR);
 											break;
@@ -1307,13 +1307,12 @@ public class EventAxis : Axis
 								double tickvalue = (axisType == X_AXIS) ? startpt.x : startpt.y;
 
 								// Minor ticks closer than tickMarkCloseLimit screen units to the
-								// previous minor tick are dropped. lastNthMajorTick holds the
-								// screen position of the last accepted minor tick, not a major
-								// one.
-								if (Math.Abs(tickvalue - lastNthMajorTick) > tickMarkCloseLimit)
+								// previous minor tick are dropped. lastMinorTickPosition holds
+								// the screen position of the last accepted minor tick.
+								if (Math.Abs(tickvalue - lastMinorTickPosition) > tickMarkCloseLimit)
 								{
 									AddAxisTick(curEvent,startpt,stoppt, atickvalue,EventTicks.MINOR);
-									lastNthMajorTick = tickvalue;
+									lastMinorTickPosition = tickvalue;
 								}
 
 							}
@@ -1325,20 +1324,20 @@ public class EventAxis : Axis
 								// minute 58 to minute 2). Adding GetTimeModuloValue unwraps it:
 								// with 60, 2 becomes 62, so the loop checks 59..62 for an Nth
 								// multiple.
-								if (minorCnter+1 > timeValueCounter)
+								if (prevminor+1 > timeValueCounter)
 									newtimevalc = timeValueCounter +this.GetTimeModuloValue(minorTickCrossoverEvent);
 
-								for (int i=minorCnter+1; i<=newtimevalc; i++)
+								for (int i=prevminor+1; i<=newtimevalc; i++)
 								{
 									if ((i % axisMinorNthTick) == 0)
 									{
 										CalcCartesianTickPoint (atickvalue,EventTicks.MINOR,startpt,stoppt,tickstagger);
 										double tickvalue = (axisType == X_AXIS) ? startpt.x : startpt.y;
 
-										if (Math.Abs(tickvalue - lastNthMajorTick) > tickMarkCloseLimit)
+										if (Math.Abs(tickvalue - lastMinorTickPosition) > tickMarkCloseLimit)
 										{
 											AddAxisTick(curEvent,startpt,stoppt, atickvalue,EventTicks.MINOR);
-											lastNthMajorTick = tickvalue;
+											lastMinorTickPosition = tickvalue;
 										}
 										break;
 									}
@@ -1360,22 +1359,22 @@ public class EventAxis : Axis
 
 								double tickvalue = (axisType == X_AXIS) ? startpt.x : startpt.y;
 
-								if (Math.Abs(tickvalue - lastNthMajorTick) > tickMarkCloseLimit)
+								if (Math.Abs(tickvalue - lastMinorTickPosition) > tickMarkCloseLimit)
 								{
 									AddAxisTick(curEvent,startpt,stoppt, atickvalue,EventTicks.MINOR);
-									lastNthMajorTick = tickvalue;
+									lastMinorTickPosition = tickvalue;
 								}
 							}
 							else
 							{
 								int	newtimevalc = timeValueCounter;
 
-								if (minorCnter+1 > timeValueCounter)
+								if (prevminor+1 > timeValueCounter)
 									newtimevalc = timeValueCounter +this.GetTimeModuloValue(minorTickCrossoverEvent);
 
 								// This loop stops before newtimevalc, while the loop for the
 								// major-crossover path includes it.
-								for (int i=minorCnter+1; i<newtimevalc; i++)
+								for (int i=prevminor+1; i<newtimevalc; i++)
 								{
 									if ((i % axisMinorNthTick) == 0)
 									{
@@ -1383,10 +1382,10 @@ public class EventAxis : Axis
 
 										double tickvalue = (axisType == X_AXIS) ? startpt.x : startpt.y;
 
-										if (Math.Abs(tickvalue - lastNthMajorTick) > tickMarkCloseLimit)
+										if (Math.Abs(tickvalue - lastMinorTickPosition) > tickMarkCloseLimit)
 										{
 											AddAxisTick(curEvent,startpt,stoppt, atickvalue,EventTicks.MINOR);
-											lastNthMajorTick = tickvalue;
+											lastMinorTickPosition = tickvalue;
 										}
 
 										break;
@@ -1408,7 +1407,7 @@ public class EventAxis : Axis
 			ChartEvent lastEv = null;
 
 			bool majorTickCross = false;
-			bool	majordoubleaction = false;
+			bool	secondLineTickCross = false;
 
 			#region For each data point...
 
@@ -1448,7 +1447,7 @@ public class EventAxis : Axis
 				if (eventCoords.GetEventScaleMode() == EventCoordinates.EventScaleEnum.ALLDATASCALE)
 				{
 					// check to see if it is also a major crossover event
-					majordoubleaction = this.CheckCrossOverEvent (curEvent.TimeStamp,lastEv.TimeStamp,this.majorTickCrossoverEventSecondLine);
+					secondLineTickCross = this.CheckCrossOverEvent (curEvent.TimeStamp,lastEv.TimeStamp,this.majorTickCrossoverEventSecondLine);
 				}
 
 				if (majorTickCross == true)
