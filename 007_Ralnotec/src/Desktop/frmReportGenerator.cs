@@ -7,7 +7,6 @@ using System.IO;
 
 using Ralnotec.Desktop.DAL;
 using Ralnotec.Profiler.DAL;
-using Ralnotec.Desktop.AppProperties;
 using Ralnotec.Desktop.DatabaseHelpers;
 
 

@@ -1,4 +1,0 @@
-// Namespaces that the Desktop forms import and use nothing from.
-namespace Ralnotec.Desktop.AppProperties
-{
-}
